@@ -1,0 +1,90 @@
+using M.Common.Ultilities;
+using Newtonsoft.Json;
+using Zentenor.Models.FormModel.Common;
+using Zentenor.Models.FormModel.News;
+using Zentenor.Models.FormModel.ViMo;
+using Zentenor.Services.Interfaces;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+
+namespace Zentenor.Services.Implements
+{
+    public class ViMoService : IViMoService
+    {
+        public async Task<ViMoListModel> GetTongQuanViMoAsync()
+        {
+            ViMoListModel dataReturn = new ViMoListModel();
+            var data = await GetNewsVimo();
+
+            dataReturn.DataList = data.DataList;
+            return dataReturn;
+        }
+
+
+        private async Task<BaseListModel<NewsModel>> GetNewsVimo()
+        {
+            var dataReturn = new BaseListModel<NewsModel>();
+
+            var apiUrl = string.Format("https://news.example/rss/vi-mo?" + DateTime.Now.ToString("yyyymmddhhmms"));
+
+            var client = new HttpClient();
+            client.BaseAddress = new Uri(apiUrl);
+
+            client.DefaultRequestHeaders.Accept.Clear();
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+
+            HttpResponseMessage response = await client.GetAsync(apiUrl);
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+
+                var apiResponse = await response.Content.ReadAsStreamAsync();
+
+                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Zentenor.Models.FormModel.News.rss));
+                rss _Rss = (rss)serializer.Deserialize(apiResponse);
+                List<NewsModel> _listNews = new List<NewsModel>();
+                int numNews = 1;
+                foreach (rssChannelItem item in _Rss.channel.item)
+                {
+                    if (numNews > 8)
+                        break;
+                    var title = item.title;
+                    var patternThumb = "(?<=\\<img src=\")(.*?)(?=\")";
+                    var thumb = Regex.Match(item.description, patternThumb).Value;
+                    var url = item.link;
+                    var pubtime = item.pubDate;
+                    var publicTime = "";
+                    try
+                    {
+                        if (DateTime.TryParse(pubtime, out DateTime dPubDate))
+                        {
+                            publicTime = dPubDate.ToString("HH:mm");
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    var itemNews = new NewsModel
+                    {
+                        Title = title,
+                        Thumbnai = thumb,
+                        Url = url,
+                        Time = publicTime
+                    };
+                    _listNews.Add(itemNews);
+                    numNews++;
+                }
+
+                dataReturn.DataList = _listNews;
+            }
+
+
+            return dataReturn;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Zentenor.Models.Entities
+{
+    public class bcpt_source
+    {
+        public int id { get; set; }
+        [StringLength(100)]
+        public string name { get; set; }
+        public int? vs_id { get; set; }
+        [StringLength(100)]
+        public string vs_name { get; set; }
+    }
+}

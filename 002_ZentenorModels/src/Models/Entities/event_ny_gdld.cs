@@ -1,0 +1,17 @@
+namespace Zentenor.Models.Entities {
+    using System.ComponentModel.DataAnnotations;
+    using System.ComponentModel.DataAnnotations.Schema;
+
+    public class event_ny_gdld
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.None)]
+        public int event_id { get; set; }
+        public int? vs_event_id { get; set; }
+        public int? sl_cp_ny { get; set; }
+        public double? basic_price { get; set; }
+        public byte? type { get; set; }
+
+        public virtual _event _event { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zentenor.Models.FormModel.Common
+{
+    public class Messages
+    {
+        public const string EXCEPTION_MESSAGE = "Lỗi";
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+
+using M.Common.Entities;
+
+namespace Zentenor.Models.Entities
+{
+	#region StockMarketTotal
+	/// <summary>
+	/// Đối tượng thể hiện bảng <c>stock_market_total</c>
+	/// </summary>
+	public class stock_market_total
+	{
+		[Key]
+		[Column(TypeName = "date")]
+		public DateTime date { get; set; }
+		public double? market_cap { get; set; }
+	}
+	#endregion
+}
