@@ -1,5 +1,4 @@
 using M.Common.Base;
-using M.Common.Collection;
 
 namespace Zentenor.Models.FormModel.Common
 {

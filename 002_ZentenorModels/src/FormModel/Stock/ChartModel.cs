@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Zentenor.Models.FormModel.Stock
 {
-    public class ChartModel : M.Common.BaseModel
+    public class ChartModel : BaseModel
     {
         public double BasePrice { get; set; }
         public double MinPrice { get; set; }
@@ -14,7 +14,7 @@ namespace Zentenor.Models.FormModel.Stock
         public List<List<object>> DataVolume = new List<List<object>>();
     }
 
-    public class ChartListModel : M.Common.BaseModel
+    public class ChartListModel : BaseModel
     {
         public ChartModel VNINDEX = new ChartModel();
         public ChartModel VN30INDEX = new ChartModel();

@@ -1,66 +1,144 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
+using System.Data.Common;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using System.Data.SqlClient;
+using Microsoft.EntityFrameworkCore;
 
 namespace Zentenor.Models.Helpers
 {
+    /// <summary>
+    /// Runs a raw command (most often a stored procedure call "name @p1, @p2") and maps the columns of its rows
+    /// to the properties of the same name, as EF6's Database.SqlQuery did. On SQLite, which has no procedures,
+    /// a call of a procedure that has a stand-in file Sql/&lt;name&gt;.sql runs that file's SELECT with the same parameters.
+    /// </summary>
     public class DbCommandHelper
     {
         private string SqlCommand { get; set; }
-        private object[] parameters { get; set; }
+        private Dictionary<string, object> parameters { get; set; }
         public DbCommandHelper(string sqlCommand, Dictionary<string, object> param)
         {
             this.SqlCommand = sqlCommand;
-            this.parameters = new object[param.Keys.Count];
-            int count = 0;
-            foreach (var key in param.Keys)
-            {
-                this.parameters[count] = new SqlParameter(key, param[key]);
-                count++;
-            }
+            this.parameters = param;
         }
 
         public List<T> QueryAll<T>(DbContext dbContext)
         {
-            return dbContext.Database.SqlQuery<T>(this.SqlCommand, this.parameters).ToList();
+            return QueryAllAsync<T>(dbContext).GetAwaiter().GetResult();
         }
 
         public Array QueryAll(DbContext dbContext)
         {
-            return dbContext.Database.SqlQuery<object>(this.SqlCommand, this.parameters).ToArray();
+            return QueryAll<object>(dbContext).ToArray();
         }
 
         public T QueryOne<T>(DbContext dbContext)
         {
-            return dbContext.Database.SqlQuery<T>(this.SqlCommand, this.parameters).FirstOrDefault();
+            return QueryAll<T>(dbContext).FirstOrDefault();
         }
 
         public int ExecuteQuery(DbContext dbContext)
         {
-            return dbContext.Database.ExecuteSqlCommand(this.SqlCommand, this.parameters);
+            return ExecuteQueryAsync(dbContext).GetAwaiter().GetResult();
         }
 
         public async Task<List<T>> QueryAllAsync<T>(DbContext dbContext)
         {
-            return await dbContext.Database.SqlQuery<T>(this.SqlCommand, this.parameters).ToListAsync();
+            var list = new List<T>();
+            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            var scalar = type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime);
+            await dbContext.Database.OpenConnectionAsync();
+            try
+            {
+                using (var command = CreateCommand(dbContext))
+                using (var reader = await command.ExecuteReaderAsync())
+                {
+                    while (await reader.ReadAsync())
+                    {
+                        if (scalar)
+                        {
+                            list.Add((T)(ToType(reader.GetValue(0), typeof(T)) ?? default(T)));
+                            continue;
+                        }
+                        var item = Activator.CreateInstance<T>();
+                        for (var i = 0; i < reader.FieldCount; i++)
+                        {
+                            var property = typeof(T).GetProperty(reader.GetName(i), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                            if (property != null && property.CanWrite)
+                            {
+                                property.SetValue(item, ToType(reader.GetValue(i), property.PropertyType));
+                            }
+                        }
+                        list.Add(item);
+                    }
+                }
+            }
+            finally
+            {
+                await dbContext.Database.CloseConnectionAsync();
+            }
+            return list;
         }
 
         public async Task<Array> QueryAllAsync(DbContext dbContext)
         {
-            return await dbContext.Database.SqlQuery<object>(this.SqlCommand, this.parameters).ToArrayAsync();
+            return (await QueryAllAsync<object>(dbContext)).ToArray();
         }
 
         public async Task<T> QueryOneAsync<T>(DbContext dbContext)
         {
-            return await dbContext.Database.SqlQuery<T>(this.SqlCommand, this.parameters).FirstOrDefaultAsync();
+            return (await QueryAllAsync<T>(dbContext)).FirstOrDefault();
         }
 
         public async Task<int> ExecuteQueryAsync(DbContext dbContext)
         {
-            return await dbContext.Database.ExecuteSqlCommandAsync(this.SqlCommand, this.parameters);
+            await dbContext.Database.OpenConnectionAsync();
+            try
+            {
+                using (var command = CreateCommand(dbContext))
+                {
+                    return await command.ExecuteNonQueryAsync();
+                }
+            }
+            finally
+            {
+                await dbContext.Database.CloseConnectionAsync();
+            }
+        }
+
+        private DbCommand CreateCommand(DbContext dbContext)
+        {
+            var command = dbContext.Database.GetDbConnection().CreateCommand();
+            command.CommandText = this.SqlCommand;
+            if (dbContext.Database.IsSqlite())
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Sql", Regex.Match(this.SqlCommand, @"^\s*(\w+)").Groups[1].Value + ".sql");
+                if (File.Exists(file))
+                {
+                    command.CommandText = File.ReadAllText(file);
+                }
+            }
+            foreach (var key in this.parameters.Keys)
+            {
+                var parameter = command.CreateParameter();
+                parameter.ParameterName = key;
+                parameter.Value = this.parameters[key] ?? DBNull.Value;
+                command.Parameters.Add(parameter);
+            }
+            return command;
+        }
+
+        private static object ToType(object value, Type type)
+        {
+            if (value == DBNull.Value)
+            {
+                return null;
+            }
+            return Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }
 
         public static string GetMergeCommand(string table, string selectedField, string key, string insertCommand, string updateCommand)

@@ -9,8 +9,6 @@ using M.Common.Extensions;
 using M.Common.Helpers;
 using Zentenor.Models.Constants;
 using Zentenor.Models.Entities;
-using Zentenor.Models.Entities.Cache;
-using Zentenor.Models.Entities.ShareData;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Home;
 using Zentenor.Models.FormModel.Personal;

@@ -1,13 +1,31 @@
 namespace Zentenor.Models.Entities
 {
+    using System;
+    using System.Configuration;
+    using System.Linq;
     using System.Data.Entity;
     using System.ComponentModel.DataAnnotations.Schema;
+    using Microsoft.EntityFrameworkCore;
+    using Microsoft.EntityFrameworkCore.Query.SqlExpressions;
     
     public class DbEntities : DbContext
     {
         public DbEntities()
-            : base("name=DbEntities")
         {
+        }
+
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+        {
+            var connection = ConfigurationManager.ConnectionStrings["DbEntities"];
+            if (connection.ProviderName == "Microsoft.Data.Sqlite")
+            {
+                optionsBuilder.UseSqlite(connection.ConnectionString);
+            }
+            else
+            {
+                optionsBuilder.UseSqlServer(connection.ConnectionString);
+            }
+            optionsBuilder.UseLazyLoadingProxies();
         }
 
         public virtual DbSet<bcpt_data> bcpt_data { get; set; }
@@ -77,7 +95,7 @@ namespace Zentenor.Models.Entities
         public virtual DbSet<vimo_data> vimo_data { get; set; }
         public virtual DbSet<bctc_type_view> bctc_type_view { get; set; }
 
-        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<bcpt_data>()
                 .Property(e => e.operator_id)
@@ -145,20 +163,20 @@ namespace Zentenor.Models.Entities
 
             modelBuilder.Entity<business_company>()
                 .HasMany(e => e.company_person_position_map)
-                .WithRequired(e => e.business_company)
+                .WithOne(e => e.business_company)
                 .HasForeignKey(e => e.id_company)
-                .WillCascadeOnDelete(false);
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<business_company>()
                 .HasMany(e => e.news)
-                .WithOptional(e => e.business_company)
+                .WithOne(e => e.business_company)
                 .HasForeignKey(e => e.id_company);
 
             modelBuilder.Entity<business_company>()
                 .HasMany(e => e.shareholders)
-                .WithRequired(e => e.business_company)
+                .WithOne(e => e.business_company)
                 .HasForeignKey(e => e.current_company_id)
-                .WillCascadeOnDelete(false);
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<business_type>()
                 .Property(e => e.code)
@@ -205,20 +223,24 @@ namespace Zentenor.Models.Entities
                 .IsUnicode(false);
 
             modelBuilder.Entity<event_cotuc>()
-                .HasOptional(e => e._event)
-                .WithRequired(e => e.event_cotuc);
+                .HasOne(e => e._event)
+                .WithOne(e => e.event_cotuc)
+                .HasForeignKey<_event>(e => e.id);
 
             modelBuilder.Entity<event_hop_dhcd>()
-                .HasOptional(e => e._event)
-                .WithRequired(e => e.event_hop_dhcd);
+                .HasOne(e => e._event)
+                .WithOne(e => e.event_hop_dhcd)
+                .HasForeignKey<_event>(e => e.id);
 
             modelBuilder.Entity<event_ny_canhbao>()
-                .HasOptional(e => e._event)
-                .WithRequired(e => e.event_ny_canhbao);
+                .HasOne(e => e._event)
+                .WithOne(e => e.event_ny_canhbao)
+                .HasForeignKey<_event>(e => e.id);
 
             modelBuilder.Entity<event_ny_gdld>()
-                .HasOptional(e => e._event)
-                .WithRequired(e => e.event_ny_gdld);
+                .HasOne(e => e._event)
+                .WithOne(e => e.event_ny_gdld)
+                .HasForeignKey<_event>(e => e.id);
 
             modelBuilder.Entity<_event>()
                 .Property(e => e.code)
@@ -238,18 +260,20 @@ namespace Zentenor.Models.Entities
 
             modelBuilder.Entity<exchanx>()
                 .HasMany(e => e.business_company)
-                .WithOptional(e => e.exchanx)
+                .WithOne(e => e.exchanx)
                 .HasForeignKey(e => e.exchange_id);
 
             modelBuilder.Entity<exchanx>()
                 .HasMany(e => e.current_index)
-                .WithRequired(e => e.exchanx)
-                .WillCascadeOnDelete(false);
+                .WithOne(e => e.exchanx)
+                .HasForeignKey(e => e.vs_exchange_id)
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<exchanx>()
                 .HasMany(e => e.stock_code)
-                .WithRequired(e => e.exchanx)
-                .WillCascadeOnDelete(false);
+                .WithOne(e => e.exchanx)
+                .HasForeignKey(e => e.vs_exchange_id)
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<finacial_balance_sheet>()
                 .Property(e => e.code)
@@ -397,20 +421,21 @@ namespace Zentenor.Models.Entities
 
             modelBuilder.Entity<personal>()
                 .HasMany(e => e.company_person_position_map)
-                .WithRequired(e => e.personal)
+                .WithOne(e => e.personal)
                 .HasForeignKey(e => e.id_person)
-                .WillCascadeOnDelete(false);
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<personal>()
                 .HasMany(e => e.person_stock)
-                .WithRequired(e => e.personal)
+                .WithOne(e => e.personal)
                 .HasForeignKey(e => e.person_id)
-                .WillCascadeOnDelete(false);
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<personal>()
                 .HasMany(e => e.personal_history)
-                .WithRequired(e => e.personal)
-                .WillCascadeOnDelete(false);
+                .WithOne(e => e.personal)
+                .HasForeignKey(e => e.personalId)
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<personal_group>()
                 .Property(e => e.personal_code)
@@ -430,9 +455,9 @@ namespace Zentenor.Models.Entities
 
             modelBuilder.Entity<position>()
                 .HasMany(e => e.company_person_position_map)
-                .WithRequired(e => e.position)
+                .WithOne(e => e.position)
                 .HasForeignKey(e => e.id_position)
-                .WillCascadeOnDelete(false);
+                .OnDelete(DeleteBehavior.Restrict);
 
             modelBuilder.Entity<profession>()
                 .Property(e => e.code_map)
@@ -557,6 +582,41 @@ namespace Zentenor.Models.Entities
             modelBuilder.Entity<technical_terms>()
                 .Property(e => e.link)
                 .IsUnicode(false);
+
+            // keys of several [Key, Column(Order = n)] columns
+            modelBuilder.Entity<cstc_quy>().HasKey(e => new { e.code, e.year, e.quarter });
+            modelBuilder.Entity<current_index>().HasKey(e => new { e.vs_exchange_id, e.vs_stock_id });
+            modelBuilder.Entity<exchange_index_minute>().HasKey(e => new { e.date, e.hour, e.minute, e.code });
+            modelBuilder.Entity<exchange_rate>().HasKey(e => new { e.date, e.code });
+            modelBuilder.Entity<finacial_balance_sheet>().HasKey(e => new { e.code, e.year, e.quy, e.type });
+            modelBuilder.Entity<finacial_income_statement>().HasKey(e => new { e.code, e.year, e.quy, e.type });
+            modelBuilder.Entity<finacial_ratios>().HasKey(e => new { e.code, e.year, e.quy, e.type });
+            modelBuilder.Entity<stats_request_code>().HasKey(e => new { e.code, e.date });
+            modelBuilder.Entity<stock_data>().HasKey(e => new { e.date, e.code });
+            modelBuilder.Entity<stock_data_date>().HasKey(e => new { e.date, e.code });
+            modelBuilder.Entity<stock_data_match_ndtnn_date>().HasKey(e => new { e.date, e.code });
+            modelBuilder.Entity<stock_data_order_date>().HasKey(e => new { e.date, e.code });
+            modelBuilder.Entity<stock_index_minute>().HasKey(e => new { e.code, e.time });
+            modelBuilder.Entity<stock_index_minute_x_day>().HasKey(e => new { e.code, e.date, e.time });
+            modelBuilder.Entity<stock_world_data_date>().HasKey(e => new { e.date, e.code });
+
+            // EF6's DbFunctions, translated for the active provider
+            var truncateTime = modelBuilder.HasDbFunction(typeof(System.Data.Entity.DbFunctions).GetMethod(nameof(System.Data.Entity.DbFunctions.TruncateTime)));
+            var createDateTime = modelBuilder.HasDbFunction(typeof(System.Data.Entity.DbFunctions).GetMethod(nameof(System.Data.Entity.DbFunctions.CreateDateTime)));
+            if (Database.IsSqlite())
+            {
+                truncateTime.HasTranslation(args => new SqlFunctionExpression("datetime",
+                    new[] { args[0], new SqlFragmentExpression("'start of day'") }, true, new[] { true, false }, typeof(DateTime), null));
+                createDateTime.HasTranslation(args => new SqlFunctionExpression("printf",
+                    new[] { new SqlFragmentExpression("'%04d-%02d-%02d %02d:%02d:%02d'") }.Concat(args), true, new[] { false }.Concat(args.Select(a => true)), typeof(DateTime), null));
+            }
+            else
+            {
+                truncateTime.HasTranslation(args => new SqlFunctionExpression("CONVERT",
+                    new[] { new SqlFragmentExpression("date"), args[0] }, true, new[] { false, true }, typeof(DateTime), null));
+                createDateTime.HasTranslation(args => new SqlFunctionExpression("DATETIMEFROMPARTS",
+                    args.Append(new SqlFragmentExpression("0")), true, args.Select(a => true).Append(false), typeof(DateTime), null));
+            }
         }
     }
 }

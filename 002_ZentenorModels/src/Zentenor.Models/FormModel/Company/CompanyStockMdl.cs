@@ -1,5 +1,5 @@
 using System;
-using M.Common;
+using Zentenor.Models.FormModel.Common;
 
 namespace Zentenor.Models.FormModel.Company
 {

@@ -1,4 +1,4 @@
-using M.Common;
+using Zentenor.Models.FormModel.Common;
 
 namespace Zentenor.Models.FormModel.Company
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using M.Common.Entities;
 
 namespace Zentenor.Models.Entities
 {

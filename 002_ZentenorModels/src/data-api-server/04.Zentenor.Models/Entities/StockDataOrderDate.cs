@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 
-using M.Common.Entities;
 
 namespace Zentenor.Models.Entities
 {

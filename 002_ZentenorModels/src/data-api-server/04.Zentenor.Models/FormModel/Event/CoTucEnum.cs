@@ -1,4 +1,3 @@
-using M.Common.Entities;
 namespace Zentenor.Models.FormModel.Event
 {
 

@@ -1,0 +1,10 @@
+namespace Zentenor.Models.Entities {
+    using System.ComponentModel.DataAnnotations;
+
+    public class bctc_type_view
+    {
+        public int id { get; set; }
+        [StringLength(200)]
+        public string name { get; set; }
+    }
+}
