@@ -73,8 +73,30 @@ namespace Zentenor.Tests
                 new technical_terms { id = 1, title = "Cổ phiếu", content = "Chứng khoán vốn", stateId = 1, view = 10 },
                 new technical_terms { id = 2, title = "Cổ tức", content = "Phần lợi nhuận chia", stateId = 0, view = 30 },
                 new technical_terms { id = 3, title = "Cổ phiếu ẩn", content = "Đã ẩn", stateId = 2 });
+            AddEvent(db, new _event { id = 1, code = "VNM", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Trả cổ tức tiền mặt", date_th = Day.AddDays(-1), date_gd_khq = Day.AddDays(-2), file = "ev\\1.pdf" },
+                new event_cotuc { event_id = 1, rate = 15 }, new event_hop_dhcd { event_id = 1 });
+            AddEvent(db, new _event { id = 2, code = "VNM", exchange_code = "HOSE", type = 2, cate_id = 0, title = "Họp ĐHCĐ thường niên", date_th = Day.AddDays(-3), date_gd_khq = Day.AddDays(-3) },
+                new event_cotuc { event_id = 2 }, new event_hop_dhcd { event_id = 2, place = "Hà Nội", time_hop = "08:30" });
+            AddEvent(db, new _event { id = 3, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 3, title = "Phát hành thêm", date_th = Day.AddDays(-4), date_gd_khq = Day.AddDays(-4) },
+                new event_cotuc { event_id = 3, cp_per_receive = 10, cp_receive = 1, kl_dukien_ph = 5000, gia_ph = 10000, dang_ky_date_from = new DateTime(2026, 1, 5) }, new event_hop_dhcd { event_id = 3 });
+            AddEvent(db, new _event { id = 4, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Cổ tức năm trước", date_th = Day.AddDays(-60), date_gd_khq = Day.AddDays(-60) },
+                new event_cotuc { event_id = 4, rate = 20 }, new event_hop_dhcd { event_id = 4 });
+            db.bcpt_data.AddRange(
+                new bcpt_data { id = 1, operator_id = "OP1", code = "vnm", title = "VNM: Khuyến nghị mua", source_id = 1, source_name = "SSI", url = "bcpt\\vnm.pdf", content = "Tăng trưởng ổn định", release_date = Day.AddDays(-2), created_date = Day.AddDays(-2) },
+                new bcpt_data { id = 2, operator_id = "OP2", code = "VNM-FPT", title = "Ngành tiêu dùng", source_id = 2, source_name = "BSC", url = "bcpt\\nganh.pdf", release_date = Day.AddDays(-1), created_date = Day.AddDays(-1) },
+                new bcpt_data { id = 3, operator_id = "OP3", code = "VIMO", title = "Vĩ mô tháng 11", source_id = 1, source_name = "SSI", url = "bcpt\\vimo.pdf", release_date = Day, created_date = Day });
             db.bcpt_source.AddRange(new bcpt_source { id = 1, vs_id = 10, name = "SSI", vs_name = "Chứng khoán SSI" },
                 new bcpt_source { id = 2, vs_id = 11, name = "BSC", vs_name = "Chứng khoán BIDV" });
+        }
+
+        /// <summary>An event with its detail rows (events.id refers to each of them, as DbEntities maps it).</summary>
+        private static void AddEvent(DbEntities db, _event item, event_cotuc cotuc, event_hop_dhcd dhcd)
+        {
+            db.events.Add(item);
+            db.event_cotuc.Add(cotuc);
+            db.event_hop_dhcd.Add(dhcd);
+            db.event_ny_canhbao.Add(new event_ny_canhbao { event_id = item.id });
+            db.event_ny_gdld.Add(new event_ny_gdld { event_id = item.id });
         }
     }
 }

@@ -232,7 +232,7 @@ namespace Zentenor.Services.Implements
             try
             {
                 var result = new List<CompanyGetNewsMdl>();
-                string url = $"https://news.example/api/getNewsStock/{code}/8/{page}";
+                string url = $"{ConfigurationManager.AppSettings["NewsHost"]}/api/getNewsStock/{code}/8/{page}";
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(url);

@@ -73,7 +73,7 @@ namespace Zentenor.Services.Implements
                     pageSize = 10;
                 }
             }
-            string url = $"https://news-api.example/api/getnews/{type}{strCode}/{pageSize}/" + DateTime.Now.ToString("yyyymmddhhmms");
+            string url = $"{ConfigurationManager.AppSettings["NewsApiHost"]}/api/getnews/{type}{strCode}/{pageSize}/" + DateTime.Now.ToString("yyyymmddhhmms");
 
             HttpClient client = new HttpClient
             {

@@ -280,7 +280,7 @@ namespace Zentenor.Services.Implements
                 return await RedisHelper.Instance.GetAsync<List<CompanyGetNewsMdl>>(string.Format(GenerateKeyRedis.TechnicalTerms.GetNewsByKeyword, keyword), async () =>
                 {
                     var listCategory = new List<CompanyGetNewsMdl>();
-                    var link = $"https://news-portal.example/api/getNewsThuatNgu/{limit}/{page}?q={keyword}";
+                    var link = $"{System.Configuration.ConfigurationManager.AppSettings["NewsPortalHost"]}/api/getNewsThuatNgu/{limit}/{page}?q={keyword}";
                     using (HttpClient client = new HttpClient())
                     {
                         client.BaseAddress = new Uri(link);

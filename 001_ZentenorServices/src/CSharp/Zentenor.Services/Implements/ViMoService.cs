@@ -29,7 +29,7 @@ namespace Zentenor.Services.Implements
         {
             var dataReturn = new BaseListModel<NewsModel>();
 
-            var apiUrl = string.Format("https://news.example/rss/vi-mo?" + DateTime.Now.ToString("yyyymmddhhmms"));
+            var apiUrl = string.Format(System.Configuration.ConfigurationManager.AppSettings["NewsHost"] + "/rss/vi-mo?" + DateTime.Now.ToString("yyyymmddhhmms"));
 
             var client = new HttpClient();
             client.BaseAddress = new Uri(apiUrl);

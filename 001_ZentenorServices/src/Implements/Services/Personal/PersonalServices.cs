@@ -198,7 +198,7 @@ namespace Zentenor.Services.Implements
             try
             {
                 var listRes = new List<CompanyGetNewsMdl>();
-                var apiBaseAddress = $"https://news.example/api/getNewsPerson/{limit}/{page}?q={keyword}";
+                var apiBaseAddress = $"{System.Configuration.ConfigurationManager.AppSettings["NewsHost"]}/api/getNewsPerson/{limit}/{page}?q={keyword}";
                 var client = new HttpClient { BaseAddress = new Uri(apiBaseAddress) };
                 using (var httpClient = client)
                 {
@@ -271,7 +271,7 @@ namespace Zentenor.Services.Implements
                     {
                         string APIkey = System.Configuration.ConfigurationManager.AppSettings["GoogleApiSearchKey"];
                         string Tool = System.Configuration.ConfigurationManager.AppSettings["GoogleApiSearchTool"];
-                        string url = "https://www.googleapis.com/customsearch/v1?key=" + APIkey + "&cx=" + Tool + "&q=\"" + keyword + "\"";
+                        string url = System.Configuration.ConfigurationManager.AppSettings["GoogleApiHost"] + "/customsearch/v1?key=" + APIkey + "&cx=" + Tool + "&q=\"" + keyword + "\"";
 
                         using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(3)))
                         {
