@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 using Zentenor.Models.Entities;
 using Zentenor.Services.Implements;
@@ -15,6 +16,9 @@ namespace Zentenor.Tests
     {
         public static readonly DateTime Day;
 
+        /// <summary>The ten trading days up to Day, newest first.</summary>
+        public static readonly List<DateTime> Sessions;
+
         static TestDatabase()
         {
             using (var db = new DbEntities())
@@ -23,6 +27,8 @@ namespace Zentenor.Tests
                 db.Database.EnsureCreated();
             }
             Day = CommonService.GetValidDayStock().Date;
+            Sessions = Enumerable.Range(0, 20).Select(i => Day.AddDays(-i))
+                .Where(x => x.DayOfWeek != DayOfWeek.Saturday && x.DayOfWeek != DayOfWeek.Sunday).Take(10).ToList();
             using (var db = new DbEntities())
             {
                 Seed(db);
@@ -44,13 +50,54 @@ namespace Zentenor.Tests
             db.business_company.AddRange(
                 new business_company { id = 1, code = "VNM", name = "Vinamilk", exchange_id = 1, is_active = 1 },
                 new business_company { id = 2, code = "FPT", name = "FPT Corp", exchange_id = 1, is_active = 1 },
-                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, is_active = 1 });
+                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, is_active = 1, foreign_ownership = 0.3 });
             db.positions.Add(new position { id = 1, name = "Chủ tịch HĐQT", index_view = 1 });
             db.personals.AddRange(new personal { id = 1, personal_code = "NGUYEN-VAN-A", name = "Nguyễn Văn A", is_active = 1 },
                 new personal { id = 2, personal_code = "TRAN-THI-B", name = "Trần Thị B", is_active = 1 });
             db.company_person_position_map.AddRange(
                 new company_person_position_map { id = 1, id_company = 1, id_person = 1, id_position = 1, stock_code = "VNM", is_active = 1 },
                 new company_person_position_map { id = 2, id_company = 2, id_person = 2, id_position = 1, stock_code = "FPT", is_active = 1 });
+
+            // prices in thousands of VND: VNM rises 1 a session to 80, FPT falls 1 a session to 100, ACB stays at 25
+            foreach (var (code, close, step, lot) in new[] { ("VNM", 80.0, 1.0, 1000), ("FPT", 100.0, -1.0, 2000), ("ACB", 25.0, 0.0, 500), ("VN-Index", 1300.0, 5.0, 100000), ("HNX-Index", 230.0, -1.0, 50000) })
+            {
+                for (var i = 0; i < Sessions.Count; i++)
+                {
+                    var price = close - step * i;
+                    var volume = lot * (10.0 - i);
+                    db.stock_data.Add(new stock_data
+                    {
+                        date = Sessions[i], code = code, close_price = price, basic_price = price - step, open_price = price - step, adj_price = price,
+                        highest = price + 1, lowest = price - step - 1, change = step, per_change = step / (price - step),
+                        total_volume = volume, deal_volume = volume - 100, put_through_volume = 100, total_value = price * 1000 * volume, put_through_value = price * 1000 * 100,
+                        buy_count = 10, buy_quantity = volume / 2, sell_count = 8, sell_quantity = volume / 4,
+                        buy_foreign_quantity = 300, sell_foreign_quantity = 100, buy_foreign_value = 3000000000, sell_foreign_value = 1000000000,
+                        current_foreign_room = 40, market_cap = price * 1000000, listing_volume = 1000
+                    });
+                }
+            }
+            db.stock_index_minute.AddRange(
+                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79.5, highest = 79.6, lowest = 79.4, vol_value = 100, change = 0.5 },
+                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(14, 45, 0), index_price = 80, highest = 81, lowest = 79, vol_value = 300, change = 1 });
+            db.stock_data_match_ndtnn_date.AddRange(
+                new stock_data_match_ndtnn_date { date = Sessions[1], code = "VNM", buy_vol = 100, sell_vol = 50, total_room = 49, current_room = 30 },
+                new stock_data_match_ndtnn_date { date = Sessions[3], code = "VNM", buy_vol = 70, sell_vol = 20, total_room = 49, current_room = 31 });
+            db.current_index.Add(new current_index
+            {
+                vs_exchange_id = 1, vs_stock_id = 100, stock_code = "VNM", exchange_code = "HOSE", stock_name = "Vinamilk", basic_price = 79, index_price = 80,
+                price_up = 84.5, price_down = 73.5, change = 1, change_percent = 1.27, heighest52T = 85, lowest52T = 60, total_volume = 10000
+            });
+            db.order_list.AddRange(new order_list { id = 1, stock_code = "VNM", status = 1, match_price = 80, match_volume = 300 },
+                new order_list { id = 2, stock_code = "VNM", status = 2, match_price = 84.5, match_volume = 100 },
+                new order_list { id = 3, stock_code = "VNM", status = 0, match_price = 90, match_volume = 1000 });
+            db.stock_world.AddRange(new stock_world { id = 1, code = "DJI", name = "Dow Jones" }, new stock_world { id = 2, code = "N225", name = "Nikkei 225" });
+            db.stock_world_current_index.AddRange(
+                new stock_world_current_index { code = "DJI", price = 44000, change = 110, percent = 0.0025, previous_close = 43890, average_volume = 300, average_daily_volume_10_day = 280, last_update = Day },
+                new stock_world_current_index { code = "N225", price = 39000, change = -195, percent = -0.005, previous_close = 39195, last_update = Day });
+            for (var i = 0; i < 5; i++)
+            {
+                db.stock_world_data_date.Add(new stock_world_data_date { date = Sessions[i], code = "DJI", price = 44000 - 100 * i, change = 100, open_price = 43900 - 100 * i, highest = 44100 - 100 * i, lowest = 43800 - 100 * i, volume = 300 + i });
+            }
 
             db.exchange_rate.AddRange(
                 new exchange_rate { date = Day, code = "USD", name = "Đô la Mỹ", type = 1, sell_price = 25000, sell_change = 50 },

@@ -2,7 +2,6 @@ using M.Common.Helpers;
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Stock;
-using Zentenor.Services.Helper;
 using Zentenor.Services.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -244,11 +244,11 @@ namespace Zentenor.Services.Implements
                                 var blueChip = 0;
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "VN30")
                                 {
-                                    blueChip = (int)StockBlueChip.VN30;
+                                    blueChip = (int)BlueChipEnum.VN30;
                                 }
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "HNX30")
                                 {
-                                    blueChip = (int)StockBlueChip.HNX30;
+                                    blueChip = (int)BlueChipEnum.HNX30;
                                 }
                                 qData = qData.Where(x => x.q.blue_chip == blueChip);
                             }
@@ -344,11 +344,11 @@ namespace Zentenor.Services.Implements
                                 var blueChip = 0;
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "VN30")
                                 {
-                                    blueChip = (int)StockBlueChip.VN30;
+                                    blueChip = (int)BlueChipEnum.VN30;
                                 }
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "HNX30")
                                 {
-                                    blueChip = (int)StockBlueChip.HNX30;
+                                    blueChip = (int)BlueChipEnum.HNX30;
                                 }
                                 qData = qData.Where(x => x.q.blue_chip == blueChip);
                             }

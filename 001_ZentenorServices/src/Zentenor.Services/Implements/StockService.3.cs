@@ -5,7 +5,6 @@ using Zentenor.Models.Enums;
 using Zentenor.Models.FormModel.Iframe;
 using Zentenor.Models.FormModel.News;
 using Zentenor.Models.FormModel.Stock;
-using Zentenor.Models.FormModel.Trending;
 using Zentenor.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -16,11 +15,6 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Zentenor.Models.FormModel.Company;
 using Zentenor.Models.Constants;
-using Zentenor.Models.FormModel.Diendan;
-using Zentenor.Models.FormModel.Member;
-using Zentenor.Models.FormModel.Permission;
-using Zentenor.Models.FormModel.Stock.StockDataIndex;
-using Zentenor.Models.FormModel.Trading;
 
 namespace Zentenor.Services.Implements
 {
@@ -91,10 +85,7 @@ namespace Zentenor.Services.Implements
         /// <returns></returns>
         private async Task<ChartModel> GetChartDataByDay(string code)
         {
-            var dataReturn = new ChartModel();
-
-
-            return dataReturn;
+            return await GetDataChartByCode(code);
         }
 
         /// <summary>
@@ -254,7 +245,7 @@ namespace Zentenor.Services.Implements
                         //Gia tri san
                         dataReturn.Ceiling = item.price_up;
                         dataReturn.Floor = item.price_down;
-                        dataReturn.BasePrice = item.basic_price;
+                        dataReturn.BasePrice = item.basic_price ?? 0;
                         dataReturn.IndexPrice = item.index_price;
                         dataReturn.CloseYestDayPrice = item.close_yest_price;
                         //BuyAvg, SellAvg

@@ -1,8 +1,6 @@
 using M.Common.Helpers;
-using M.Common.Logger;
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
-using Zentenor.Models.EnumT;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Home;
 using Zentenor.Models.FormModel.Stock;
@@ -177,7 +175,7 @@ namespace Zentenor.Services.Implements
                         var validDay = CommonService.GetValidDayStock();
 
                         //lấy 10 ngày gần nhất
-                        var listDateLast10 = dbContext.stock_data.Where(x => x.code == "Vn-Index").OrderByDescending(x => x.date).Select(x => x.date).Take(10).ToList();
+                        var listDateLast10 = dbContext.stock_data.Where(x => x.code == "VN-Index").OrderByDescending(x => x.date).Select(x => x.date).Take(10).ToList();
                         //ngay tru 7 phien: lay ng thu 7
                         var date7Phien = listDateLast10.Take(7).OrderBy(x => x.Date).FirstOrDefault();
                         var dateXPhien = listDateLast10.Take(xPhien == 0 ? 1 : xPhien).OrderBy(x => x.Date).FirstOrDefault();

@@ -136,6 +136,7 @@ namespace Zentenor.Models.FormModel.Stock
 
     public class ListCurrentIndex : BaseListModel<CurrentIndex>
     {
+        public List<CurrentIndex> ListIndex = new List<CurrentIndex>();
     }
 
     public class CpAnhHuongModel

@@ -84,6 +84,11 @@ namespace Zentenor.Models.Helpers
             return list;
         }
 
+        public Task<List<T>> QueryAllAsync<T, TContext>(TContext dbContext) where TContext : DbContext
+        {
+            return QueryAllAsync<T>(dbContext);
+        }
+
         public async Task<Array> QueryAllAsync(DbContext dbContext)
         {
             return (await QueryAllAsync<object>(dbContext)).ToArray();
@@ -136,7 +141,7 @@ namespace Zentenor.Models.Helpers
         {
             if (value == DBNull.Value)
             {
-                return null;
+                return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
             }
             return Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
         }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Iframe;
-using Zentenor.Models.ViewModel;
 using Zentenor.Services.Interfaces;
 using M.Common.Helpers;
 using System;

@@ -1,20 +1,10 @@
 using M.Common.Extensions;
 using M.Common.Helpers;
 using Zentenor.Models.Entities;
-using Zentenor.Models.FormModel.CashFlow;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
-using Zentenor.Models.FormModel.Dashboard;
-using Zentenor.Models.FormModel.Exchange;
-using Zentenor.Models.FormModel.Graph;
 using Zentenor.Models.FormModel.History;
-using Zentenor.Models.FormModel.Notify;
-using Zentenor.Models.FormModel.Projection;
-using Zentenor.Models.FormModel.Signal;
 using Zentenor.Models.FormModel.Stock;
-using Zentenor.Models.FormModel.Summary;
-using Zentenor.Models.FormModel.Sync;
-using Zentenor.Models.FormModel.VnChart;
 using Zentenor.Models.Helpers;
 using Zentenor.Services.Interfaces;
 using System;
@@ -227,16 +217,16 @@ namespace Zentenor.Services.Implements
                     switch ((sanGD ?? string.Empty).ToUpper())
                     {
                         case "HOSE":
-                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.07,0)/1000;
-                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.07, 1) / 1000;
+                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.07, 1)/1000;
+                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.07, 0) / 1000;
                             break;
                         case "HNX":
-                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.1, 0) / 1000;
-                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.1, 1) / 1000;
+                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.1, 1) / 1000;
+                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.1, 0) / 1000;
                             break;
                         case "UPCOM":
-                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.15, 0) / 1000;
-                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.15, 1) / 1000;
+                            dataReturn.Top = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.15, 1) / 1000;
+                            dataReturn.Bottom = NumberHelper.GetFlooringCelling(dataReturn.BasePrice * 1000, 0.15, 0) / 1000;
                             break;
                         default:
                             break;

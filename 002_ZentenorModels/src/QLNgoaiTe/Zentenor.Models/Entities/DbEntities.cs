@@ -64,6 +64,7 @@ namespace Zentenor.Models.Entities
         public virtual DbSet<finance_targets> finance_targets { get; set; }
         public virtual DbSet<financial_report_file> financial_report_file { get; set; }
         public virtual DbSet<news> news { get; set; }
+        public virtual DbSet<order_list> order_list { get; set; }
         public virtual DbSet<person_stock> person_stock { get; set; }
         public virtual DbSet<personal> personals { get; set; }
         public virtual DbSet<personal_group> personal_group { get; set; }

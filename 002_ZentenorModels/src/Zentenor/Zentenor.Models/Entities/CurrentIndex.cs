@@ -51,6 +51,15 @@ namespace Zentenor.Models.Entities
         public double? nn_ban_val { get; set; }
 
         public double? market_cap { get; set; }
+        [StringLength(200)]
+        public string stock_name { get; set; }
+        public double? price_up { get; set; }
+        public double? price_down { get; set; }
+        public double? close_yest_price { get; set; }
+        public double? total_volume { get; set; }
+        public double? total_value { get; set; }
+        public double? heighest52T { get; set; }
+        public double? lowest52T { get; set; }
 
         public virtual exchanx exchanx { get; set; }
     }

@@ -1,0 +1,8 @@
+namespace Zentenor.Models.FormModel.Common
+{
+    public class Constants
+    {
+        /// <summary>seconds a stock figure stays in the cache</summary>
+        public const int TimeToCacheStock = 30;
+    }
+}
