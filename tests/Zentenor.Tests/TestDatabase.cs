@@ -48,15 +48,59 @@ namespace Zentenor.Tests
                 db.stock_code.Add(new stock_code { code = code, vs_exchange_id = exchange, vs_exchange_code = exchange == 1 ? "HOSE" : "HNX", blue_chip = (byte)blueChip, is_in_market = true });
             }
             db.business_company.AddRange(
-                new business_company { id = 1, code = "VNM", name = "Vinamilk", exchange_id = 1, is_active = 1 },
-                new business_company { id = 2, code = "FPT", name = "FPT Corp", exchange_id = 1, is_active = 1 },
-                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, is_active = 1, foreign_ownership = 0.3 });
-            db.positions.Add(new position { id = 1, name = "Chủ tịch HĐQT", index_view = 1 });
+                new business_company { id = 1, code = "VNM", name = "Vinamilk", exchange_id = 1, exchange_name = "HOSE", profession_gics_id = 2, loading_cp_ny = 2000, current_cp_ny = 2000, bctc_type = 1, is_active = 1 },
+                new business_company { id = 2, code = "FPT", name = "FPT Corp", exchange_id = 1, exchange_name = "HOSE", profession_gics_id = 1, is_active = 1 },
+                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, exchange_name = "HNX", profession_gics_id = 2, is_active = 1, foreign_ownership = 0.3 });
+            db.positions.AddRange(new position { id = 1, name = "Chủ tịch HĐQT", index_view = 1 }, new position { id = 2, name = "Tổng giám đốc", index_view = 2 });
             db.personals.AddRange(new personal { id = 1, personal_code = "NGUYEN-VAN-A", name = "Nguyễn Văn A", is_active = 1 },
-                new personal { id = 2, personal_code = "TRAN-THI-B", name = "Trần Thị B", is_active = 1 });
+                new personal { id = 2, personal_code = "TRAN-THI-B", name = "Trần Thị B", is_active = 1 },
+                new personal { id = 3, personal_code = "LE-VAN-C", name = "Lê Văn C", is_active = 1 });
             db.company_person_position_map.AddRange(
                 new company_person_position_map { id = 1, id_company = 1, id_person = 1, id_position = 1, stock_code = "VNM", is_active = 1 },
-                new company_person_position_map { id = 2, id_company = 2, id_person = 2, id_position = 1, stock_code = "FPT", is_active = 1 });
+                new company_person_position_map { id = 2, id_company = 2, id_person = 2, id_position = 1, stock_code = "FPT", is_active = 1 },
+                new company_person_position_map { id = 3, id_company = 1, id_person = 3, id_position = 2, stock_code = "VNM", is_active = 1 });
+            db.person_stock.AddRange(new person_stock { id = 1, person_id = 1, code = "VNM", percent = 2.5, is_active = 1 },
+                new person_stock { id = 2, person_id = 3, code = "VNM", percent = 6, is_active = 1 });
+
+            // VNM's profile, owners and finance
+            db.company_management.Add(new company_management { id = 1, company_id = 1, person_type = 3, full_name = "Nguyễn Văn A", position = "Chủ tịch HĐQT", is_active = 1 });
+            db.company_child.AddRange(new company_child { id = 1, company_code = "VNM", company_child_code = "VNM-BD", name = "Vinamilk Bình Dương", ty_le_so_huu = 100, type = 1, is_active = 1 },
+                new company_child { id = 2, company_code = "VNM", name = "Vinamilk cũ", is_active = 0 });
+            db.shareholders.AddRange(
+                new shareholder { id = 1, current_company_id = 1, company_code = "VNM", name = "FPT Corp", user_or_company_id = 2, type_data = 2, type = 1, count_stock = 500, percent = 25, is_active = 1 },
+                new shareholder { id = 2, current_company_id = 1, company_code = "VNM", name = "Ngân hàng Á Châu", user_or_company_id = 3, type_data = 1, type = 0, count_stock = 200, is_active = 1 },
+                new shareholder { id = 3, current_company_id = 1, company_code = "VNM", name = "Nguyễn Văn A", user_or_company_id = 1, type_data = 1, type = 1, count_stock = 100, is_active = 1 });
+            db.cstc_hientai.AddRange(new cstc_hientai { code = "VNM", value_for_eps = 8000000, value_for_bvps = 30000, value_for_ps = 5000 },
+                new cstc_hientai { code = "ACB", value_for_eps = 2000000 });
+            db.bctc_kqkd_cate.AddRange(new bctc_kqkd_cate { id = 1, name = "Doanh thu thuần", cate_level = 1, type_view = 1 },
+                new bctc_kqkd_cate { id = 2, name = "Lợi nhuận sau thuế", cate_level = 1, type_view = 1 },
+                new bctc_kqkd_cate { id = 3, name = "Thu nhập lãi thuần", cate_level = 1, type_view = 2 });
+            for (var year = 2019; year <= 2025; year++)
+            {
+                db.bctc_kqkd_nam.AddRange(new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 1, value = 1000 + 100 * (year - 2019) },
+                    new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 2, value = 100 + 10 * (year - 2019) });
+            }
+            for (var i = 0; i < 6; i++)
+            {
+                db.bctc_kqkd_quy.AddRange(new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 1, value = 250 + 10 * i },
+                    new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 2, value = 25 + i });
+            }
+            for (var i = 0; i < 5; i++)
+            {
+                db.cstc_quy.Add(new cstc_quy { code = "VNM", year = 2025 + (i + 2) / 4, quarter = (byte)((i + 2) % 4 + 1), eps = 1000 + 100 * i, pe = 10 + i, roe = 0.2 });
+            }
+            db.cstc_quy.Add(new cstc_quy { code = "ACB", year = 2026, quarter = 3, eps = 500, pe = 8, roe = 0.1 });
+            db.financial_report_file.AddRange(
+                new financial_report_file { id = 1, code = "VNM", name = "BCTC 2025", year = 2025, time = "Năm 2025", url_cafef = "u", path_local = "bctc/vnm-2025.pdf", download = 1, type = 1, index_file = 1 },
+                new financial_report_file { id = 2, code = "VNM", name = "BCTC Q1 2026", year = 2026, time = "Quý 1", url_cafef = "u", path_local = "bctc/vnm-q1.pdf", download = 1, type = 2 },
+                new financial_report_file { id = 3, code = "VNM", name = "Chưa tải", year = 2026, time = "Quý 2", url_cafef = "u", path_local = "x", download = 0, type = 2 });
+            db.debt_category.AddRange(new debt_category { category_id = 1, category_name = "Nợ ngắn hạn" }, new debt_category { category_id = 2, category_name = "Nợ dài hạn" });
+            for (var i = 0; i < 5; i++)
+            {
+                db.debt_bank.AddRange(new debt_bank { code = "VNM", type = 1, year = 2025 + (i + 2) / 4, quarter = (i + 2) % 4 + 1, category_id = 1, value = 10 + i },
+                    new debt_bank { code = "VNM", type = 1, year = 2025 + (i + 2) / 4, quarter = (i + 2) % 4 + 1, category_id = 2, value = 20 + i },
+                    new debt_bank { code = "VNM", type = 1, year = 2020 + i, quarter = 0, category_id = 1, value = 100 + i });
+            }
 
             // prices in thousands of VND: VNM rises 1 a session to 80, FPT falls 1 a session to 100, ACB stays at 25
             foreach (var (code, close, step, lot) in new[] { ("VNM", 80.0, 1.0, 1000), ("FPT", 100.0, -1.0, 2000), ("ACB", 25.0, 0.0, 500), ("VN-Index", 1300.0, 5.0, 100000), ("HNX-Index", 230.0, -1.0, 50000) })

@@ -2,7 +2,6 @@ using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
 using Zentenor.Models.FormModel.Stock;
-using Zentenor.Models.FormModel.Users;
 using Zentenor.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -20,6 +19,7 @@ namespace Zentenor.Services.Implements
         {
             this.stockService = stockService;
         }
+#if GET_ALL_COMPANY_OTHER_VERSION // another version's GetAllCompany (users table, dynamic ordering): the build takes CompanyService.3.cs's
         public async Task<BasePagingModel<CompanyModelGrid>> GetAllCompany(BasePagingModel<CompanyModelGrid> listModel)
         {
             var order = listModel.ObjectModel.OrderByAsing ?? false;
@@ -70,6 +70,7 @@ namespace Zentenor.Services.Implements
             listModel.IsSuccess = true;
             return listModel;
         }
+#endif
 
         public BaseModels<List<CompanyChildMdl>> LoadCompanyChild(string code)
         {

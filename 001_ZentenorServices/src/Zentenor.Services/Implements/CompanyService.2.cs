@@ -164,7 +164,7 @@ namespace Zentenor.Services.Implements
                     using (var db = new DbEntities())
                     {
                         var data = await db.cstc_hientai.FirstOrDefaultAsync(x =>
-                            x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase));
+                            x.code.ToLower() == code.ToLower());
                         if (data == null)
                         {
                             return new CompanyFinanceMdl();
@@ -379,7 +379,7 @@ namespace Zentenor.Services.Implements
             }
             try
             {
-                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.GetCompanyPersonalGroupSpecial}", code);
+                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.GetCompanyCountPercentStockCeo}", code);
                 var tuple = await RedisHelper.Instance.GetAsync(key, FuncAdd, TimeSpan.FromSeconds(10));
                 return tuple;
             }
@@ -418,7 +418,7 @@ namespace Zentenor.Services.Implements
                 using (var db = new DbEntities())
                 {
                     var data = await db.news.FirstOrDefaultAsync(x =>
-                        x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.id == newsId &&
+                        x.code.ToLower() == code.ToLower() && x.id == newsId &&
                         x.ref_id == refId);
                     if (data == null)
                     {

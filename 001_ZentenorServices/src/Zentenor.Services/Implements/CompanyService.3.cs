@@ -1,8 +1,6 @@
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
-using Zentenor.Models.FormModel.Financial;
-using Zentenor.Models.FormModel.FinancialGroupDefinition;
 using Zentenor.Models.FormModel.History;
 using Zentenor.Models.FormModel.Profession;
 using Zentenor.Models.FormModel.Stock;
@@ -15,13 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Markup;
 using M.Common.Helpers;
-using Zentenor.Models.FormModel.BctcMauDinhModels;
-using Zentenor.Models.FormModel.Construction;
-using Zentenor.Models.FormModel.Logs;
 using Zentenor.Models.FormModel.Personal;
-using Zentenor.Models.FormModel.Sector;
-using Zentenor.Models.FormModel.SearchParams;
-using Zentenor.Models.FormModel.Temp;
 
 namespace Zentenor.Services.Implements
 {

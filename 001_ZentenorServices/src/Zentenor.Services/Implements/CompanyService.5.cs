@@ -15,11 +15,11 @@ namespace Zentenor.Services.Implements
                 using (var context = new DbEntities())
                 {
                     var company = await context.business_company
-                        .FirstOrDefaultAsync(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase));
+                        .FirstOrDefaultAsync(x => x.code.ToLower() == code.ToLower());
                     
                     var itemLoads = await context.personal_group
-                        .Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1)
-                        .Join(context.person_stock.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1),
+                        .Where(x => x.code.ToLower() == code.ToLower() && x.is_active == 1)
+                        .Join(context.person_stock.Where(x => x.code.ToLower() == code.ToLower() && x.is_active == 1),
                             pg => pg.personal_id,
                             ps => ps.person_id,
                             (pg, ps) => new { ps.person_id, ps.count_stock })

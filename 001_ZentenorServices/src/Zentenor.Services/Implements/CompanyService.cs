@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data.Entity;
 using System.Linq;
-using System.Windows.Media;
+using System.Drawing;
 using KeyCompanyControl = Zentenor.Models.Helpers.GenerateKeyRedis.KeyCompanyControl;
 
 namespace Zentenor.Services.Implements
@@ -39,7 +39,7 @@ namespace Zentenor.Services.Implements
                 {
                     using (var db = new DbEntities())
                     {
-                        var data = await db.business_company.FirstOrDefaultAsync(x => x.code.Equals(code, StringComparison.CurrentCultureIgnoreCase)
+                        var data = await db.business_company.FirstOrDefaultAsync(x => x.code.ToLower() == code.ToLower()
                         && x.is_active == 1);
 
                         if (data == null)
@@ -559,6 +559,9 @@ namespace Zentenor.Services.Implements
                         if (financeYear != null) listFinaceTarget.Add(financeYear);
                         var hasData = false;
                         var lastYear = 0;
+                        // years to add from an item, and whether the data holds a row of a year and type
+                        var via = new List<int?>();
+                        bool length(int? itemYear, int itemType) => data.Any(x => x.year == itemYear && x.type == itemType);
                         foreach (var item in data)
                         {
                             int itemYear = 1900;

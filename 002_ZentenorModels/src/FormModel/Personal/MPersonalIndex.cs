@@ -84,6 +84,9 @@ namespace Zentenor.Models.FormModel.Personal
         public int PositionIndex { get; set; }
         public int GroupId { get; set; }
         public string GroupName { get; set; }
+        public string FullImg { get; set; }
+        public string Position { get; set; }
+        public string Introduct { get; set; }
 
     }
 }

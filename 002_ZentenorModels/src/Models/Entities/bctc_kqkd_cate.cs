@@ -8,5 +8,7 @@ namespace Zentenor.Models.Entities {
         [StringLength(500)]
         public string name { get; set; }
         public int cate_level { get; set; }
+        /// <summary>bctc_type_view.id: the kind of report the item belongs to</summary>
+        public int type_view { get; set; }
     }
 }

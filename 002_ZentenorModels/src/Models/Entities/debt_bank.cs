@@ -7,7 +7,9 @@ namespace Zentenor.Models.Entities {
         [StringLength(20)]
         public string code { get; set; }
         public int year { get; set; }
+        /// <summary>0: the year</summary>
         public int quarter { get; set; }
+        public int type { get; set; }
         public int category_id { get; set; }
         public double? value { get; set; }
     }

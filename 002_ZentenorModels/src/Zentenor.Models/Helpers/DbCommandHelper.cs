@@ -118,15 +118,7 @@ namespace Zentenor.Models.Helpers
         private DbCommand CreateCommand(DbContext dbContext)
         {
             var command = dbContext.Database.GetDbConnection().CreateCommand();
-            command.CommandText = this.SqlCommand;
-            if (dbContext.Database.IsSqlite())
-            {
-                var file = Path.Combine(AppContext.BaseDirectory, "Sql", Regex.Match(this.SqlCommand, @"^\s*(\w+)").Groups[1].Value + ".sql");
-                if (File.Exists(file))
-                {
-                    command.CommandText = File.ReadAllText(file);
-                }
-            }
+            command.CommandText = ForProvider(dbContext, this.SqlCommand);
             foreach (var key in this.parameters.Keys)
             {
                 var parameter = command.CreateParameter();
@@ -135,6 +127,20 @@ namespace Zentenor.Models.Helpers
                 command.Parameters.Add(parameter);
             }
             return command;
+        }
+
+        /// <summary>The command to run on the active provider: on SQLite, the SELECT of the called procedure's stand-in file when it has one.</summary>
+        public static string ForProvider(DbContext dbContext, string sqlCommand)
+        {
+            if (dbContext.Database.IsSqlite())
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Sql", Regex.Match(sqlCommand, @"^\s*(\w+)").Groups[1].Value + ".sql");
+                if (File.Exists(file))
+                {
+                    return File.ReadAllText(file);
+                }
+            }
+            return sqlCommand;
         }
 
         private static object ToType(object value, Type type)

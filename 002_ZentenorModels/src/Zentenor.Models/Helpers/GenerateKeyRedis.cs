@@ -24,6 +24,7 @@ namespace Zentenor.Models.Helpers
             public static string LoadFinanceTopEPS = GennerateKeyRedis + "." + ClassName + ".Company.LoadFinanceTopEPS.code-{0}";
             public static string GetNewsByApi = GennerateKeyRedis + "." + ClassName + ".Company.GetNewsByApi.code-{0}.page-{1}";
             public static string GetCompanyPersonalGroupSpecial = GennerateKeyRedis + "." + ClassName + ".Company.GetCompanyPersonalGroupSpecial.code-{0}";
+            public static string GetCompanyCountPercentStockCeo = GennerateKeyRedis + "." + ClassName + ".Company.GetCompanyCountPercentStockCeo.code-{0}";
             public static string GetCountCompanyAndMarketCap = GennerateKeyRedis + "." + ClassName + ".Company.GetCountCompanyAndMarketCap";
             public static string FinancialDebtBank = GennerateKeyRedis + "." + ClassName + ".Company.FinancialDebtBank-{0}";
         }

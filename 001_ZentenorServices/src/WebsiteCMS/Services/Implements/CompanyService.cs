@@ -4,13 +4,11 @@ using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
 using Zentenor.Models.Entities;
-using Zentenor.Models.ExtensionMethods;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
 using Zentenor.Models.FormModel.Stock;
 using Zentenor.Models.Helpers;
 using Zentenor.Services.Interfaces;
-using Zentenor.Services.ResponseContexts;
 
 namespace Zentenor.Services.Implements
 {
@@ -31,7 +29,7 @@ namespace Zentenor.Services.Implements
                 using (var db = new DbEntities())
                 {
                     //query
-                    var query = await db.cstc_quy.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase)).OrderByDescending(x => x.year).ThenByDescending(x => x.quarter).Skip(pageIndex).Take(4).ToListAsync();
+                    var query = await db.cstc_quy.Where(x => x.code.ToLower() == code.ToLower()).OrderByDescending(x => x.year).ThenByDescending(x => x.quarter).Skip(pageIndex).Take(4).ToListAsync();
 
                     if (query == null || !query.Any())
                     {
@@ -180,7 +178,7 @@ namespace Zentenor.Services.Implements
             {
                 using (var db = new DbEntities())
                 {
-                    var query = await db.financial_report_file.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase)
+                    var query = await db.financial_report_file.Where(x => x.code.ToLower() == code.ToLower()
                                                                           && x.download == 1)
                         .Select(x => new CompanyFinancialFileReportMdl()
                         {

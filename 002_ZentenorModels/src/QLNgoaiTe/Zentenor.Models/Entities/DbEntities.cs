@@ -95,6 +95,11 @@ namespace Zentenor.Models.Entities
         public virtual DbSet<vimo_cate> vimo_cate { get; set; }
         public virtual DbSet<vimo_data> vimo_data { get; set; }
         public virtual DbSet<bctc_type_view> bctc_type_view { get; set; }
+        public virtual DbSet<company_management> company_management { get; set; }
+        public virtual DbSet<crawler_company> crawler_company { get; set; }
+        public virtual DbSet<BalanceSheetResult> BalanceSheetResults { get; set; }
+        public virtual DbSet<zentenor_Company_LoadFinanceTopEPS_Result> zentenor_Company_LoadFinanceTopEPS { get; set; }
+        public virtual DbSet<zentenor_LoadStockHolderPersonalSpecial_Result> zentenor_LoadStockHolderPersonalSpecial { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
@@ -600,6 +605,11 @@ namespace Zentenor.Models.Entities
             modelBuilder.Entity<stock_index_minute>().HasKey(e => new { e.code, e.time });
             modelBuilder.Entity<stock_index_minute_x_day>().HasKey(e => new { e.code, e.date, e.time });
             modelBuilder.Entity<stock_world_data_date>().HasKey(e => new { e.date, e.code });
+
+            // rows read only by SQL (SqlQuery): no table of their own
+            modelBuilder.Entity<BalanceSheetResult>().HasNoKey().ToTable((string)null);
+            modelBuilder.Entity<zentenor_Company_LoadFinanceTopEPS_Result>().HasNoKey().ToTable((string)null);
+            modelBuilder.Entity<zentenor_LoadStockHolderPersonalSpecial_Result>().HasNoKey().ToTable((string)null);
 
             // EF6's DbFunctions, translated for the active provider
             var truncateTime = modelBuilder.HasDbFunction(typeof(System.Data.Entity.DbFunctions).GetMethod(nameof(System.Data.Entity.DbFunctions.TruncateTime)));

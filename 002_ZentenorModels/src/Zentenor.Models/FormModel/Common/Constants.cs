@@ -4,5 +4,7 @@ namespace Zentenor.Models.FormModel.Common
     {
         /// <summary>seconds a stock figure stays in the cache</summary>
         public const int TimeToCacheStock = 30;
+
+        public const string FormatDateView = "dd/MM/yyyy";
     }
 }

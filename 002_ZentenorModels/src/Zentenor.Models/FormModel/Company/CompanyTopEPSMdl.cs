@@ -8,5 +8,7 @@ namespace Zentenor.Models.FormModel.Company
         public double Price { get; set; }
         public double PE { get; set; }
         public double MarketCap { get; set; }
+        public double ClosePrice { get; set; }
+        public string TradingDate { get; set; }
     }
 }

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Zentenor.Services.Implements
 {
-    public class CompanyService : ICompanyService
+    public partial class CompanyService : ICompanyService
     {
         public BaseModels<List<CompanyownerAndShearHolder>> LoadCompanyShearHolder(string code)
         {
@@ -18,7 +18,7 @@ namespace Zentenor.Services.Implements
                 using (DbEntities _dbEntities = new DbEntities())
                 {
 
-                    var company = _dbEntities.business_company.FirstOrDefault(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase));
+                    var company = _dbEntities.business_company.FirstOrDefault(x => x.code.ToLower() == code.ToLower());
                     if (company is null) return item;
 
                     var listCompany = (from shareholders in _dbEntities.shareholders
@@ -46,8 +46,8 @@ namespace Zentenor.Services.Implements
                                                 CountStock = (p.CountStock),
                                                 Percent = p.Percent,
                                                 LastReview = p.LastReview,
-                                                Type = p.Type,
-                                                TypeData = p.TypeData,
+                                                Type = p.Type ?? 0,
+                                                TypeData = p.TypeData ?? 0,
                                                 UserOrCompanyOwner = p.UserOrCompanyOwner,
                                                 UserOrCompanyOwnerName = p.UserOrCompanyOwnerName
                                             }).ToList();
@@ -77,8 +77,8 @@ namespace Zentenor.Services.Implements
                                                 CountStock = (p.CountStock),
                                                 Percent = p.Percent,
                                                 LastReview = p.LastReview,
-                                                Type = p.Type,
-                                                TypeData = p.TypeData,
+                                                Type = p.Type ?? 0,
+                                                TypeData = p.TypeData ?? 0,
                                                 UserOrCompanyOwner = p.UserOrCompanyOwner,
                                                 UserOrCompanyOwnerName = p.UserOrCompanyOwnerName
                                             }).ToList();
