@@ -14,6 +14,7 @@ WITH data AS (
 ), shown AS (
     SELECT MIN(period) AS first_period, MAX(period) - 4 * @PageIndex AS p FROM data
 )
+SELECT * FROM (
 SELECT NULL AS ColumName, NULL AS ColumNameMobile, p / 4 AS ColumIndex, p % 4 + 1 AS ColumnType,
        first_period / 4 AS ValueYear1, first_period % 4 + 1 AS ValueYear2, NULL AS ValueYear3, NULL AS ValueYear4
 FROM shown
@@ -23,4 +24,6 @@ SELECT c.name, c.name, c.id, c.cate_level,
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND period = s.p - 2), 0),
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND period = s.p - 1), 0),
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND period = s.p), 0)
-FROM cate c, shown s;
+FROM cate c, shown s
+)
+ORDER BY ColumName IS NOT NULL, ColumIndex;

@@ -13,6 +13,7 @@ WITH data AS (
 ), shown AS (
     SELECT MAX(year) AS last_year, MIN(year) AS first_year, MAX(year) - 4 * @PageIndex AS y FROM data
 )
+SELECT * FROM (
 SELECT NULL AS ColumName, NULL AS ColumNameMobile, last_year AS ColumIndex, first_year AS ColumnType,
        y AS ValueYear1, y - 1 AS ValueYear2, y - 2 AS ValueYear3, y - 3 AS ValueYear4
 FROM shown
@@ -22,4 +23,6 @@ SELECT c.name, c.name, c.id, c.cate_level,
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND year = s.y - 1), 0),
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND year = s.y - 2), 0),
        IFNULL((SELECT value FROM data WHERE cate_id = c.id AND year = s.y - 3), 0)
-FROM cate c, shown s;
+FROM cate c, shown s
+)
+ORDER BY ColumName IS NOT NULL, ColumIndex;

@@ -158,8 +158,8 @@ namespace Zentenor.Tests
             Assert.Equal(2022.0, first.SearchParams["y4"]);
             Assert.Equal(2019, first.SearchParams["MinYear"]);
             Assert.False((bool)first.SearchParams["Finish"]);
-            Assert.Equal(new[] { "Doanh thu thuần", "Lợi nhuận sau thuế" }, first.DataList.Select(x => x.ColumName));
-            Assert.Equal(1600, first.DataList[0].ValueYear1);
+            Assert.Equal(new[] { "Doanh thu thuần", "Lợi nhuận sau thuế", "Doanh thu bán hàng" }, first.DataList.Select(x => x.ColumName));
+            Assert.Equal(1600e6, first.DataList[0].ValueYear1);
 
             var second = await service.GetBctcNam("VNM", 1);
             Assert.Equal(2021.0, second.SearchParams["y1"]);
@@ -171,7 +171,7 @@ namespace Zentenor.Tests
         {
             var first = await service.GetBctcQuy("VNM");
             Assert.Equal(new object[] { "Q3-2025", "Q4-2025", "Q1-2026", "Q2-2026" }, new[] { "y1", "y2", "y3", "y4" }.Select(x => first.SearchParams[x]));
-            Assert.Equal(new double?[] { 270, 280, 290, 300 }, new[] { first.DataList[0].ValueYear1, first.DataList[0].ValueYear2, first.DataList[0].ValueYear3, first.DataList[0].ValueYear4 });
+            Assert.Equal(new double?[] { 270e6, 280e6, 290e6, 300e6 }, new[] { first.DataList[0].ValueYear1, first.DataList[0].ValueYear2, first.DataList[0].ValueYear3, first.DataList[0].ValueYear4 });
             Assert.False((bool)first.SearchParams["Finish"]);
 
             var second = await service.GetBctcQuy("VNM", 1);

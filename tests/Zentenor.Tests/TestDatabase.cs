@@ -74,16 +74,25 @@ namespace Zentenor.Tests
                 new cstc_hientai { code = "ACB", value_for_eps = 2000000 });
             db.bctc_kqkd_cate.AddRange(new bctc_kqkd_cate { id = 1, name = "Doanh thu thuần", cate_level = 1, type_view = 1 },
                 new bctc_kqkd_cate { id = 2, name = "Lợi nhuận sau thuế", cate_level = 1, type_view = 1 },
-                new bctc_kqkd_cate { id = 3, name = "Thu nhập lãi thuần", cate_level = 1, type_view = 2 });
+                new bctc_kqkd_cate { id = 3, name = "Thu nhập lãi thuần", cate_level = 1, type_view = 2 },
+                new bctc_kqkd_cate { id = 4, parent_id = 1, name = "Doanh thu bán hàng", cate_level = 2, type_view = 1 });
+            db.bctc_cdkt_cate.AddRange(new bctc_cdkt_cate { id = 1, name = "Tổng tài sản", cate_level = 1, type_view = 1 },
+                new bctc_cdkt_cate { id = 2, parent_id = 1, name = "Tài sản ngắn hạn", cate_level = 2, type_view = 1 });
+            // values in VND: the reports show millions
             for (var year = 2019; year <= 2025; year++)
             {
-                db.bctc_kqkd_nam.AddRange(new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 1, value = 1000 + 100 * (year - 2019) },
-                    new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 2, value = 100 + 10 * (year - 2019) });
+                db.AddRange(new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 1, value = (1000 + 100 * (year - 2019)) * 1e6 },
+                    new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 2, value = (100 + 10 * (year - 2019)) * 1e6 },
+                    new bctc_kqkd_nam { code = "VNM", year = year, cate_id = 4, value = (900 + 100 * (year - 2019)) * 1e6 },
+                    new bctc_cdkt_nam { code = "VNM", year = year, cate_id = 1, value = 5000e6 + year },
+                    new bctc_cdkt_nam { code = "VNM", year = year, cate_id = 2, value = 2000e6 + year });
             }
             for (var i = 0; i < 6; i++)
             {
-                db.bctc_kqkd_quy.AddRange(new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 1, value = 250 + 10 * i },
-                    new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 2, value = 25 + i });
+                db.AddRange(new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 1, value = (250 + 10 * i) * 1e6 },
+                    new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 2, value = (25 + i) * 1e6 },
+                    new bctc_kqkd_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 4, value = (200 + i) * 1e6 },
+                    new bctc_cdkt_quy { code = "VNM", year = 2025 + i / 4, quarter = i % 4 + 1, cate_id = 1, value = (4000 + i) * 1e6 });
             }
             for (var i = 0; i < 5; i++)
             {
@@ -121,11 +130,23 @@ namespace Zentenor.Tests
                 }
             }
             db.stock_index_minute.AddRange(
-                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79.5, highest = 79.6, lowest = 79.4, vol_value = 100, change = 0.5 },
-                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(14, 45, 0), index_price = 80, highest = 81, lowest = 79, vol_value = 300, change = 1 });
+                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79.5, highest = 79.6, lowest = 79.4, vol_value = 100, change = 0.5, total_vol = 1000 },
+                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(14, 45, 0), index_price = 80, highest = 81, lowest = 79, vol_value = 300, change = 1, total_vol = 5000, total_val = 400000000 },
+                new stock_index_minute { code = "FPT", date = Day, time = new TimeSpan(14, 45, 0), index_price = 100, change = -1, total_vol = 12000, total_val = 1200000000 },
+                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(9, 15, 0), index_price = 1299, total_val = 500000000 },
+                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(10, 0, 0), index_price = 1300, total_val = 900000000 });
+            for (var i = 1; i <= 4; i++)
+            {
+                db.stock_index_minute_x_day.AddRange(new stock_index_minute_x_day { code = "VN-Index", date = Sessions[i], time = new TimeSpan(9, 15, 0), total_val = 1e9 * i },
+                    new stock_index_minute_x_day { code = "VN-Index", date = Sessions[i], time = new TimeSpan(10, 0, 0), total_val = 2e9 * i });
+            }
             db.stock_data_match_ndtnn_date.AddRange(
                 new stock_data_match_ndtnn_date { date = Sessions[1], code = "VNM", buy_vol = 100, sell_vol = 50, total_room = 49, current_room = 30 },
                 new stock_data_match_ndtnn_date { date = Sessions[3], code = "VNM", buy_vol = 70, sell_vol = 20, total_room = 49, current_room = 31 });
+            for (var i = 0; i < 4; i++)
+            {
+                db.stock_data_match_ndtnn_date.Add(new stock_data_match_ndtnn_date { date = Sessions[i], code = "FPT", total_room = 49, owner_ratio = 17 + i, remain_room = 32 - i });
+            }
             db.current_index.Add(new current_index
             {
                 vs_exchange_id = 1, vs_stock_id = 100, stock_code = "VNM", exchange_code = "HOSE", stock_name = "Vinamilk", basic_price = 79, index_price = 80,
@@ -165,13 +186,13 @@ namespace Zentenor.Tests
                 new technical_terms { id = 2, title = "Cổ tức", content = "Phần lợi nhuận chia", stateId = 0, view = 30 },
                 new technical_terms { id = 3, title = "Cổ phiếu ẩn", content = "Đã ẩn", stateId = 2 });
             AddEvent(db, new _event { id = 1, code = "VNM", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Trả cổ tức tiền mặt", date_th = Day.AddDays(-1), date_gd_khq = Day.AddDays(-2), file = "ev\\1.pdf" },
-                new event_cotuc { event_id = 1, rate = 15 }, new event_hop_dhcd { event_id = 1 });
+                new event_cotuc { event_id = 1, rate = 15, price_vnd = 1500 }, new event_hop_dhcd { event_id = 1 });
             AddEvent(db, new _event { id = 2, code = "VNM", exchange_code = "HOSE", type = 2, cate_id = 0, title = "Họp ĐHCĐ thường niên", date_th = Day.AddDays(-3), date_gd_khq = Day.AddDays(-3) },
                 new event_cotuc { event_id = 2 }, new event_hop_dhcd { event_id = 2, place = "Hà Nội", time_hop = "08:30" });
             AddEvent(db, new _event { id = 3, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 3, title = "Phát hành thêm", date_th = Day.AddDays(-4), date_gd_khq = Day.AddDays(-4) },
                 new event_cotuc { event_id = 3, cp_per_receive = 10, cp_receive = 1, kl_dukien_ph = 5000, gia_ph = 10000, dang_ky_date_from = new DateTime(2026, 1, 5) }, new event_hop_dhcd { event_id = 3 });
             AddEvent(db, new _event { id = 4, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Cổ tức năm trước", date_th = Day.AddDays(-60), date_gd_khq = Day.AddDays(-60) },
-                new event_cotuc { event_id = 4, rate = 20 }, new event_hop_dhcd { event_id = 4 });
+                new event_cotuc { event_id = 4, rate = 20, price_vnd = 2000 }, new event_hop_dhcd { event_id = 4 });
             db.bcpt_data.AddRange(
                 new bcpt_data { id = 1, operator_id = "OP1", code = "vnm", title = "VNM: Khuyến nghị mua", source_id = 1, source_name = "SSI", url = "bcpt\\vnm.pdf", content = "Tăng trưởng ổn định", release_date = Day.AddDays(-2), created_date = Day.AddDays(-2) },
                 new bcpt_data { id = 2, operator_id = "OP2", code = "VNM-FPT", title = "Ngành tiêu dùng", source_id = 2, source_name = "BSC", url = "bcpt\\nganh.pdf", release_date = Day.AddDays(-1), created_date = Day.AddDays(-1) },

@@ -10,7 +10,7 @@ using Zentenor.Services.Interfaces;
 
 namespace Zentenor.Services.Implements
 {
-    public class StatisticService : IStatisticService
+    public partial class StatisticService : IStatisticService
     {
         public async Task<BaseListModel<Bctc>> GetBctcKqkdQuy(string code, int? year, int? quy)
         {

@@ -5,30 +5,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using M.Common.Helpers;
 using Zentenor.Models.Entities;
-using Zentenor.Models.FormModel.Auth;
 using Zentenor.Models.FormModel.Common;
-using Zentenor.Models.FormModel.HistoryModel;
-using Zentenor.Models.FormModel.HistoryModel.BCTCChiTiet;
-using Zentenor.Models.FormModel.Screen;
 using Zentenor.Models.Helpers;
 using System.Data.Entity;
 using Newtonsoft.Json;
 using M.Common;
-using Zentenor.Models.InputModel.Group;
-using Zentenor.Models.InputModel.Notify;
-using Zentenor.Models.InputModel.History;
-using Zentenor.Models.InputModel.User;
-using Zentenor.Models.FormModel.HistoryModel.BCTCKhoiQuat;
-using Zentenor.Models.FormModel.Group;
-using Zentenor.Models.FormModel.User;
 using Zentenor.Models.FormModel.History;
 using Zentenor.Services.Interfaces;
-using Zentenor.Models.FormModel.HistoryModel.BCTCCapNhat;
-using Zentenor.Models.FormModel.HistoryModel.MarketIndex;
 
 namespace Zentenor.Services.Implements
 {
-    public class StatisticService : IStatisticService
+    public partial class StatisticService : IStatisticService
     {
         /// <summary>
         /// Lấy số liệu cân đối kế toán từng năm

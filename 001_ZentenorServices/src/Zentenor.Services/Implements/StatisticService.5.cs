@@ -20,6 +20,7 @@ namespace Zentenor.Services.Implements
 {
     public partial class StatisticService : IStatisticService
     {
+#if STATISTIC_TOP_INDEX // no job reaches this ranking: the build leaves it out
         public async Task<BaseListModel<TopIndex>> GetTopIndex(string exCode, string type)
         {
             var dataReturn = new BaseListModel<TopIndex>();
@@ -62,17 +63,18 @@ namespace Zentenor.Services.Implements
                 return dataReturn;
             }
         }
+#endif
 
         public async Task<Top5> GetTop5()
         {
             var dataReturn = new Top5();
             try
             {
-                var key = CacheKey.HOME_TOP5_CHART_DATA;
+                var key = RedisKeys.HOME_TOP5;
                 var data = await RedisHelper.Instance.Get<Top5>(key);
                 if (data == null)
                 {
-                    return dataReturn;
+                    return await Top5Get();
                 }
                 else
                 {

@@ -1,5 +1,4 @@
 using Zentenor.Models.Entities;
-using Zentenor.Models.FormModel.Board;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.History;
 using Zentenor.Models.FormModel.Home;
@@ -13,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace Zentenor.Services.Implements
 {
-    public class StatisticService : IStatisticService
+    public partial class StatisticService : IStatisticService
     {
         public async Task<ThongKeTong> GetStatisticKLGD(string Code)
         {

@@ -14,6 +14,14 @@ namespace Zentenor.Models.FormModel.Home
         public double TotalValue { get; set; }
         public double Value { get; set; }
         public string Color { get; set; }
+        public string Title1 { get; set; }
+        public string Title2 { get; set; }
+        public string Title3 { get; set; }
+        public string Title4 { get; set; }
+        public string Title5 { get; set; }
+        public string Title6 { get; set; }
+        public bool Red { get; set; }
+        public bool Red1 { get; set; }
         public string TooltipCode { get; set; }
         public string TooltipName { get; set; }
         public double TooltipPrice { get; set; }

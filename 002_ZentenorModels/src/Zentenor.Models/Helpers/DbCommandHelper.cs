@@ -129,11 +129,20 @@ namespace Zentenor.Models.Helpers
             return command;
         }
 
-        /// <summary>The command to run on the active provider: on SQLite, the SELECT of the called procedure's stand-in file when it has one.</summary>
+        /// <summary>
+        /// The command to run on the active provider: on SQLite, the SELECT of the called procedure's stand-in file when it
+        /// has one, and GetMergeCommand's MERGE as SQLite's upsert.
+        /// </summary>
         public static string ForProvider(DbContext dbContext, string sqlCommand)
         {
             if (dbContext.Database.IsSqlite())
             {
+                var merge = Regex.Match(sqlCommand, @"^\s*MERGE INTO (?:dbo\.)?(\S+) AS t1\s+USING\s*\(\s*SELECT (.*?)\s*\) AS t2\s+ON .*?\s+WHEN MATCHED THEN UPDATE SET (.*?)\s+WHEN NOT MATCHED THEN INSERT (\(.*?\)) VALUES \((.*?)\);\s*$", RegexOptions.Singleline);
+                if (merge.Success)
+                {
+                    return $"INSERT INTO {merge.Groups[1].Value} {merge.Groups[4].Value} SELECT {merge.Groups[5].Value} FROM (SELECT {merge.Groups[2].Value}) AS t2 WHERE true "
+                        + $"ON CONFLICT DO UPDATE SET {merge.Groups[3].Value.Replace("t1.", "")};";
+                }
                 var file = Path.Combine(AppContext.BaseDirectory, "Sql", Regex.Match(sqlCommand, @"^\s*(\w+)").Groups[1].Value + ".sql");
                 if (File.Exists(file))
                 {

@@ -1,7 +1,5 @@
 using M.Common.Helpers;
-using Zentenor.Models.Configuration;
 using Zentenor.Models.Entities;
-using Zentenor.Models.Entities.Statistic;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Statistic;
 using Zentenor.Models.Helpers;

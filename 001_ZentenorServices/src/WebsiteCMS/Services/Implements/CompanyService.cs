@@ -279,7 +279,7 @@ namespace Zentenor.Services.Implements
                 var q3 = 0;
                 var q4 = 0;
 
-                var yearQuarters = debtBankMdls.Select(x => new YearQuarter() {Year = x.Year, Quarter = x.Quarter})
+                var yearQuarters = debtBankMdls.Select(x => new LastYearQuarter() {Year = x.Year, Quarter = x.Quarter})
                     .GroupBy(x => new { x.Year, x.Quarter })
                     .Select(x => x.FirstOrDefault()).OrderByDescending(x => x.Year).ThenByDescending(x => x.Quarter)
                     .ToList();

@@ -28,6 +28,15 @@ namespace Zentenor.Models.Entities
             optionsBuilder.UseLazyLoadingProxies();
         }
 
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            // SQLite can't take the Max of a TimeSpan (the minute tables' time): there it keeps times as ticks
+            if (Database.IsSqlite())
+            {
+                configurationBuilder.Properties<TimeSpan>().HaveConversion<long>();
+            }
+        }
+
         public virtual DbSet<bcpt_data> bcpt_data { get; set; }
         public virtual DbSet<bcpt_report_type> bcpt_report_type { get; set; }
         public virtual DbSet<bcpt_source> bcpt_source { get; set; }

@@ -1,23 +1,17 @@
 using M.Common;
-using M.Common.Entities;
 using M.Common.Extensions;
 using M.Common.Helpers;
-using M.Common.Models;
 using Newtonsoft.Json;
 using Zentenor.Models;
-using Zentenor.Models.Custom;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Home;
 using Zentenor.Models.FormModel.Stock;
-using Zentenor.Models.FormModel.Stocks;
 using Zentenor.Services.Interfaces;
-using Zentenor.Utilities;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
@@ -26,7 +20,7 @@ using System.Timers;
 
 namespace Zentenor.Services.Implements
 {
-    public class StatisticService : IStatisticService
+    public partial class StatisticService : IStatisticService
     {
         public async Task<Top5> Top5Get()
         {
