@@ -32,6 +32,7 @@ namespace Zentenor.Tests
             using (var db = new DbEntities())
             {
                 Seed(db);
+                SeedViMo(db);
                 db.SaveChanges();
             }
         }
@@ -199,6 +200,41 @@ namespace Zentenor.Tests
                 new bcpt_data { id = 3, operator_id = "OP3", code = "VIMO", title = "Vĩ mô tháng 11", source_id = 1, source_name = "SSI", url = "bcpt\\vimo.pdf", release_date = Day, created_date = Day });
             db.bcpt_source.AddRange(new bcpt_source { id = 1, vs_id = 10, name = "SSI", vs_name = "Chứng khoán SSI" },
                 new bcpt_source { id = 2, vs_id = 11, name = "BSC", vs_name = "Chứng khoán BIDV" });
+        }
+
+        /// <summary>Macro-economic series of 2025 and 2026</summary>
+        private static void SeedViMo(DbEntities db)
+        {
+            db.vimo_cate.AddRange(new vimo_cate { id = 233, name = "GDP", type = 0 }, new vimo_cate { id = 237, name = "Tăng trưởng GDP", type = 0 });
+            foreach (var (cate, year, part, value) in new[] { (233, 2025, 1, 100.0), (233, 2025, 2, 110), (233, 2026, 1, 120), (233, 2026, 2, 130), (237, 2025, 1, 5), (237, 2025, 2, 5.5), (237, 2026, 1, 6),
+                (900, 2024, 4, 300), (900, 2025, 4, 320), (900, 2025, 9, 10), (900, 2025, 1, 1000) })
+            {
+                db.vimo_data.Add(new vimo_data { cate_id = cate, type = cate == 900 ? 1 : 0, year = year, time_part = part, value = value, unit = "%" });
+            }
+            for (var month = 1; month <= 4; month++)
+            {
+                var date = new DateTime(2026, month, 1);
+                db.AddRange(new vi_mo_cpi { date = date, cate_id = 1, name = "CPI", unit = "%", value = 3 + month / 10.0 },
+                    new vi_mo_product { date = date, cate_id = 10, name = "Gạo", unit = "tấn", value = 100 * month },
+                    new vi_mo_product { date = date, cate_id = 11, cate_parent_id = 10, name = "Gạo thơm", unit = "tấn", value = 10 * month },
+                    new vi_mo_by_country { date = date, countries_parent_id = 0, countries_parent_name = "Châu Á", export = 50 + month, import = 40 + month },
+                    new vi_mo_fdi { date = date, cate_id = 20, name = "Vốn đăng ký", unit = "tỷ USD", value = 2 * month },
+                    new vi_mo_credit_bad { date = date, cate_id = 30, cate_level = 0, name = "Nợ xấu", unit = "%", value = 1.5 },
+                    new vi_mo_credit_bad { date = date, cate_id = 31, cate_level = 1, name = "Nợ nhóm 3", unit = "%", value = 0.5 });
+            }
+            db.vi_mo_gdp.AddRange(new vi_mo_gdp { year = 2025, time_part = 4, cate_id = 40, name = "GDP quý", unit = "%", value = 7.1 },
+                new vi_mo_gdp { year = 2026, time_part = 1, cate_id = 40, name = "GDP quý", unit = "%", value = 6.9 },
+                new vi_mo_gdp { year = 2026, time_part = 1, cate_id = 41, cate_parent_id = 40, name = "Nông nghiệp", unit = "%", value = 3 });
+            db.vi_mo_population.AddRange(new vi_mo_population { year = 2025, name = "GTTTTB", value = 1.2 }, new vi_mo_population { year = 2026, name = "GTTTTB", value = 1.3 });
+            db.vi_mo_api_xnk_part.AddRange(new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 1, UuTien = 1, name_tkhq = "101", unit = "tỷ USD", value = 40 },
+                new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 4, UuTien = 1, name_tkhq = "104", unit = "%", value = 12.5 });
+            db.vi_mo_fdi_nganh.AddRange(new vi_mo_fdi_nganh { year = 2025, cate_id = 50, name = "Chế biến", unit = "tỷ USD", value = 15 },
+                new vi_mo_fdi_nganh { year = 2026, cate_id = 50, name = "Chế biến", unit = "tỷ USD", value = 18 });
+            db.vi_mo_credit_increase.Add(new vi_mo_credit_increase { date = new DateTime(2026, 2, 1), cate_id = 60, name = "Tín dụng", unit = "%", value = 2.1 });
+            db.vi_mo_dsld.AddRange(new vi_mo_dsld { year = 2024, cate_id = 70, name = "Lao động", unit = "triệu người", value = 52 },
+                new vi_mo_dsld { year = 2025, cate_id = 70, name = "Lao động", unit = "triệu người", value = 52.5 });
+            db.vi_mo_exchange_rate_daily.AddRange(new vi_mo_exchange_rate_daily { date = new DateTime(2026, 3, 2), buy = 25100, selling = 25400 },
+                new vi_mo_exchange_rate_daily { date = new DateTime(2026, 3, 4), buy = 25150, selling = 25450 });
         }
 
         /// <summary>An event with its detail rows (events.id refers to each of them, as DbEntities maps it).</summary>

@@ -9,7 +9,7 @@ using Zentenor.Services.Interfaces;
 
 namespace Zentenor.Services.Implements
 {
-    public class ViMoService : IViMoService
+    public partial class ViMoService : IViMoService
     {
         public GdpAllChartModel GetGdpData(byte? type, int? fromYear, int? fromQuy, int? toYear, int? toQuy)
         {

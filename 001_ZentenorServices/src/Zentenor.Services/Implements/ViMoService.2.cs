@@ -1,11 +1,8 @@
 using M.Common;
-using M.Common.Enums;
-using M.Common.Utils;
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.ViMo;
-using Zentenor.Models.ViewModel;
 using Zentenor.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -34,8 +31,8 @@ namespace Zentenor.Services.Implements
                             .Where(x =>
                             x.type == 3 &&
                             x.cate_level == 1 &&
-                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0, 0) >= fromDate &&
-                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0, 0) <= toDate)
+                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0) >= fromDate &&
+                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0) <= toDate)
                             .Join(db.vimo_cate.Where(x => x.type == 3 && x.cate_level == 1),
                             p => p.cate_id, q => q.id, (p, q) => new
                             {
@@ -147,8 +144,8 @@ namespace Zentenor.Services.Implements
                             .Where(x =>
                             x.type == 3 &&
                             x.cate_level == 0 &&
-                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0, 0) >= fromDate &&
-                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0, 0) <= toDate)
+                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0) >= fromDate &&
+                            DbFunctions.CreateDateTime(x.year, x.time_part, 1, 0, 0, 0) <= toDate)
                             .Join(db.vimo_cate.Where(x => x.type == 3 && x.cate_level == 1),
                             p => p.cate_id, q => q.id, (p, q) => new
                             {

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Zentenor.Services.Implements
 {
-    public class ViMoService : IViMoService
+    public partial class ViMoService : IViMoService
     {
         public async Task<GdpAllChartModel> GetIndexGdpChart(byte? type, int? fromYear, int? fromThang, int? toYear, int? toThang)
         {

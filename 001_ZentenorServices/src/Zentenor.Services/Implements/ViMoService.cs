@@ -9,7 +9,7 @@ using Zentenor.Models.FormModel.ViMo;
 using System.Data.Entity;
 using System.Data;
 using Zentenor.Models.Helpers;
-using M.Common.Helper;
+using M.Common.Extensions;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.News;
 

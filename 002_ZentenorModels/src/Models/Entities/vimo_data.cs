@@ -7,6 +7,8 @@ namespace Zentenor.Models.Entities {
         public int cate_id { get; set; }
         public int? cate_parent_id { get; set; }
         public int cate_level { get; set; }
+        [StringLength(500)]
+        public string name { get; set; }
         public int type { get; set; }
         public int year { get; set; }
         public int time_part { get; set; }

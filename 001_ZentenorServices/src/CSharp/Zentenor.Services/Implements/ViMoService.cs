@@ -1,4 +1,3 @@
-using M.Common.Ultilities;
 using Newtonsoft.Json;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.News;
@@ -13,14 +12,14 @@ using System.Threading.Tasks;
 
 namespace Zentenor.Services.Implements
 {
-    public class ViMoService : IViMoService
+    public partial class ViMoService : IViMoService
     {
         public async Task<ViMoListModel> GetTongQuanViMoAsync()
         {
             ViMoListModel dataReturn = new ViMoListModel();
             var data = await GetNewsVimo();
 
-            dataReturn.DataList = data.DataList;
+            dataReturn.NewsList = data.DataList;
             return dataReturn;
         }
 

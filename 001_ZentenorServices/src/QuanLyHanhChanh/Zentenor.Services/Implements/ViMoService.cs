@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace Zentenor.Services.Implements
 {
-    public class ViMoService : IViMoService
+    public partial class ViMoService : IViMoService
     {
         public async Task<GdpAllChartModel> VHC_GetChartGdpNamOrQuy(byte? type, int? fromYear, int? fromThang, int? toYear, int? toThang, int? part)
         {

@@ -1,17 +1,12 @@
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.ViMo;
-using Zentenor.Services.Helpers;
 using Zentenor.Services.Interfaces;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zentenor.Models.DataModel;
 using Zentenor.Models.FormModel.Common;
-using M.Common.Data;
 using System.Data.Entity;
-using Zentenor.Utilities.Helpers;
-using Zentenor.Models.Results;
 
 namespace Zentenor.Services.Implements
 {

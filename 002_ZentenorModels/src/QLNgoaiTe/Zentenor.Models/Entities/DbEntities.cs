@@ -101,6 +101,26 @@ namespace Zentenor.Models.Entities
         public virtual DbSet<technical_terms> technical_terms { get; set; }
         public virtual DbSet<technical_terms_category> technical_terms_category { get; set; }
         public virtual DbSet<technical_terms_linked> technical_terms_linked { get; set; }
+        public virtual DbSet<vi_mo_api_sanluong_xnk> vi_mo_api_sanluong_xnk { get; set; }
+        public virtual DbSet<vi_mo_api_xnk_part> vi_mo_api_xnk_part { get; set; }
+        public virtual DbSet<vi_mo_bond> vi_mo_bond { get; set; }
+        public virtual DbSet<vi_mo_by_country> vi_mo_by_country { get; set; }
+        public virtual DbSet<vi_mo_cpi> vi_mo_cpi { get; set; }
+        public virtual DbSet<vi_mo_cpi_gold> vi_mo_cpi_gold { get; set; }
+        public virtual DbSet<vi_mo_credit_bad> vi_mo_credit_bad { get; set; }
+        public virtual DbSet<vi_mo_credit_increase> vi_mo_credit_increase { get; set; }
+        public virtual DbSet<vi_mo_dsld> vi_mo_dsld { get; set; }
+        public virtual DbSet<vi_mo_exchange_rate_daily> vi_mo_exchange_rate_daily { get; set; }
+        public virtual DbSet<vi_mo_fdi> vi_mo_fdi { get; set; }
+        public virtual DbSet<vi_mo_fdi_linh_vuc> vi_mo_fdi_linh_vuc { get; set; }
+        public virtual DbSet<vi_mo_fdi_nganh> vi_mo_fdi_nganh { get; set; }
+        public virtual DbSet<vi_mo_fdi_nuoc> vi_mo_fdi_nuoc { get; set; }
+        public virtual DbSet<vi_mo_fdi_province> vi_mo_fdi_province { get; set; }
+        public virtual DbSet<vi_mo_foreign_reserve> vi_mo_foreign_reserve { get; set; }
+        public virtual DbSet<vi_mo_gdp> vi_mo_gdp { get; set; }
+        public virtual DbSet<vi_mo_population> vi_mo_population { get; set; }
+        public virtual DbSet<vi_mo_product> vi_mo_product { get; set; }
+        public virtual DbSet<vi_mo_xnk> vi_mo_xnk { get; set; }
         public virtual DbSet<vimo_cate> vimo_cate { get; set; }
         public virtual DbSet<vimo_data> vimo_data { get; set; }
         public virtual DbSet<bctc_type_view> bctc_type_view { get; set; }
