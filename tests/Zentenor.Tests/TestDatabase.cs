@@ -53,15 +53,23 @@ namespace Zentenor.Tests
                 new business_company { id = 2, code = "FPT", name = "FPT Corp", exchange_id = 1, exchange_name = "HOSE", profession_gics_id = 1, is_active = 1 },
                 new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, exchange_name = "HNX", profession_gics_id = 2, is_active = 1, foreign_ownership = 0.3 });
             db.positions.AddRange(new position { id = 1, name = "Chủ tịch HĐQT", index_view = 1 }, new position { id = 2, name = "Tổng giám đốc", index_view = 2 });
-            db.personals.AddRange(new personal { id = 1, personal_code = "NGUYEN-VAN-A", name = "Nguyễn Văn A", is_active = 1 },
+            db.personals.AddRange(new personal { id = 1, personal_code = "NGUYEN-VAN-A", name = "Nguyễn Văn A", birthday = new DateTime(1970, 5, 1), noi_sinh = "Hà Nội", trinh_do = "Thạc sĩ", is_active = 1 },
                 new personal { id = 2, personal_code = "TRAN-THI-B", name = "Trần Thị B", is_active = 1 },
                 new personal { id = 3, personal_code = "LE-VAN-C", name = "Lê Văn C", is_active = 1 });
             db.company_person_position_map.AddRange(
                 new company_person_position_map { id = 1, id_company = 1, id_person = 1, id_position = 1, stock_code = "VNM", is_active = 1 },
                 new company_person_position_map { id = 2, id_company = 2, id_person = 2, id_position = 1, stock_code = "FPT", is_active = 1 },
                 new company_person_position_map { id = 3, id_company = 1, id_person = 3, id_position = 2, stock_code = "VNM", is_active = 1 });
-            db.person_stock.AddRange(new person_stock { id = 1, person_id = 1, code = "VNM", percent = 2.5, is_active = 1 },
-                new person_stock { id = 2, person_id = 3, code = "VNM", percent = 6, is_active = 1 });
+            db.person_stock.AddRange(new person_stock { id = 1, person_id = 1, code = "VNM", percent = 2.5, count_stock = 50, type = 1, last_update = "30/06/2026", is_active = 1 },
+                new person_stock { id = 2, person_id = 3, code = "VNM", percent = 6, type = 1, is_active = 1 });
+            db.personal_relationship.Add(new personal_relationship { id = 1, personal_id = 1, personal_relationship_id = 2, relationship = "Vợ", code = "FPT", count_stock = 20, last_update = new DateTime(2026, 6, 30) });
+            db.personal_history.AddRange(new personal_history { id = 1, personalId = 1, history = "2010: Tổng giám đốc", type = 1, index_history = 2 },
+                new personal_history { id = 2, personalId = 1, history = "2005: Kế toán trưởng", type = 1, index_history = 1 });
+            db.company_group_personal.AddRange(new company_group_personal { id = 1, group_name = "Hội đồng quản trị" }, new company_group_personal { id = 2, group_name = "Ban điều hành" });
+            db.personal_group.AddRange(new personal_group { id = 1, personal_id = 1, code = "VNM", position_id = 1, group_id = 1, is_active = 1 },
+                new personal_group { id = 2, personal_id = 3, code = "VNM", position_id = 2, group_id = 2, is_active = 1 });
+            db.technical_terms_category.AddRange(new technical_terms_category { id = 1, terms_id = 1, category = 3 }, new technical_terms_category { id = 2, terms_id = 2, category = 3 });
+            db.technical_terms_linked.Add(new technical_terms_linked { id = 1, terms_id = 1, terms_linked_id = 2 });
 
             // VNM's profile, owners and finance
             db.company_management.Add(new company_management { id = 1, company_id = 1, person_type = 3, full_name = "Nguyễn Văn A", position = "Chủ tịch HĐQT", is_active = 1 });

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
-using Zentenor.Models.FormModel.SQControl.Cms;
 using Zentenor.Models.FormModel.TechnicalTerms;
 using Zentenor.Services.Interfaces;
 using System;

@@ -162,7 +162,7 @@ namespace Zentenor.Services.Implements
                             Change = comGroup.First().Change,
                             PercentChange = comGroup.First().PercentChange,
                             Price = comGroup.First().Price,
-                            PersonalGroup = comGroup.ToList().Select(x => new PersonalGroupMdl
+                            PersonalGroup = comGroup.ToList().Select(x => new PersonCompanyMdl
                             {
                                 GroupId = x.GroupId,
                                 GroupName = x.GroupName,
@@ -305,11 +305,8 @@ namespace Zentenor.Services.Implements
             }
         }
 
-        public class PersonalGroupData
+        public class PersonalGroupData : PersonalGroupInforMdl
         {
-            public string CompanyCode { get; set; }
-            public string CompanyName { get; set; }
-            public string CompanyImage { get; set; }
             public int GroupId { get; set; }
             public string GroupName { get; set; }
             public int PositionId { get; set; }
@@ -319,9 +316,6 @@ namespace Zentenor.Services.Implements
             public string PersonalName { get; set; }
             public string PersonalCode { get; set; }
             public string PersonalImage { get; set; }
-            public double Change { get; set; }
-            public double PercentChange { get; set; }
-            public double Price { get; set; }
         }
     }
 }
