@@ -4,7 +4,5 @@ namespace Zentenor.Models.Entities {
     public class bctc_type_view
     {
         public int id { get; set; }
-        [StringLength(200)]
-        public string name { get; set; }
     }
 }

@@ -6,12 +6,5 @@ namespace Zentenor.Models.Entities {
         [Key]
         [StringLength(50)]
         public string code { get; set; }
-        public int year { get; set; }
-        public double? eps { get; set; }
-        public double? bvps { get; set; }
-        public double? pe { get; set; }
-        public double? pb { get; set; }
-        public double? roa { get; set; }
-        public double? roe { get; set; }
     }
 }

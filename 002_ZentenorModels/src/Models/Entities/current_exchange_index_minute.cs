@@ -6,12 +6,5 @@ namespace Zentenor.Models.Entities {
         [Key]
         [StringLength(20)]
         public string code { get; set; }
-        public int hour { get; set; }
-        public int minute { get; set; }
-        public double? index_price { get; set; }
-        public double? change { get; set; }
-        public double? change_percent { get; set; }
-        public double? total_vol { get; set; }
-        public double? total_val { get; set; }
     }
 }

@@ -6,7 +6,5 @@ namespace Zentenor.Models.Entities {
         public int id { get; set; }
         [StringLength(20)]
         public string code { get; set; }
-        public int year { get; set; }
-        public int quarter { get; set; }
     }
 }

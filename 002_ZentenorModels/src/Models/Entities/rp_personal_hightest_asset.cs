@@ -4,11 +4,9 @@ namespace Zentenor.Models.Entities {
     public class rp_personal_hightest_asset
     {
         public int id { get; set; }
-        public int personal_id { get; set; }
         [StringLength(500)]
         public string all_code { get; set; }
         [StringLength(20)]
         public string code { get; set; }
-        public double? total_value { get; set; }
     }
 }
