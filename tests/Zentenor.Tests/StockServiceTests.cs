@@ -43,15 +43,20 @@ namespace Zentenor.Tests
 
             var day = await service.GetChartData("DAY", "VNM");
             Assert.Equal(2, day.DataIndex.Count);
-            Assert.Equal(80.0, day.DataIndex[1][1]);
-            Assert.Equal(81, day.MaxPrice);
-            Assert.Equal(1, day.BasePrice);
+            Assert.Equal(80000.0, day.DataIndex[1][1]);
+            Assert.Equal(81000, day.MaxPrice);
+            Assert.Equal(1000, day.BasePrice);
 
             var month = await service.GetChartData("1MONTH", "VNM");
             Assert.Equal(10, month.DataIndex.Count);
             Assert.Equal(new object[] { 79.0, 81.0, 78.0, 80.0 }, month.DataIndex.Last().Skip(1));
             Assert.Equal(80, month.MaxPrice);
             Assert.Equal(1, month.BasePrice);
+
+            // a flat stock with a suspended day in the window: its colour stays up (1)
+            var acb = await service.GetChartData("1MONTH", "ACB");
+            Assert.Equal(10, acb.DataIndex.Count);
+            Assert.Equal(1, acb.BasePrice);
         }
 
         [Fact]
@@ -68,6 +73,9 @@ namespace Zentenor.Tests
 
             var page2 = await service.GetPriceHistory(History<PriceHistory>("VNM", page: 2, perPage: 3));
             Assert.Equal(new[] { 77.0, 76.0, 75.0 }, page2.DataList.Select(x => x.ClosePrice));
+            Assert.Equal(new[] { 4, 5, 6 }, page2.DataList.Select(x => x.RowIndex));
+            var row = page2.DataList[0];
+            Assert.Equal(new[] { 76.0, 78, 75, 76, 77, 1, 1.32 }, new[] { row.OpenPrice, row.HighestPrice, row.LowestPrice, row.PrePrice, row.AdjPrice, row.Change, row.PerChange });
 
             var vn30 = await service.GetPriceHistory(History<PriceHistory>("", "VN30"));
             Assert.Equal(new[] { "FPT", "VNM" }, vn30.DataList.Select(x => x.Code).Distinct().OrderBy(x => x));
@@ -178,6 +186,32 @@ namespace Zentenor.Tests
             Assert.Equal(200, data.Volume.RongData[0]);
             Assert.Equal(-100, data.Volume.SellData[0]);
             Assert.Equal(2, data.Value.RongData[0]);
+        }
+
+        [Fact]
+        public async Task GetWatchList_GivesTheDefaultCodesAndTheCallersWithPriceAndColour()
+        {
+            var data = await new StockService().GetWatchList("ACB,XYZ");
+
+            Assert.Equal(new[] { "ACB", "FPT", "VNM" }, data.Select(x => x.Code).OrderBy(x => x));
+            var vnm = data.Single(x => x.Code == "VNM");
+            Assert.Equal((80.0, 1.0, 1.27, (byte)1, "green"), (vnm.Price, vnm.Change, vnm.PerChange, vnm.Type, vnm.Color));
+            Assert.Equal("red", data.Single(x => x.Code == "FPT").Color);
+            var acb = data.Single(x => x.Code == "ACB");
+            Assert.Equal((25.0, (byte)2, "yellow"), (acb.Price, acb.Type, acb.Color));
+        }
+
+        [Fact]
+        public async Task GetHeaderIndex_ListsTheIndicesThenTheWorlds()
+        {
+            var service = new StockService();
+
+            var data = await service.GetHeaderIndex();
+            Assert.Equal(new[] { "VN-Index", "HNX-Index", "DJI", "N225" }, data.Select(x => x.Code));
+            Assert.Equal((1300.0, 5.0, 0.39), (data[0].Price, data[0].Change, data[0].PerChange));
+            Assert.Equal("Dow Jones", data[2].Name);
+            Assert.Equal(0.25, data[2].PerChange, 6);
+            Assert.Equal(4, (await service.GetHeaderIndex()).Count);
         }
 
         [Fact]

@@ -138,12 +138,17 @@ namespace Zentenor.Tests
                     });
                 }
             }
+            // a suspended day of ACB: no price
+            db.stock_data.Add(new stock_data { date = Sessions[9].AddDays(-7), code = "ACB", close_price = 0, basic_price = 25 });
+            // the day's minutes: stock prices in VND, indices in points
             db.stock_index_minute.AddRange(
-                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79.5, highest = 79.6, lowest = 79.4, vol_value = 100, change = 0.5, total_vol = 1000 },
-                new stock_index_minute { code = "VNM", date = Day, time = new TimeSpan(14, 45, 0), index_price = 80, highest = 81, lowest = 79, vol_value = 300, change = 1, total_vol = 5000, total_val = 400000000 },
-                new stock_index_minute { code = "FPT", date = Day, time = new TimeSpan(14, 45, 0), index_price = 100, change = -1, total_vol = 12000, total_val = 1200000000 },
-                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(9, 15, 0), index_price = 1299, total_val = 500000000 },
-                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(10, 0, 0), index_price = 1300, total_val = 900000000 });
+                new stock_index_minute { code = "VNM", exchange_code = "HOSE", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79500, highest = 79600, lowest = 79400, vol_value = 100, change = 500, change_percent = 0.63, total_vol = 1000 },
+                new stock_index_minute { code = "VNM", exchange_code = "HOSE", date = Day, time = new TimeSpan(14, 45, 0), index_price = 80000, highest = 81000, lowest = 79000, vol_value = 300, change = 1000, change_percent = 1.27, total_vol = 5000, total_val = 400000000 },
+                new stock_index_minute { code = "FPT", exchange_code = "HOSE", date = Day, time = new TimeSpan(14, 45, 0), index_price = 100000, change = -1000, change_percent = -0.99, total_vol = 12000, total_val = 1200000000 },
+                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(9, 15, 0), index_price = 1299, change = 4, change_percent = 0.31, total_val = 500000000 },
+                new stock_index_minute { code = "VN-Index", date = Day, time = new TimeSpan(10, 0, 0), index_price = 1300, change = 5, change_percent = 0.39, total_val = 900000000 },
+                new stock_index_minute { code = "HNX-Index", date = Day, time = new TimeSpan(10, 0, 0), index_price = 230, change = -1, change_percent = -0.43 });
+            db.sys_config_common.Add(new sys_config_common { code = "DEFAULT_WATCH_LIST", data = "VNM,FPT" });
             for (var i = 1; i <= 4; i++)
             {
                 db.stock_index_minute_x_day.AddRange(new stock_index_minute_x_day { code = "VN-Index", date = Sessions[i], time = new TimeSpan(9, 15, 0), total_val = 1e9 * i },

@@ -67,6 +67,7 @@ namespace Zentenor.Services.Implements
 
         public async Task<List<WatchModel>> GetWatchList(string codeList)
         {
+#if WATCH_LIST_TSQL // T-SQL of another schema (crawl_stock, stock_code.name, sd.reference...): the job answers through GetListCode
             using (var dbContext = new DbEntities())
             {
                 var validDate = CommonService.GetValidDayStock();
@@ -94,7 +95,9 @@ namespace Zentenor.Services.Implements
                 var res = new DbCommandHelper(query, parrams).QueryAll<WatchModel>(dbContext);
                 return res;
             }
-            
+#else
+            return await GetListCode(codeList);
+#endif
         }
 
         public async Task<ChartModel> GetChartData(string type, string code)
@@ -111,6 +114,7 @@ namespace Zentenor.Services.Implements
 
         public async Task<List<WatchModel>> GetHeaderIndex()
         {
+#if HEADER_INDEX_TSQL // T-SQL of another schema (crawl_stock, VNINDEX codes...): the job answers through _listIndex
             List<string> lstIndex = new List<string>()
             {
                 "HNXINDEX","VNINDEX","UPCOMINDEX","VN30"
@@ -143,6 +147,9 @@ namespace Zentenor.Services.Implements
                 var res = await new DbCommandHelper(query, parrams).QueryAllAsync<WatchModel>(dbContext);
                 return res;
             }
+#else
+            return await _listIndex();
+#endif
         }
 
         public async Task<CpAnhHuongListModel> GetTopCpAnhHuong(string exCode)
@@ -198,6 +205,7 @@ namespace Zentenor.Services.Implements
 
         public async Task<BasePagingModel<PriceHistory>> GetPriceHistory(BasePagingModel<PriceHistory> listModel)
         {
+#if PRICE_HISTORY_OTHER_VERSION // fills only the close, volumes and values: the job answers through GetListPriceHistory
             try
             {
                 using (var dbContext = new DbEntities())
@@ -294,6 +302,9 @@ namespace Zentenor.Services.Implements
             {
                 return listModel;
             }
+#else
+            return await GetListPriceHistory(listModel);
+#endif
         }
 
         public BasePagingModel<OrderHistory> GetOrderHistory(BasePagingModel<OrderHistory> listModel)

@@ -196,8 +196,7 @@ namespace Zentenor.Services.Implements
 
                                     if (i == 0)
                                         firstPrice = row.close_price ?? 0;
-                                    if (i == listTbStockData.Count - 1)
-                                        lastPrice = row.close_price ?? 0;
+                                    lastPrice = row.close_price ?? 0;
 
                                     i++;
 

@@ -28,6 +28,7 @@ namespace Zentenor.Services.Implements
                 listData = await RedisHelper.Instance.Get<List<WatchModel>>(key);
                 if (listData == null)
                 {
+                    listData = new List<WatchModel>();
                     using (var db = new DbEntities())
                     {
                         //In land
