@@ -1,7 +1,7 @@
 -- Stand-in on SQLite for the SQL Server procedure zentenor_LoadStockHolderPersonalSpecial @code:
 -- the insiders of company @code (active positions in company_person_position_map), by position title: their names and the
 -- share of the company they hold together (person_stock.percent); owners are insiders holding 5% or more, others those
--- whose title is none of the listed; TongTyle is the share all insiders hold.
+-- whose title is none of the listed; TongTyle is the share all insiders hold. A code with no insiders has no row.
 WITH insider AS (
     SELECT DISTINCT p.id, p.name, pos.name AS title, IFNULL(ps.percent, 0) AS percent
     FROM company_person_position_map m
@@ -29,4 +29,5 @@ SELECT @code AS code,
        (SELECT group_concat(name, ', ') FROM insider WHERE title NOT IN ('Tổng giám đốc', 'Thành viên HĐQT', 'Chủ tịch HĐQT', 'Thành viên BKS', 'Thành viên Ban giám đốc', 'Trưởng BKS', 'Kế toán trưởng', 'Thư ký HĐQT', 'Phó Chủ tịch HĐQT')) AS CoDongNoiBo,
        (SELECT SUM(percent) FROM insider WHERE title NOT IN ('Tổng giám đốc', 'Thành viên HĐQT', 'Chủ tịch HĐQT', 'Thành viên BKS', 'Thành viên Ban giám đốc', 'Trưởng BKS', 'Kế toán trưởng', 'Thư ký HĐQT', 'Phó Chủ tịch HĐQT')) AS tyle_CoDongNoiBo,
        (SELECT SUM(percent) FROM person) AS TongTyle,
-       NULL AS TulePercentAddBlock;
+       NULL AS TulePercentAddBlock
+WHERE EXISTS (SELECT 1 FROM insider);

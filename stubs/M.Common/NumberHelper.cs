@@ -35,11 +35,12 @@ namespace M.Common.Helpers
 
         /// <summary>
         /// The floor (type 0) or ceiling (type 1) price, in VND, of a session whose reference price is basicPrice (VND)
-        /// and whose band is step (0.07 on HOSE, 0.1 on HNX, 0.15 on UPCoM): inside the band, on the price step.
+        /// and whose band is step (0.07 on HOSE, 0.1 on HNX, 0.15 on UPCoM): inside the band, on the price step
+        /// (100 VND on HNX and UPCoM; on HOSE 10, 50 or 100 VND as the price is under 10,000, under 50,000 or more).
         /// </summary>
         public static double GetFlooringCelling(double basicPrice, double step, int type)
         {
-            var tick = basicPrice < 10000 ? 10 : basicPrice < 50000 ? 50 : 100;
+            var tick = step >= 0.1 || basicPrice >= 50000 ? 100 : basicPrice < 10000 ? 10 : 50;
             return type == 0
                 ? Math.Ceiling(Math.Round(basicPrice * (1 - step) / tick, 6)) * tick
                 : Math.Floor(Math.Round(basicPrice * (1 + step) / tick, 6)) * tick;

@@ -50,7 +50,7 @@ namespace Zentenor.Tests
             var service = new CommonService();
 
             var all = await service.GetCompany();
-            Assert.Equal(new[] { "ACB", "FPT", "SHS", "VNM" }, all.DataList.Select(x => x.Code));
+            Assert.Equal(new[] { "ACB", "ACV", "BSR", "FPT", "SHS", "VNM" }, all.DataList.Select(x => x.Code));
             Assert.Equal("VNM-Vinamilk", all.DataList.Last().Name);
 
             var withIndexes = await service.GetCompany("HOSE", includeExCode: true);

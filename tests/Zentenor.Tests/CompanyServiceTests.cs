@@ -37,10 +37,11 @@ namespace Zentenor.Tests
             Assert.Equal(80, hose.DataList[1].Price);
             Assert.Equal(8000, hose.DataList[1].EPS);
 
+            // the industry and every level below it (ACV's is on the third)
             var finance = await service.GetAllCompany(Companies("", 0, 1, page: 2, perPage: 2));
-            Assert.Equal(3, finance.TotalItems);
-            Assert.Equal(3, finance.DataList.Single().RowIndex);
-            Assert.Equal("VNM", finance.DataList.Single().Code);
+            Assert.Equal(4, finance.TotalItems);
+            Assert.Equal(new[] { 3, 4 }, finance.DataList.Select(x => x.RowIndex));
+            Assert.Equal(new[] { "FPT", "VNM" }, finance.DataList.Select(x => x.Code));
         }
 
         [Fact]
@@ -86,7 +87,7 @@ namespace Zentenor.Tests
         [Fact]
         public void LoadCompanyChild_ListsTheActiveSubsidiaries()
         {
-            var data = service.LoadCompanyChild("VNM");
+            var data = service.LoadCompanyChild("vnm");
 
             Assert.Equal("VNM-BD", data.DataObject.Single().CompanyChildCode);
             Assert.Equal(100, data.DataObject.Single().TiLeSoHuu);
@@ -95,7 +96,7 @@ namespace Zentenor.Tests
         [Fact]
         public void LoadCompanyOwner_ListsTheOwningCompanies()
         {
-            var owner = service.LoadCompanyOwner("VNM").DataObject.Single();
+            var owner = service.LoadCompanyOwner("vnm").DataObject.Single();
 
             Assert.Equal("FPT", owner.UserOrCompanyOwner);
             Assert.Equal(25, owner.Percent);
@@ -104,7 +105,7 @@ namespace Zentenor.Tests
         [Fact]
         public void LoadCompanyShearHolder_ListsCompaniesThenPeopleWithTheirShare()
         {
-            var data = service.LoadCompanyShearHolder("VNM").DataObject;
+            var data = service.LoadCompanyShearHolder("vnm").DataObject;
 
             Assert.Equal(new[] { "ACB", "NGUYEN-VAN-A" }, data.Select(x => x.UserOrCompanyOwner));
             Assert.Equal(new double?[] { 10, 5 }, data.Select(x => x.Percent));
@@ -115,7 +116,7 @@ namespace Zentenor.Tests
         public void GetCompanyNews_PagesTheCompanyNews()
         {
             var model = new BasePagingModel<CompanyNewsMdl> { CurrentPage = 1 };
-            model.SearchParams = new Dictionary<string, object> { ["Code"] = "VNM" };
+            model.SearchParams = new Dictionary<string, object> { ["Code"] = "vnm" };
 
             var data = service.GetCompanyNews(model);
 
@@ -153,7 +154,7 @@ namespace Zentenor.Tests
         [Fact]
         public async Task GetBctcNam_ShowsFourYearsAPage()
         {
-            var first = await service.GetBctcNam("VNM");
+            var first = await service.GetBctcNam("vnm");
             Assert.Equal(2025.0, first.SearchParams["y1"]);
             Assert.Equal(2022.0, first.SearchParams["y4"]);
             Assert.Equal(2019, first.SearchParams["MinYear"]);
@@ -191,7 +192,7 @@ namespace Zentenor.Tests
         [Fact]
         public async Task LoadFinanceTopEPS_RanksTheIndustryByEPS()
         {
-            var data = await service.LoadFinanceTopEPS("VNM");
+            var data = await service.LoadFinanceTopEPS("vnm");
 
             Assert.Equal(new[] { "VNM", "ACB" }, data.Select(x => x.Code));
             Assert.Equal(10, data[0].PE);
@@ -211,14 +212,14 @@ namespace Zentenor.Tests
         [Fact]
         public async Task GetCompanyPersonalGroupSpecial_GroupsTheInsidersByPosition()
         {
-            var data = (await service.GetCompanyPersonalGroupSpecial("VNM")).Single();
+            var data = (await service.GetCompanyPersonalGroupSpecial("vnm")).Single();
 
             Assert.Equal("Lê Văn C", data.CeoName);
             Assert.Equal(6, data.CeoPercent);
             Assert.Equal("Nguyễn Văn A", data.ChairmanName);
             Assert.Equal("Lê Văn C", data.OwnerName);
             Assert.Equal(8.5, data.TotalPercent);
-            Assert.Equal(-1, data.PercentAddBlock);
+            Assert.Empty(await service.GetCompanyPersonalGroupSpecial("XYZ"));
         }
 
         [Fact]
@@ -226,7 +227,7 @@ namespace Zentenor.Tests
         {
             await service.GetCompanyPersonalGroupSpecial("VNM");
 
-            Assert.Equal(6, await service.GetCompanyCountPercentStockCeo("VNM"));
+            Assert.Equal(6, await service.GetCompanyCountPercentStockCeo("vnm"));
         }
 
         [Fact]
@@ -236,6 +237,7 @@ namespace Zentenor.Tests
 
             Assert.Equal(2, data.TotalRow);
             Assert.Equal(180000000, data.MarketCap);
+            Assert.Equal(4, (await service.GetCountCompanyAndMarketCap("", "", 1)).TotalRow);
         }
 
         [Fact]
@@ -270,7 +272,7 @@ namespace Zentenor.Tests
         [Fact]
         public async Task LoadFinancialCompareProfession_SetsTheRatiosBesideTheIndustry()
         {
-            var data = await service.LoadFinancialCompareProfession("VNM", 1);
+            var data = await service.LoadFinancialCompareProfession("vnm", 1);
 
             Assert.Equal(new[] { "EPS", "PE", "PB", "ROA", "ROE" }, data.Select(x => x.ColumName));
             Assert.Equal(1400, data[0].ValueCompany);
@@ -280,12 +282,14 @@ namespace Zentenor.Tests
         [Fact]
         public async Task LoadCompanyDebtBank_LabelsQuartersOrYears()
         {
-            var quarters = await service.LoadCompanyDebtBank("VNM", 1, false);
+            var quarters = await service.LoadCompanyDebtBank("vnm", 1, false);
             Assert.Equal("Q3 - 2026", quarters[0].Value1);
             Assert.Equal("Q4 - 2025", quarters[0].Value4);
             Assert.Equal("Nợ ngắn hạn", quarters[1].ColumName);
             Assert.Equal(14.0, quarters[1].Value1);
             Assert.Equal(21.0, quarters[2].Value4);
+            // a category without a row in some of the periods
+            Assert.Equal(new object[] { "Trái phiếu", 0.0, 60.0, 50.0, 0.0 }, new[] { quarters[3].ColumName, quarters[3].Value1, quarters[3].Value2, quarters[3].Value3, quarters[3].Value4 });
 
             var years = await service.LoadCompanyDebtBank("VNM", 1, true);
             Assert.Equal(" 2024", years[0].Value1);

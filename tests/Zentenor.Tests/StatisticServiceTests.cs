@@ -30,12 +30,15 @@ namespace Zentenor.Tests
             Assert.Equal(new[] { 0.0, 50, 0, 50, 0 }, data.DataPercent);
             Assert.Equal(new[] { 2, 0, 0.8 }, data.Data3);
             Assert.Equal(71.43, data.DataPercent1[0]);
+
+            // UPCoM: one stock at its ceiling, one at its floor, each off the 100 VND step
+            Assert.Equal(new[] { 1, 0, 0, 0, 1 }, (await service.GetStatisticKLGD("UPCOM")).Data1);
         }
 
         [Fact]
         public async Task GetTopNN_SetsTheAskedStockApartAndMarksTheOthers()
         {
-            var data = await service.GetTopNN("HOSE", "VNM");
+            var data = await service.GetTopNN("hose", "VNM");
 
             Assert.Equal("49", data.SearchParams["nnVon"]);
             Assert.Equal("UpTrend", data.SearchParams["utd"]);

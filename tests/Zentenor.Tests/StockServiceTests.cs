@@ -140,6 +140,10 @@ namespace Zentenor.Tests
             var acb = await service.GetCompanyStockInfo("ACB", "HNX");
             Assert.Equal(27.5, acb.Top);
             Assert.Equal(22.5, acb.Bottom);
+
+            // UPCoM: 15% on a 100 VND step
+            var acv = await service.GetCompanyStockInfo("ACV", "UPCOM");
+            Assert.Equal((8.7, 6.5), (acv.Top, acv.Bottom));
         }
 
         [Fact]

@@ -43,15 +43,16 @@ namespace Zentenor.Tests
 
         private static void Seed(DbEntities db)
         {
-            db.exchanges.AddRange(new exchanx { vs_exchange_id = 1, code = "HOSE" }, new exchanx { vs_exchange_id = 2, code = "HNX" });
-            foreach (var (code, exchange, blueChip) in new[] { ("VN-Index", 1, 0), ("HNX-Index", 2, 0), ("VNM", 1, 1), ("FPT", 1, 1), ("SHS", 2, 2), ("ACB", 2, 0), ("VNM11", 1, 0) })
+            db.exchanges.AddRange(new exchanx { vs_exchange_id = 1, code = "HOSE" }, new exchanx { vs_exchange_id = 2, code = "HNX" }, new exchanx { vs_exchange_id = 5, code = "UPCoM" });
+            foreach (var (code, exchange, blueChip) in new[] { ("VN-Index", 1, 0), ("HNX-Index", 2, 0), ("VNM", 1, 1), ("FPT", 1, 1), ("SHS", 2, 2), ("ACB", 2, 0), ("VNM11", 1, 0), ("ACV", 5, 0), ("BSR", 5, 0) })
             {
-                db.stock_code.Add(new stock_code { code = code, vs_exchange_id = exchange, vs_exchange_code = exchange == 1 ? "HOSE" : "HNX", blue_chip = (byte)blueChip, is_in_market = true });
+                db.stock_code.Add(new stock_code { code = code, vs_exchange_id = exchange, vs_exchange_code = exchange == 1 ? "HOSE" : exchange == 2 ? "HNX" : "UPCoM", blue_chip = (byte)blueChip, is_in_market = true });
             }
             db.business_company.AddRange(
                 new business_company { id = 1, code = "VNM", name = "Vinamilk", exchange_id = 1, exchange_name = "HOSE", profession_gics_id = 2, loading_cp_ny = 2000, current_cp_ny = 2000, bctc_type = 1, is_active = 1 },
                 new business_company { id = 2, code = "FPT", name = "FPT Corp", exchange_id = 1, exchange_name = "HOSE", profession_gics_id = 1, is_active = 1 },
-                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, exchange_name = "HNX", profession_gics_id = 2, is_active = 1, foreign_ownership = 0.3 });
+                new business_company { id = 3, code = "ACB", name = "Ngân hàng Á Châu", exchange_id = 2, exchange_name = "HNX", profession_gics_id = 2, is_active = 1, foreign_ownership = 0.3 },
+                new business_company { id = 4, code = "ACV", name = "Cảng hàng không", exchange_id = 5, exchange_name = "UPCoM", profession_gics_id = 5, is_active = 1 });
             db.positions.AddRange(new position { id = 1, name = "Chủ tịch HĐQT", index_view = 1 }, new position { id = 2, name = "Tổng giám đốc", index_view = 2 });
             db.personals.AddRange(new personal { id = 1, personal_code = "NGUYEN-VAN-A", name = "Nguyễn Văn A", birthday = new DateTime(1970, 5, 1), noi_sinh = "Hà Nội", trinh_do = "Thạc sĩ", is_active = 1 },
                 new personal { id = 2, personal_code = "TRAN-THI-B", name = "Trần Thị B", is_active = 1 },
@@ -112,7 +113,9 @@ namespace Zentenor.Tests
                 new financial_report_file { id = 1, code = "VNM", name = "BCTC 2025", year = 2025, time = "Năm 2025", url_cafef = "u", path_local = "bctc/vnm-2025.pdf", download = 1, type = 1, index_file = 1 },
                 new financial_report_file { id = 2, code = "VNM", name = "BCTC Q1 2026", year = 2026, time = "Quý 1", url_cafef = "u", path_local = "bctc/vnm-q1.pdf", download = 1, type = 2 },
                 new financial_report_file { id = 3, code = "VNM", name = "Chưa tải", year = 2026, time = "Quý 2", url_cafef = "u", path_local = "x", download = 0, type = 2 });
-            db.debt_category.AddRange(new debt_category { category_id = 1, category_name = "Nợ ngắn hạn" }, new debt_category { category_id = 2, category_name = "Nợ dài hạn" });
+            db.debt_category.AddRange(new debt_category { category_id = 1, category_name = "Nợ ngắn hạn" }, new debt_category { category_id = 2, category_name = "Nợ dài hạn" }, new debt_category { category_id = 3, category_name = "Trái phiếu" });
+            // bonds in two of the last four quarters only
+            db.debt_bank.AddRange(new debt_bank { code = "VNM", type = 1, year = 2026, quarter = 1, category_id = 3, value = 50 }, new debt_bank { code = "VNM", type = 1, year = 2026, quarter = 2, category_id = 3, value = 60 });
             for (var i = 0; i < 5; i++)
             {
                 db.debt_bank.AddRange(new debt_bank { code = "VNM", type = 1, year = 2025 + (i + 2) / 4, quarter = (i + 2) % 4 + 1, category_id = 1, value = 10 + i },
@@ -140,6 +143,9 @@ namespace Zentenor.Tests
             }
             // a suspended day of ACB: no price
             db.stock_data.Add(new stock_data { date = Sessions[9].AddDays(-7), code = "ACB", close_price = 0, basic_price = 25 });
+            // UPCoM (15%, 100 VND a step) at the ceiling (7.6 * 1.15 = 8.74 -> 8.7) and the floor (10.1 * 0.85 = 8.585 -> 8.6)
+            db.stock_data.AddRange(new stock_data { date = Day, code = "ACV", basic_price = 7.6, close_price = 8.7, total_value = 1e9 },
+                new stock_data { date = Day, code = "BSR", basic_price = 10.1, close_price = 8.6, total_value = 3e9 });
             // the day's minutes: stock prices in VND, indices in points
             db.stock_index_minute.AddRange(
                 new stock_index_minute { code = "VNM", exchange_code = "HOSE", date = Day, time = new TimeSpan(9, 15, 0), index_price = 79500, highest = 79600, lowest = 79400, vol_value = 100, change = 500, change_percent = 0.63, total_vol = 1000 },
@@ -194,6 +200,7 @@ namespace Zentenor.Tests
                 new profession { id = 1, name = "Tài chính", type = 2, is_active = 1 },
                 new profession { id = 2, parent_id = 1, name = "Tài chính/Ngân hàng", type = 2, is_active = 1 },
                 new profession { id = 3, name = "Công nghệ", type = 2, is_active = 1 },
+                new profession { id = 5, parent_id = 2, name = "Tài chính/Ngân hàng/Thương mại", type = 2, is_active = 1 },
                 new profession { id = 4, name = "Ngành khác", type = 1, is_active = 1 });
             db.technical_terms.AddRange(
                 new technical_terms { id = 1, title = "Cổ phiếu", content = "Chứng khoán vốn", stateId = 1, view = 10 },

@@ -30,10 +30,12 @@ namespace Zentenor.Models.Entities
 
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
-            // SQLite can't take the Max of a TimeSpan (the minute tables' time): there it keeps times as ticks
+            // SQLite can't take the Max of a TimeSpan (the minute tables' time): there it keeps times as ticks;
+            // and it compares text without regard to case, as SQL Server's collation does
             if (Database.IsSqlite())
             {
                 configurationBuilder.Properties<TimeSpan>().HaveConversion<long>();
+                configurationBuilder.Properties<string>().UseCollation("NOCASE");
             }
         }
 
