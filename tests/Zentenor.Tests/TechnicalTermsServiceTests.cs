@@ -60,12 +60,19 @@ namespace Zentenor.Tests
         {
             Assert.Equal(new[] { 2 }, service.GetTechnicalTermsLikeById(1).DataObject.Select(x => x.TermId).Distinct());
             Assert.Equal(new[] { 1 }, service.GetTechnicalTermsLikeById(2).DataObject.Select(x => x.TermId));
+            // ten of the twelve links, the same ten through the call
+            for (var i = 0; i < 5; i++)
+            {
+                Assert.Equal(10, service.GetTechnicalTermsLikeById(4).DataObject.Count);
+            }
         }
 
         [Fact]
         public void GetTechnicalTermsTop_OrdersByViews()
         {
-            Assert.Equal(new[] { "Cổ tức", "Cổ phiếu" }, service.GetTechnicalTermsTop().DataObject.Select(x => x.Title));
+            var top = service.GetTechnicalTermsTop().DataObject;
+            Assert.Equal(10, top.Count);
+            Assert.Equal(new[] { "Cổ tức", "Cổ phiếu" }, top.Take(2).Select(x => x.Title));
         }
 
         [Fact]
@@ -74,7 +81,8 @@ namespace Zentenor.Tests
             var data = service.GetAllTechnicalTerms();
 
             Assert.True(data.IsSuccess);
-            Assert.Equal(new[] { 1, 2 }, data.DataObject.Select(x => x.TermId).OrderBy(x => x));
+            Assert.Equal(new[] { 1, 2, 4 }, data.DataObject.Select(x => x.TermId).OrderBy(x => x).Take(3));
+            Assert.Equal(15, data.DataObject.Count);
         }
 
         [Fact]
@@ -83,6 +91,7 @@ namespace Zentenor.Tests
             var data = await service.GetNewsByKeyword("cổ tức");
 
             Assert.Equal(new[] { "Vinamilk chốt quyền trả cổ tức", "Cổ phiếu là gì và cổ tức được chia thế nào" }, data.Select(x => x.Title));
+            Assert.Equal("Cổ phiếu là gì và cổ tức được chia thế nào", (await service.GetNewsByKeyword("cổ tức", 1, 2)).Single().Title);
         }
     }
 }

@@ -71,6 +71,13 @@ namespace Zentenor.Tests
                 new personal_group { id = 2, personal_id = 3, code = "VNM", position_id = 2, group_id = 2, is_active = 1 });
             db.technical_terms_category.AddRange(new technical_terms_category { id = 1, terms_id = 1, category = 3 }, new technical_terms_category { id = 2, terms_id = 2, category = 3 });
             db.technical_terms_linked.Add(new technical_terms_linked { id = 1, terms_id = 1, terms_linked_id = 2 });
+            // a term with twelve links
+            db.technical_terms.Add(new technical_terms { id = 4, title = "Phái sinh", stateId = 1 });
+            for (var i = 5; i <= 16; i++)
+            {
+                db.technical_terms.Add(new technical_terms { id = i, title = "Hợp đồng " + i, stateId = 1 });
+                db.technical_terms_linked.Add(new technical_terms_linked { id = i, terms_id = 4, terms_linked_id = i });
+            }
 
             // VNM's profile, owners and finance
             db.company_management.Add(new company_management { id = 1, company_id = 1, person_type = 3, full_name = "Nguyễn Văn A", position = "Chủ tịch HĐQT", is_active = 1 });
@@ -226,7 +233,7 @@ namespace Zentenor.Tests
         private static void SeedViMo(DbEntities db)
         {
             db.vimo_cate.AddRange(new vimo_cate { id = 233, name = "GDP", type = 0 }, new vimo_cate { id = 237, name = "Tăng trưởng GDP", type = 0 });
-            foreach (var (cate, year, part, value) in new[] { (233, 2025, 1, 100.0), (233, 2025, 2, 110), (233, 2026, 1, 120), (233, 2026, 2, 130), (237, 2025, 1, 5), (237, 2025, 2, 5.5), (237, 2026, 1, 6),
+            foreach (var (cate, year, part, value) in new[] { (233, 2024, 3, 80.0), (233, 2024, 4, 90), (233, 2025, 1, 100), (233, 2025, 2, 110), (233, 2026, 1, 120), (233, 2026, 2, 130), (237, 2025, 1, 5), (237, 2025, 2, 5.5), (237, 2026, 1, 6),
                 (900, 2024, 4, 300), (900, 2025, 4, 320), (900, 2025, 9, 10), (900, 2025, 1, 1000) })
             {
                 db.vimo_data.Add(new vimo_data { cate_id = cate, type = cate == 900 ? 1 : 0, year = year, time_part = part, value = value, unit = "%" });
@@ -245,6 +252,10 @@ namespace Zentenor.Tests
             db.vi_mo_gdp.AddRange(new vi_mo_gdp { year = 2025, time_part = 4, cate_id = 40, name = "GDP quý", unit = "%", value = 7.1 },
                 new vi_mo_gdp { year = 2026, time_part = 1, cate_id = 40, name = "GDP quý", unit = "%", value = 6.9 },
                 new vi_mo_gdp { year = 2026, time_part = 1, cate_id = 41, cate_parent_id = 40, name = "Nông nghiệp", unit = "%", value = 3 });
+            foreach (var (year, month) in new[] { (2025, 10), (2025, 11), (2025, 12), (2026, 1), (2026, 2), (2026, 3) })
+            {
+                db.vi_mo_api_sanluong_xnk.Add(new vi_mo_api_sanluong_xnk { year = year, time_part = month, cate_id = 0, name = "Xuất khẩu", unit = "tỷ USD", value = month });
+            }
             db.vi_mo_population.AddRange(new vi_mo_population { year = 2025, name = "GTTTTB", value = 1.2 }, new vi_mo_population { year = 2026, name = "GTTTTB", value = 1.3 });
             db.vi_mo_api_xnk_part.AddRange(new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 1, UuTien = 1, name_tkhq = "101", unit = "tỷ USD", value = 40 },
                 new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 4, UuTien = 1, name_tkhq = "104", unit = "%", value = 12.5 });

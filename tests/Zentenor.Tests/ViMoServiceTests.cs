@@ -17,9 +17,13 @@ namespace Zentenor.Tests
         }
 
         [Fact]
-        public async Task GetTongQuanViMoAsync_ReadsTheMacroNewsFeed()
+        public async Task GetTongQuanViMoAsync_GivesTheLatestFiguresAndTheMacroNewsFeed()
         {
             var data = await service.GetTongQuanViMoAsync();
+
+            Assert.Equal(new[] { "GDP", "Tăng trưởng GDP" }, data.DataList.Select(x => x.name));
+            Assert.Equal(new[] { 130, 6.0 }, data.DataList.Select(x => x.value));
+            Assert.Equal("T2/2026", data.DataList[0].timePart);
 
             Assert.Equal(new[] { "Lạm phát tháng 11 ở mức 3,2%", "Xuất khẩu 11 tháng tăng 14%" }, data.NewsList.Select(x => x.Title));
             Assert.Equal("https://news.example/img/6.jpg", data.NewsList[0].Thumbnai);
@@ -33,6 +37,9 @@ namespace Zentenor.Tests
             Assert.Equal(new double?[] { 100, 110, 120 }, quarters.Value.Value1);
             Assert.Equal(new double?[] { 5, 5.5, 6 }, quarters.Value.Value2);
             Assert.Equal(new[] { "GDP", "Tăng trưởng GDP" }, quarters.Header);
+            // from a quarter of one year to one of a later year, or within a year
+            Assert.Equal(new double?[] { 90, 100, 110, 120 }, service.GetGdpData(0, 2024, 4, 2026, 1).Value.Value1);
+            Assert.Equal(new double?[] { 110 }, service.GetGdpData(0, 2025, 2, 2025, 2).Value.Value1);
 
             var years = service.GetGdpData(1, 2024, null, 2025, null);
             Assert.Equal(new[] { "2024", "2025" }, years.Header);
@@ -53,6 +60,10 @@ namespace Zentenor.Tests
 
             var years = await service.GetCpiData(3, 1, 2025, 12, 2026);
             Assert.Equal(new double?[] { 1.2, 1.3 }, years.DataList.Select(x => x.Value));
+
+            var acrossTheYearEnd = await service.GetCpiData(7, 11, 2025, 2, 2026);
+            Assert.Equal(new[] { "2025", "2026" }, acrossTheYearEnd.TimeParts);
+            Assert.Equal(new double?[] { 1, 2, 11, 12 }, acrossTheYearEnd.DataList.Select(x => x.Value).OrderBy(x => x));
 
             var parts = await service.GetCpiData(5, 1, 2026, 12, 2026);
             Assert.Equal("T3/2026", parts.TongXuat.DataList.Single().TimePart);

@@ -140,7 +140,7 @@ namespace Zentenor.Services.Implements
             var result = new BaseModels<List<TechnicalTermsMdl>>();
             try
             {
-                var  technicalTermLinked = GetAllTermsLinked().Where(x => x.TermId == TermsId).OrderBy(r => Guid.NewGuid()).Take(10);
+                var  technicalTermLinked = GetAllTermsLinked().Where(x => x.TermId == TermsId).OrderBy(r => Guid.NewGuid()).Take(10).ToList();
                 if (technicalTermLinked.Count() < 10)
                 {
                     var allTerm = GetAllTerms();
@@ -276,7 +276,7 @@ namespace Zentenor.Services.Implements
         {
             try
             {
-                return await RedisHelper.Instance.GetAsync<List<CompanyGetNewsMdl>>(string.Format(GenerateKeyRedis.TechnicalTerms.GetNewsByKeyword, keyword), async () =>
+                return await RedisHelper.Instance.GetAsync<List<CompanyGetNewsMdl>>(string.Format(GenerateKeyRedis.TechnicalTerms.GetNewsByKeyword, keyword, limit, page), async () =>
                 {
                     var listCategory = new List<CompanyGetNewsMdl>();
                     var link = $"{System.Configuration.ConfigurationManager.AppSettings["NewsPortalHost"]}/api/getNewsThuatNgu/{limit}/{page}?q={keyword}";

@@ -173,7 +173,7 @@ namespace Zentenor.Services.Implements
                         }
                         //thuong mai
                         var dataQuery = from m in db.vi_mo_api_sanluong_xnk
-                                        where m.year >= fromDate.Value.Year && m.year <= toDate.Value.Year && m.time_part >= fromDate.Value.Month && m.time_part <= toDate.Value.Month && m.cate_level == 0
+                                        where (m.year > fromDate.Value.Year || m.year == fromDate.Value.Year && m.time_part >= fromDate.Value.Month) && (m.year < toDate.Value.Year || m.year == toDate.Value.Year && m.time_part <= toDate.Value.Month) && m.cate_level == 0
                                         select m;
                         model.ChartType = "month";
                         var dataList = await dataQuery.OrderBy(x => x.year).ToListAsync();

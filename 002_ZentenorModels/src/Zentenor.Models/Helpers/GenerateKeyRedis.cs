@@ -52,7 +52,7 @@ namespace Zentenor.Models.Helpers
             public static string GetAllTerms = GennerateKeyRedis + "." + ClassName + ".TechnicalTerms.GetAllTerms";
             public static string GetAllTermsCategory = GennerateKeyRedis + "." + ClassName + ".TechnicalTerms.GetAllTermsCategory";
             public static string GetAllTermsLinked = GennerateKeyRedis + "." + ClassName + ".TechnicalTerms.GetAllTermsLinked";
-            public static string GetNewsByKeyword = GennerateKeyRedis + "." + ClassName + ".TechnicalTerms.GetNewsByKeyword.keyword-{0}";
+            public static string GetNewsByKeyword = GennerateKeyRedis + "." + ClassName + ".TechnicalTerms.GetNewsByKeyword.keyword-{0}.limit-{1}.page-{2}";
         }
     }
 }

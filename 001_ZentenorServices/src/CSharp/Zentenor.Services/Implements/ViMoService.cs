@@ -16,11 +16,15 @@ namespace Zentenor.Services.Implements
     {
         public async Task<ViMoListModel> GetTongQuanViMoAsync()
         {
+#if VIMO_OVERVIEW_NEWS_ONLY // only the news feed: the job answers through GetViMoOverview (the figures and the news)
             ViMoListModel dataReturn = new ViMoListModel();
             var data = await GetNewsVimo();
 
             dataReturn.NewsList = data.DataList;
             return dataReturn;
+#else
+            return await GetViMoOverview();
+#endif
         }
 
 
