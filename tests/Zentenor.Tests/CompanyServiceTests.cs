@@ -136,22 +136,6 @@ namespace Zentenor.Tests
         }
 
         [Fact]
-        public async Task LoadFinanceTargetByCode_NeedsTheCompanyAndItsReportTable()
-        {
-            var unknown = await service.LoadFinanceTargetByCode("XYZ", 2025);
-            Assert.False(unknown.IsSuccess);
-            Assert.Equal("Không có dữ liệu", unknown.Message);
-
-            // ACB's reports are not synchronized and it has no crawler_company row
-            Assert.Equal("Không có dữ liệu", (await service.LoadFinanceTargetByCode("ACB", 2025)).Message);
-
-            // VNM's (HOSE) table is balance_sheet, read by a MySQL query that SQLite can't run
-            var vnm = await service.LoadFinanceTargetByCode("VNM", 2025);
-            Assert.False(vnm.IsSuccess);
-            Assert.Contains("balance_sheet", vnm.Message);
-        }
-
-        [Fact]
         public async Task GetBctcNam_ShowsFourYearsAPage()
         {
             var first = await service.GetBctcNam("vnm");

@@ -21,6 +21,10 @@ namespace Zentenor.Models.Entities
             {
                 optionsBuilder.UseSqlite(connection.ConnectionString);
             }
+            else if (connection.ProviderName == "MySql.Data.MySqlClient")
+            {
+                optionsBuilder.UseMySQL(connection.ConnectionString);
+            }
             else
             {
                 optionsBuilder.UseSqlServer(connection.ConnectionString);
