@@ -31,14 +31,16 @@ namespace Zentenor.Services.Implements
                             /// bang vimo_cate can query,ket quan loc theo time thi trong dk where
                             var temp = dbContext.vimo_data.Where(
                                        x => x.type == 0
-                                            && (x.year > fromYear.Value || x.year == fromYear.Value && x.time_part >= fromQuy.Value)
+                                            && x.year >= fromYear.Value
                                             && x.year < toYear.Value
+                                            && (x.year > fromYear.Value || x.time_part >= fromQuy.Value)
                                             && listCate.Contains(x.cate_id)
                                             ).
                                             Union(dbContext.vimo_data.Where(
                                                       x => x.type == 0
                                                            && x.year == toYear.Value
-                                                           && x.time_part <= toQuy.Value && (x.year > fromYear.Value || x.time_part >= fromQuy.Value)
+                                                           && x.time_part <= toQuy.Value
+                                                           && (x.year > fromYear.Value || x.time_part >= fromQuy.Value)
                                                            && listCate.Contains(x.cate_id))).
                                             Join(//inner join nhung cate nhom chi so
                                                 dbContext.vimo_cate.Where(x => x.type == 0), q => q.cate_id, p => p.id,
