@@ -20,7 +20,8 @@ namespace Zentenor.MySqlTests
             {
                 db.business_company.AddRange(new business_company { id = 1, code = "VNM", name = "Vinamilk", exchange_name = "HOSE", bctc_type = 1, is_active = 1 },
                     new business_company { id = 2, code = "ACB", name = "Ngân hàng Á Châu", exchange_name = "HNX", bctc_type = 1, is_active = 1 },
-                    new business_company { id = 3, code = "SHS", name = "Chứng khoán SHS", exchange_name = "HNX", bctc_type = 0, is_active = 1 });
+                    new business_company { id = 3, code = "SHS", name = "Chứng khoán SHS", exchange_name = "HNX", bctc_type = 0, is_active = 1 },
+                    new business_company { id = 4, code = "FPT", name = "FPT Corp", exchange_name = "HOSE", bctc_type = 1, is_active = 1 });
                 db.SaveChanges();
                 // type 0 a quarter, 2 a year; figures in VND: total assets, equity, debt, interest-bearing debt, net revenue, gross profit, plan, parent's profit
                 const string columns = "(type, code, year, month, day, view, total_asset, total_isum, total_debt, interest_debt, revenue_sale_net, gross_profit, business_plan, lgcb_aftertax_parent, first_scan)";
@@ -35,6 +36,9 @@ namespace Zentenor.MySqlTests
                     (2, 'ACB', 2025, 12, 31, 0, 820, 110, 710, 610, 240, 120, 200, 80, '2026-01-30'),
                     (0, 'ACB', 2024, 9, 30, 0, 700, 90, 610, 500, 50, 25, NULL, 15, '2024-10-25'),
                     (2, 'ACB', 2024, 12, 31, 0, 720, 95, 625, 520, 200, 100, 180, 60, '2025-01-30');");
+                // FPT: eleven years' reports, then the third quarter of the last
+                db.Database.ExecuteSqlRaw($"INSERT INTO balance_sheet {columns} VALUES (0, 'FPT', 2025, 9, 30, 0, 700, 400, 300, 80, 150, 60, NULL, 20, '2025-10-20'), "
+                    + string.Join(", ", Enumerable.Range(2015, 11).Select(y => $"(2, 'FPT', {y}, 12, 31, 0, 600, 350, 250, 70, 500, 200, 450, 60, '{y + 1}-01-25')")));
             }
             var service = new CompanyService(new StockService());
 
@@ -50,6 +54,9 @@ namespace Zentenor.MySqlTests
             var acb = (await service.LoadFinanceTargetByCode("ACB", 2025)).DataList;
             Assert.Equal(800, acb.First(x => x.TypeName == "Quý").TotalAssets);
             Assert.Equal((820.0, 50.0), (acb.First(x => x.Type == "YEAR").TotalAssets, acb.First(x => x.Type == "YEAR").GrossMargin));
+
+            // the newest reports first: the quarter is among the ten read
+            Assert.Equal(700, (await service.LoadFinanceTargetByCode("FPT", 2025)).DataList.First(x => x.TypeName == "Quý").TotalAssets);
 
             // an unknown company, and one whose reports are not synchronized and that no crawler row names
             Assert.Equal("Không có dữ liệu", (await service.LoadFinanceTargetByCode("XYZ", 2025)).Message);

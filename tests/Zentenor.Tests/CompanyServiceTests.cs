@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
+using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
 using Zentenor.Models.FormModel.Stock;
@@ -181,6 +182,23 @@ namespace Zentenor.Tests
             Assert.Equal(new[] { "VNM", "ACB" }, data.Select(x => x.Code));
             Assert.Equal(10, data[0].PE);
             Assert.Equal(TestDatabase.Day.ToString("dd/MM/yyyy"), data[0].TradingDate);
+
+            // the other ranking, by the nearest EPS: FPT earns nothing, so it has no P/E
+            using (var db = new DbEntities())
+            {
+                db.cstc_hientai.Add(new cstc_hientai { code = "FPT", value_for_eps = 0 });
+                db.SaveChanges();
+                try
+                {
+                    var nearest = await service.GetTopEPSAsync("VNM", 10);
+                    Assert.Equal(new[] { (12.5, "ACB"), (0.0, "FPT") }, nearest.Select(x => (x.PE, x.Code)));
+                }
+                finally
+                {
+                    db.cstc_hientai.Remove(db.cstc_hientai.Single(x => x.code == "FPT"));
+                    db.SaveChanges();
+                }
+            }
         }
 
         [Fact]

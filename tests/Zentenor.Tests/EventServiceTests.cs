@@ -44,6 +44,10 @@ namespace Zentenor.Tests
 
             Assert.Equal("Phát hành thêm", data.DataList.Single().Title);
             Assert.Equal(1, data.TotalItems);
+
+            // without a category
+            var noCategory = new BasePagingModel<EventMdl> { CurrentPage = 1, SearchParams = new Dictionary<string, object> { ["code"] = "FPT", ["type"] = 1 } };
+            Assert.Equal("01", new EventService().GetEvents(noCategory).ErrCode);
         }
 
         [Fact]

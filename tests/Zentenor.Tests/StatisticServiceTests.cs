@@ -128,9 +128,9 @@ namespace Zentenor.Tests
             // the screener reads the list the data server keeps in the cache
             await RedisHelper.Instance.Set(string.Format(RedisKeys.DATA_FOR_FILTER, 5), JsonConvert.SerializeObject(new List<BoLocCoPhieuStore>
             {
-                new BoLocCoPhieuStore { code = "VNM", exCode = "HOSE", giaHienTai = 80000, giaXDay = 75000, tongKl = 10000, kltbxPhien = 8000, klLuuHanh = 1000, value_for_eps = 8000000, slPhienTang = 5, slPhienGiam = 0, vonHoa = 80000000 },
-                new BoLocCoPhieuStore { code = "FPT", exCode = "HOSE", giaHienTai = 100000, giaXDay = 105000, tongKl = 20000, kltbxPhien = 25000, klLuuHanh = 1000, value_for_eps = 5000000, slPhienTang = 0, slPhienGiam = 5 },
-                new BoLocCoPhieuStore { code = "ACB", exCode = "HNX", giaHienTai = 25000, giaXDay = 25000, tongKl = 5000, kltbxPhien = 5000, klLuuHanh = 0, slPhienTang = 2, slPhienGiam = 2 }
+                new BoLocCoPhieuStore { code = "VNM", exCode = "HOSE", giaHienTai = 80000, giaXDay = 75000, tongKl = 10000, kltbxPhien = 8000, klLuuHanh = 1000, value_for_eps = 8000000, slPhienTang = 5, slPhienGiam = 0, vonHoa = 80000000, rong = -5e9 },
+                new BoLocCoPhieuStore { code = "FPT", exCode = "HOSE", giaHienTai = 100000, giaXDay = 105000, tongKl = 20000, kltbxPhien = 25000, klLuuHanh = 1000, value_for_eps = 5000000, slPhienTang = 0, slPhienGiam = 5, rong = -20e9 },
+                new BoLocCoPhieuStore { code = "ACB", exCode = "HNX", giaHienTai = 25000, giaXDay = 25000, tongKl = 5000, kltbxPhien = 5000, klLuuHanh = 0, slPhienTang = 2, slPhienGiam = 2, rong = 3e9 }
             }), 60);
 
             var hose = await service.BoLocCoPhieu(Filter(("exCode", "HOSE")));
@@ -143,6 +143,10 @@ namespace Zentenor.Tests
             Assert.Equal("VNM", rising.DataList.Single().Code);
             Assert.True(rising.Data.ShowThayDoiGia);
             Assert.True(rising.Data.ShowCstc);
+
+            // net sold for 1 to 10 billion
+            var netSold = await service.BoLocCoPhieu(Filter(("rongType", 1), ("rongTu", 1), ("rongDen", 10)));
+            Assert.Equal("VNM", netSold.DataList.Single().Code);
 
             var dividend = await service.BoLocCoPhieu(Filter(("hasChiaCoTuc", 1800)));
             Assert.Equal("FPT", dividend.DataList.Single().Code);

@@ -102,6 +102,12 @@ namespace Zentenor.Tests
             Assert.Equal(40, row.CurrentRoom);
             Assert.Equal(200, row.ChenhLechVol);
             Assert.Equal(2000, row.ChenhLechVal);
+
+            var invalid = History<KLNDTNNHistory>("ACB");
+            invalid.SearchParams["fromDate"] = "2026/13/45";
+            invalid.SearchParams["toDate"] = "01/01/2026";
+            var failed = new StockService().GetKLNDTNNHistory(invalid);
+            Assert.Equal(("01", "Date invalid"), (failed.ErrCode, failed.Message));
         }
 
         [Fact]
@@ -154,6 +160,8 @@ namespace Zentenor.Tests
             Assert.Equal(100, data.BuyVol);
             Assert.Equal(49, data.TotalRoom);
             Assert.Equal(30, data.CurrentRoom);
+            // the newest of the rows since the day before
+            Assert.Equal(17, (await new StockService().GetCompanyStockNNInfo("FPT")).OverRatios);
         }
 
         [Fact]
@@ -203,6 +211,7 @@ namespace Zentenor.Tests
             Assert.Equal("red", data.Single(x => x.Code == "FPT").Color);
             var acb = data.Single(x => x.Code == "ACB");
             Assert.Equal((25.0, (byte)2, "yellow"), (acb.Price, acb.Type, acb.Color));
+            Assert.Equal(new[] { "FPT", "VNM" }, (await new StockService().GetWatchList(null)).Select(x => x.Code).OrderBy(x => x));
         }
 
         [Fact]

@@ -92,6 +92,7 @@ namespace Zentenor.Tests
 
             Assert.Equal(new[] { "Vinamilk chốt quyền trả cổ tức", "Cổ phiếu là gì và cổ tức được chia thế nào" }, data.Select(x => x.Title));
             Assert.Equal("Cổ phiếu là gì và cổ tức được chia thế nào", (await service.GetNewsByKeyword("cổ tức", 1, 2)).Single().Title);
+            Assert.Equal("M&A là gì", (await service.GetNewsByKeyword("M&A")).Single().Title);
         }
     }
 }

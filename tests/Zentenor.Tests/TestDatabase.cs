@@ -238,6 +238,11 @@ namespace Zentenor.Tests
             {
                 db.vimo_data.Add(new vimo_data { cate_id = cate, type = cate == 900 ? 1 : 0, year = year, time_part = part, value = value, unit = "%" });
             }
+            // years with a gap of 900: 2023 has only 237
+            db.vimo_data.AddRange(new vimo_data { cate_id = 237, type = 1, year = 2023, time_part = 9, value = 5, unit = "%" }, new vimo_data { cate_id = 900, type = 1, year = 2022, time_part = 4, value = 280, unit = "%" });
+            // a month of exports (462) whose value is not known yet
+            db.vimo_cate.Add(new vimo_cate { id = 462, name = "Xuất khẩu", type = 3, cate_level = 1 });
+            db.vimo_data.AddRange(new vimo_data { cate_id = 462, type = 3, cate_level = 1, year = 2026, time_part = 1, unit = "tỷ USD" }, new vimo_data { cate_id = 462, type = 3, cate_level = 0, year = 2026, time_part = 1, unit = "tỷ USD" });
             for (var month = 1; month <= 4; month++)
             {
                 var date = new DateTime(2026, month, 1);
@@ -258,7 +263,8 @@ namespace Zentenor.Tests
             }
             db.vi_mo_population.AddRange(new vi_mo_population { year = 2025, name = "GTTTTB", value = 1.2 }, new vi_mo_population { year = 2026, name = "GTTTTB", value = 1.3 });
             db.vi_mo_api_xnk_part.AddRange(new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 1, UuTien = 1, name_tkhq = "101", unit = "tỷ USD", value = 40 },
-                new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 4, UuTien = 1, name_tkhq = "104", unit = "%", value = 12.5 });
+                new vi_mo_api_xnk_part { year = 2026, time_part = 3, time_type = 4, UuTien = 1, name_tkhq = "104", unit = "%", value = 12.5 },
+                new vi_mo_api_xnk_part { year = 2025, time_part = 12, time_type = 1, UuTien = 1, name_tkhq = "TongXuat", unit = "tỷ USD", value = 35 });
             db.vi_mo_fdi_nganh.AddRange(new vi_mo_fdi_nganh { year = 2025, cate_id = 50, name = "Chế biến", unit = "tỷ USD", value = 15 },
                 new vi_mo_fdi_nganh { year = 2026, cate_id = 50, name = "Chế biến", unit = "tỷ USD", value = 18 });
             db.vi_mo_credit_increase.Add(new vi_mo_credit_increase { date = new DateTime(2026, 2, 1), cate_id = 60, name = "Tín dụng", unit = "%", value = 2.1 });

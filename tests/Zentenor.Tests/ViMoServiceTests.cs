@@ -36,7 +36,7 @@ namespace Zentenor.Tests
             var quarters = service.GetGdpData(0, 2025, 1, 2026, 1);
             Assert.Equal(new double?[] { 100, 110, 120 }, quarters.Value.Value1);
             Assert.Equal(new double?[] { 5, 5.5, 6 }, quarters.Value.Value2);
-            Assert.Equal(new[] { "GDP", "Tăng trưởng GDP" }, quarters.Header);
+            Assert.Equal(new[] { "T1/2025", "T2/2025", "T1/2026" }, quarters.Header);
             // from a quarter of one year to one of a later year, or within a year
             Assert.Equal(new double?[] { 90, 100, 110, 120 }, service.GetGdpData(0, 2024, 4, 2026, 1).Value.Value1);
             Assert.Equal(new double?[] { 110 }, service.GetGdpData(0, 2025, 2, 2025, 2).Value.Value1);
@@ -44,6 +44,10 @@ namespace Zentenor.Tests
             var years = service.GetGdpData(1, 2024, null, 2025, null);
             Assert.Equal(new[] { "2024", "2025" }, years.Header);
             Assert.Equal(new double?[] { 300, 330 }, years.Value.Value1);
+            // 900 has no 2023: its gap stays on that year
+            var gap = service.GetGdpData(1, 2022, null, 2025, null);
+            Assert.Equal(new[] { "2022", "2023", "2024", "2025" }, gap.Header);
+            Assert.Equal(new double?[] { 280, null, 300, 330 }, gap.Value.Value1);
         }
 
         [Fact]
@@ -69,6 +73,8 @@ namespace Zentenor.Tests
             Assert.Equal("T3/2026", parts.TongXuat.DataList.Single().TimePart);
             Assert.Equal(12.5, parts.Yoy.DataList.Single().Value);
             Assert.Empty(parts.TongNhap.DataList);
+            // a series named by its label
+            Assert.Equal(("TongXuat", 35.0), (await service.GetCpiData(5, 1, 2025, 12, 2025)).TongXuat.DataList.Select(x => (x.Name, x.Value.Value)).Single());
         }
 
         [Fact]
@@ -81,6 +87,19 @@ namespace Zentenor.Tests
             var countries = await service.GetXuatNhapKhauData(5, 2026, 4, 2026, 4);
             Assert.Equal(new[] { "Châu Á" }, countries.CategoriesString);
             Assert.Equal(54, countries.DataList.Single().ExportValue);
+
+            Assert.NotNull((await service.GetXuatNhapKhauData(4, 2025, 1, 2025, 12)).TongXuat);
+        }
+
+        [Fact]
+        public async Task MonthlyCharts_KeepAnUnknownValueAndReportAFailure()
+        {
+            Assert.Equal(new double?[] { null }, (await service.GetGdpChart(0, 2026, 1, 2026, 1)).Value.Value1);
+            Assert.Equal(new double?[] { null }, (await service.GetXNKChart(0, 2026, 1, 2026, 1)).Value.Value1);
+
+            // no 13th month
+            Assert.Equal("01", (await service.GetXNKChart(0, 2026, 13, 2026, 1)).ErrCode);
+            Assert.Equal("01", (await service.GetIndexGdpChart(0, 2026, 13, 2026, 1)).ErrCode);
         }
 
         [Fact]

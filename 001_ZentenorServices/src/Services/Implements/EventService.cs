@@ -64,8 +64,10 @@ namespace Zentenor.Services.Implements
                         listModel.CurrentPage, code, type, category),
                         getData, new TimeSpan(0, 1, 0));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                listModel.ErrCode = "01";
+                listModel.Message = ex.Message;
             }
 
             return listModel;

@@ -75,13 +75,12 @@ namespace Zentenor.Services.Implements
                             //lay cac pharet headerquy
                             returnModel.Header = temp.Select(x => new
                             {
-                                name = x.name,
-                                cate_id = x.cate_id,
-                                display_order = x.displayOrder
-                            }).Distinct().OrderBy(x => x.display_order).ThenBy(x => x.cate_id)
+                                year = x.year,
+                                time_part = x.time_part
+                            }).Distinct().OrderBy(x => x.year).ThenBy(x => x.time_part)
                                 .Select
                                 (
-                                    x => x.name
+                                    x => "T" + x.time_part + "/" + x.year
                                 ).ToList();
                             returnModel.Time = returnModel.Header;
                             foreach (var item in lists)
@@ -145,8 +144,8 @@ namespace Zentenor.Services.Implements
                                 x.Key.unit,
                                 value = x.Sum(y=>y.value)
                             });
-                            returnModel.Header = tempV2.OrderBy(x => x.year).Select(x => x.year+ "")
-                                .Distinct().ToList();
+                            returnModel.Header = tempV2.Select(x => x.year).Distinct().OrderBy(x => x)
+                                .Select(x => x + "").ToList();
                             returnModel.Time = returnModel.Header;
 
                             var lstTmp = tempV2.Where(x => x.cateId == 900).Select(x => x.year).Distinct().ToList();
@@ -184,7 +183,7 @@ namespace Zentenor.Services.Implements
                                 {
                                     if (item.CateId == 900)
                                     {
-                                        returnModel.Value.Value1.Add(hd.value.Value);
+                                        returnModel.Value.Value1.Insert(returnModel.Time.IndexOf(hd.year + ""), hd.value.Value);
                                     }
                                     
                                     if (item.CateId == 237)
@@ -192,7 +191,7 @@ namespace Zentenor.Services.Implements
                                         returnModel.Value.Value2.Add(hd.value.Value);
                                     }
                                 
-                                    retGdp.ListByCate.Add(new ItemValue()
+                                    retGdp.ListByCate.Insert(item.CateId == 900 ? returnModel.Time.IndexOf(hd.year + "") : retGdp.ListByCate.Count, new ItemValue()
                                     {
                                         Value = hd.value.Value.ToString("N2")
                                     });

@@ -498,7 +498,7 @@ namespace Zentenor.Services.Implements
                             "gross_profit, business_plan, profit_margin_pretax, profit_margin_aftertax, lgcb_aftertax, lgcb_aftertax_parent," +
                             "first_scan" +
                             $" FROM `{tableName}` WHERE code COLLATE utf8mb4_unicode_ci = @code and `type` IN(0, 2,3) and `view` = 0 " +
-                            "ORDER BY `month` DESC, `year` DESC, `day`  DESC LIMIT 10";
+                            "ORDER BY `year` DESC, `month` DESC, `day`  DESC LIMIT 10";
                         var para = new MySql.Data.MySqlClient.MySqlParameter("@code", code);
                         var data = db.BalanceSheetResults.SqlQuery(query, para).ToList();
                         if (data == null || !data.Any())
@@ -646,7 +646,7 @@ namespace Zentenor.Services.Implements
                             listFinaceTarget = listFinaceTarget.Where(x => x.Year >= year - 2 && x.Year <= year).OrderByDescending(x => x.TypeNumeric).ThenBy(x => x.Type).ToList();
 
                             if (financeQuater.NetTurnover != 0) financeQuater.NetYield = financeQuater.NetInterestsParent * 100.0 / financeQuater.NetTurnover;
-                            financeQuater.Type = $"Q{DateTime.Now.Month / 3}.{year}";
+                            financeQuater.Type = $"Q{(DateTime.Now.Month + 2) / 3}.{year}";
                         }
                         
                         baseModels.IsSuccess = true;

@@ -36,7 +36,7 @@ namespace Zentenor.Services.Implements
                     var listNn = await dbContext.stock_data_match_ndtnn_date.Where(x => x.code == code && DbFunctions.TruncateTime(x.date) >= DbFunctions.TruncateTime(fromDate)).OrderByDescending(x => x.date).ToListAsync();
                     if (listNn.Any())
                     {
-                        var nn = listNn.Last();
+                        var nn = listNn.First();
                         dataReturn.BuyVol = nn.buy_vol ?? 0;
                         dataReturn.BuyVal = nn.buy_val ?? 0;
                         dataReturn.SellVol = nn.sell_vol ?? 0;

@@ -280,12 +280,12 @@ namespace Zentenor.Services.Implements
                         {
                             Code = item.code,
                             Price = NumberHelper.GetStockPrice(item.priceCurrent) ?? 0,
-                            FloorColor = stock.floor_color,
-                            FloorPrice = NumberHelper.GetStockPrice(stock.floor_price) ?? 0,
-                            NormalColor = stock.forward_color,
+                            FloorColor = stock?.floor_color,
+                            FloorPrice = NumberHelper.GetStockPrice(stock?.floor_price) ?? 0,
+                            NormalColor = stock?.forward_color,
                             NormalPrice = normalBuy > normalSell ? NumberHelper.GetStockPrice(item.priceMatch) ?? 0 : 0,
-                            CeilingColor = stock.ceiling_color,
-                            CeilingPrice = NumberHelper.GetStockPrice(stock.ceiling_price) ?? 0,
+                            CeilingColor = stock?.ceiling_color,
+                            CeilingPrice = NumberHelper.GetStockPrice(stock?.ceiling_price) ?? 0,
                             Change = detail?.change ?? 0,
                             PerChange = detail?.changepercent ?? 0,
                             Vol = NumberHelper.GetStockVol(item.priceCurrentId, item.volumeMatch, item.totalVolume, item.dealTotal, item.exchange),
@@ -296,9 +296,9 @@ namespace Zentenor.Services.Implements
                             Support2 = 0,
                             Resistance1 = 0,
                             Resistance2 = 0,
-                            Heighest52T = NumberHelper.GetStockPrice(item.client?.FirstOrDefault().heighest52T).Value,
-                            Lowest52T = NumberHelper.GetStockPrice(item.client?.FirstOrDefault().lowest52T).Value,
-                            Client = item.client?.FirstOrDefault().bestBy
+                            Heighest52T = NumberHelper.GetStockPrice(item.client?.FirstOrDefault()?.heighest52T) ?? 0,
+                            Lowest52T = NumberHelper.GetStockPrice(item.client?.FirstOrDefault()?.lowest52T) ?? 0,
+                            Client = item.client?.FirstOrDefault()?.bestBy
                         });
                     }
 

@@ -17,7 +17,7 @@ namespace Zentenor.Services.Implements
             List<WatchModel> lst = new List<WatchModel>();
             try
             {
-                string[] arCode = codeList.Split(',');
+                string[] arCode = codeList?.Split(',') ?? new string[0];
                 if (arCode.Length > 25)
                 {
                     arCode = arCode.Take(30).ToArray();
@@ -105,6 +105,7 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception)
             {
+                throw;
             }
             return lst;
         }

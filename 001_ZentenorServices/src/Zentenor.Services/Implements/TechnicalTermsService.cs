@@ -279,7 +279,7 @@ namespace Zentenor.Services.Implements
                 return await RedisHelper.Instance.GetAsync<List<CompanyGetNewsMdl>>(string.Format(GenerateKeyRedis.TechnicalTerms.GetNewsByKeyword, keyword, limit, page), async () =>
                 {
                     var listCategory = new List<CompanyGetNewsMdl>();
-                    var link = $"{System.Configuration.ConfigurationManager.AppSettings["NewsPortalHost"]}/api/getNewsThuatNgu/{limit}/{page}?q={keyword}";
+                    var link = $"{System.Configuration.ConfigurationManager.AppSettings["NewsPortalHost"]}/api/getNewsThuatNgu/{limit}/{page}?q={Uri.EscapeDataString(keyword)}";
                     using (HttpClient client = new HttpClient())
                     {
                         client.BaseAddress = new Uri(link);

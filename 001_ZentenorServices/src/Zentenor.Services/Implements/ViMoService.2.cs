@@ -78,15 +78,15 @@ namespace Zentenor.Services.Implements
                             {
                                 if (item.CateId == 462)
                                 {
-                                    gdpAllChartModel.Value.Value1.Add(ch.value.Value);
+                                    gdpAllChartModel.Value.Value1.Add(ch.value);
 
                                 }
                                 if (item.CateId == 463)
                                 {
-                                    gdpAllChartModel.Value.Value2.Add(ch.value.Value);
+                                    gdpAllChartModel.Value.Value2.Add(ch.value);
 
                                 }
-                                itemNew.ListByCate.Add(new ItemValue { Value = ch.value.Value.ToString("N2") });
+                                itemNew.ListByCate.Add(new ItemValue { Value = ch.value?.ToString("N2") });
                             }
 
                             if (item.CateParentId == 901)
@@ -191,15 +191,15 @@ namespace Zentenor.Services.Implements
                             {
                                 if (item.CateId == 462)
                                 {
-                                    xnkAllChartModel.Value.Value1.Add(ch.value.Value);
+                                    xnkAllChartModel.Value.Value1.Add(ch.value);
 
                                 }
                                 if (item.CateId == 463)
                                 {
-                                    xnkAllChartModel.Value.Value2.Add(ch.value.Value);
+                                    xnkAllChartModel.Value.Value2.Add(ch.value);
 
                                 }
-                                itemNew.ListByCate.Add(new ItemValue { Value = ch.value.Value.ToString("N2") });
+                                itemNew.ListByCate.Add(new ItemValue { Value = ch.value?.ToString("N2") });
                             }
 
                             if (item.CateParentId == 901)
@@ -224,7 +224,11 @@ namespace Zentenor.Services.Implements
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                xnkAllChartModel.ErrCode = "01";
+                xnkAllChartModel.Message = ex.Message;
+            }
 
             return xnkAllChartModel;
         }

@@ -63,15 +63,15 @@ namespace Zentenor.Services.Implements
                             {
                                 if (item.CateId == 378)
                                 {
-                                    result.Value.Value1.Add(id.value.Value);
+                                    result.Value.Value1.Add(id.value);
                                 }
                                 if (item.CateId == 379)
                                 {
-                                    result.Value.Value2.Add(id.value.Value);
+                                    result.Value.Value2.Add(id.value);
                                 }
                                 db.ListByCate.Add(new ItemValue()
                                 {
-                                    Value = id.value.Value.ToString("N2")
+                                    Value = id.value?.ToString("N2")
                                 });
                             }
 
@@ -81,8 +81,10 @@ namespace Zentenor.Services.Implements
                     return result;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                result.ErrCode = "01";
+                result.Message = ex.Message;
             }
             return result;
         }

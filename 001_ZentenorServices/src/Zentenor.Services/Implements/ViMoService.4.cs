@@ -38,11 +38,11 @@ namespace Zentenor.Services.Implements
                         GdpModel objItem = new GdpModel() { CateId = item.CateId, Name = item.Name, Unit = item.Unit };
                         foreach (var item2 in abc.Where(x => x.cate_id == item.CateId).OrderBy(x => x.year).ThenBy(x => x.time_part).ToList())
                         {
-                            if (item.CateId == 245) Model.Value.Value1.Add(item2.value.Value);
-                            if (item.CateId == 249) Model.Value.Value2.Add(item2.value.Value);
+                            if (item.CateId == 245) Model.Value.Value1.Add(item2.value);
+                            if (item.CateId == 249) Model.Value.Value2.Add(item2.value);
                             if (item.CateId == 258) Model.Value.Value3.Add(item2.value.Value);
 
-                            objItem.ListByCate.Add(new ItemValue() { Value = item2.value.Value.ToString("N2") });
+                            objItem.ListByCate.Add(new ItemValue() { Value = item2.value?.ToString("N2") });
                         }
                         Model.DataList.Add(objItem);
                     }
@@ -50,6 +50,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception ex)
             {
+                Model.ErrCode = "01";
+                Model.Message = ex.Message;
             }
 
             return Model;

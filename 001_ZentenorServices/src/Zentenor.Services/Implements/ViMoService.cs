@@ -132,7 +132,7 @@ namespace Zentenor.Services.Implements
                             {
                                 GdpModel toAdd = new GdpModel
                                 {
-                                    CateId = Int32.Parse(item.name_tkhq),
+                                    CateId = Int32.TryParse(item.name_tkhq, out var cateId) ? cateId : 0,
                                     Name = item.name_tkhq,
                                     SortedTimePart = item.name_tkhq,
                                     TimePart = item.time_type == 4 ? item.name_tkhq : ("T" + item.time_part.ToString() + "/" + item.year.ToString()),
@@ -358,7 +358,7 @@ namespace Zentenor.Services.Implements
                             {
                                 GdpModel toAdd = new GdpModel
                                 {
-                                    CateId = Int32.Parse(item.name_tkhq),
+                                    CateId = Int32.TryParse(item.name_tkhq, out var cateId) ? cateId : 0,
                                     Name = item.name_tkhq,
                                     SortedTimePart = item.name_tkhq,
                                     TimePart = item.time_type == 4 ? item.name_tkhq : ("T" + item.time_part.ToString() + "/" + item.year.ToString()),
@@ -371,17 +371,17 @@ namespace Zentenor.Services.Implements
                             if (i == 1)
                             {
                                 model.TongXuat = (model.TongXuat == null ? new GdpAllChartModel() : model.TongXuat);
-                                model.TongXuat.DataList = List.Where(x => listName.Contains(x.TimePart)).ToList();
+                                model.TongXuat.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 2)
                             {
                                 model.TongNhap = (model.TongNhap == null ? new GdpAllChartModel() : model.TongNhap);
-                                model.TongNhap.DataList = List.Where(x => listName.Contains(x.TimePart)).ToList();
+                                model.TongNhap.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 3)
                             {
                                 model.TongXuatCap = (model.TongXuatCap == null ? new GdpAllChartModel() : model.TongXuatCap);
-                                model.TongXuatCap.DataList = List.Where(x => listName.Contains(x.TimePart)).ToList();
+                                model.TongXuatCap.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 4)
                             {

@@ -41,7 +41,7 @@ namespace Zentenor.Services.Implements
                 var ltBaseData = new BaseModels<List<PersonCompanyMdl>>();
                 IQueryable<personal> personals = db.personals.Where(x => x.is_active == 1);
                 IQueryable<personal_group > personalGroups = db.personal_group
-                    .Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase)
+                    .Where(x => x.code.ToLower() == code.ToLower()
                         && x.is_active == 1);
                 List<PersonCompanyMdl> tmps = personals.Join(personalGroups, p => p.id, pg => pg.personal_id
                     , (p, pg) => new {
@@ -116,7 +116,7 @@ namespace Zentenor.Services.Implements
                     var parents = db
                     .professions
                     .Where(x => x.is_show == 1
-                    && x.is_active == (int)ActiveStatus.Active)
+                    && x.is_active == (int)ActiveStatus.Active && x.parent_id == tree.id)
                     .Select(x => new
                     {
                         x.id,
@@ -130,6 +130,7 @@ namespace Zentenor.Services.Implements
                     .Select(x => new ProfessionTreeMdl
                     {
                         id = x.id,
+                        parentId = tree.id,
                         code = x.code,
                         ff_code = x.ff_code,
                         name = x.name,
@@ -144,6 +145,7 @@ namespace Zentenor.Services.Implements
                 lstTree.Add(tmp);
             }
         }
+            tree.ltChildShow = lstTree;
             return tree;
     }
     private List<ProfessionTreeMdl> GetChildProfessionTree(int id) {
@@ -152,7 +154,7 @@ namespace Zentenor.Services.Implements
                 var parents = db
                     .professions
                     .Where(x => x.is_show == 1
-                    && x.is_active == (int)ActiveStatus.Active)
+                    && x.is_active == (int)ActiveStatus.Active && x.parent_id == id)
                     .Select(x => new
                     {
                         x.id,
@@ -165,6 +167,7 @@ namespace Zentenor.Services.Implements
                     List<ProfessionTreeMdl> lsTmp = parents.ToList().Select(x => new ProfessionTreeMdl
                 {
                     id = x.id,
+                    parentId = id,
                     code = x.code,
                     ff_code = x.ff_code,
                     name = x.name,

@@ -48,7 +48,7 @@ namespace Zentenor.Services.Implements
                             Name = data.name,
                             Unit = data.unit
                         };
-                        foreach (var item in qData)
+                        foreach (var item in qR)
                         {
                             rs.Value.Value1.Add(item.value);
                         }
@@ -92,7 +92,7 @@ namespace Zentenor.Services.Implements
                             Name = data.name,
                             Unit = data.unit
                         };
-                        foreach (var item in qData)
+                        foreach (var item in qData.OrderBy(x => x.year))
                         {
                             rs.Value.Value1.Add(item.value);
                         }

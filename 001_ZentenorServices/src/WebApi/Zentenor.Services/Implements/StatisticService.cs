@@ -98,7 +98,7 @@ namespace Zentenor.Services.Implements
                         }
                         else
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.rong).GetValueOrDefault() >= (-rongTu)).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.rong).GetValueOrDefault() <= (-rongTu)).ToList();
                         }
                     }
                     if (!string.IsNullOrEmpty(listModel.SearchParams["rongDen"]?.ToString() ?? ""))
@@ -112,7 +112,7 @@ namespace Zentenor.Services.Implements
                         }
                         else
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.rong).GetValueOrDefault() <= (-rongDen)).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.rong).GetValueOrDefault() >= (-rongDen)).ToList();
                         }
                     }
                     if (!string.IsNullOrEmpty(listModel.SearchParams["fromPrice"]?.ToString() ?? ""))

@@ -78,7 +78,7 @@ namespace Zentenor.Services.Implements
             using (DbEntities _context = new DbEntities())
             {
 
-                var years = await _context.finance_targets.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase)
+                var years = await _context.finance_targets.Where(x => x.code.ToLower() == code.ToLower()
                 && x.quarter != 5).Select(x => new { year = x.year, plan_income = x.plan_income, plan_profit_after_tax = x.plan_profit_after_tax, plan_profit_before_tax = x.plan_profit_before_tax}).GroupBy(x => new { year = x.year, plan_income = x.plan_income, plan_profit_after_tax = x.plan_profit_after_tax, plan_profit_before_tax = x.plan_profit_before_tax }).Select(x => new { year = x.Key.year, plan_income = x.Key.plan_income, plan_profit_after_tax = x.Key.plan_profit_after_tax, plan_profit_before_tax = x.Key.plan_profit_before_tax }).OrderByDescending(x => x.year).Take(4).ToListAsync();
                 var year = years.Max(x => x.year);
 

@@ -175,6 +175,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception e)
             {
+                listModel.ErrCode = "01";
+                listModel.Message = e.Message;
                 return listModel;
             }
         }
