@@ -1,8 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Xunit;
 using Zentenor.Models.Entities;
+using Zentenor.Models.FormModel.Common;
+using Zentenor.Models.FormModel.Event;
 using Zentenor.Services.Implements;
 
 namespace Zentenor.MySqlTests
@@ -61,6 +65,26 @@ namespace Zentenor.MySqlTests
             // an unknown company, and one whose reports are not synchronized and that no crawler row names
             Assert.Equal("Không có dữ liệu", (await service.LoadFinanceTargetByCode("XYZ", 2025)).Message);
             Assert.Equal("Không có dữ liệu", (await service.LoadFinanceTargetByCode("SHS", 2025)).Message);
+        }
+
+        [Fact]
+        public async Task DateFunctions_TranslateForMySql()
+        {
+            using (var db = new DbEntities())
+            {
+                // an event with its dividend row only
+                db.events.Add(new _event { id = 1, code = "VNM", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Trả cổ tức", date_gd_khq = DateTime.Today.AddDays(-2) });
+                db.event_cotuc.Add(new event_cotuc { event_id = 1, rate = 15 });
+                db.vimo_cate.Add(new vimo_cate { id = 462, name = "Xuất khẩu", type = 3, cate_level = 1 });
+                db.vimo_data.Add(new vimo_data { cate_id = 462, type = 3, cate_level = 1, year = 2026, time_part = 1, value = 30 });
+                db.SaveChanges();
+            }
+            var filter = new BasePagingModel<EventModel> { CurrentPage = 1 };
+            filter.SearchParams = new Dictionary<string, object> { ["type"] = 1, ["cateId"] = 0, ["code"] = "", ["exchangeCode"] = "", ["fromDate"] = "", ["toDate"] = "" };
+
+            // TruncateTime, then CreateDateTime
+            Assert.Equal("15%", (await new EventService().GetEventCoTuc(filter)).DataList.Single().Rate);
+            Assert.Equal(new double?[] { 30 }, (await new ViMoService().GetGdpChart(0, 2026, 1, 2026, 1)).Value.Value1);
         }
     }
 }

@@ -76,6 +76,11 @@ namespace Zentenor.Tests
             Assert.Equal(new[] { 4, 5, 6 }, page2.DataList.Select(x => x.RowIndex));
             var row = page2.DataList[0];
             Assert.Equal(new[] { 76.0, 78, 75, 76, 77, 1, 1.32 }, new[] { row.OpenPrice, row.HighestPrice, row.LowestPrice, row.PrePrice, row.AdjPrice, row.Change, row.PerChange });
+            // no page asked: the first, and the pager's first links
+            var unset = History<PriceHistory>("VNM", perPage: 1);
+            unset.CurrentPage = null;
+            var first = await service.GetPriceHistory(unset);
+            Assert.Equal((80.0, 1, 5), (first.DataList.Single().ClosePrice, first.FromPage, first.ToPage));
 
             var vn30 = await service.GetPriceHistory(History<PriceHistory>("", "VN30"));
             Assert.Equal(new[] { "FPT", "VNM" }, vn30.DataList.Select(x => x.Code).Distinct().OrderBy(x => x));

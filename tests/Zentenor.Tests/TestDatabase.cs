@@ -274,14 +274,12 @@ namespace Zentenor.Tests
                 new vi_mo_exchange_rate_daily { date = new DateTime(2026, 3, 4), buy = 25150, selling = 25450 });
         }
 
-        /// <summary>An event with its detail rows (events.id refers to each of them, as DbEntities maps it).</summary>
+        /// <summary>An event with its dividend and meeting rows.</summary>
         private static void AddEvent(DbEntities db, _event item, event_cotuc cotuc, event_hop_dhcd dhcd)
         {
             db.events.Add(item);
             db.event_cotuc.Add(cotuc);
             db.event_hop_dhcd.Add(dhcd);
-            db.event_ny_canhbao.Add(new event_ny_canhbao { event_id = item.id });
-            db.event_ny_gdld.Add(new event_ny_gdld { event_id = item.id });
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Dynamic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -62,6 +63,17 @@ namespace Zentenor.Models.Helpers
                         if (scalar)
                         {
                             list.Add((T)(ToType(reader.GetValue(0), typeof(T)) ?? default(T)));
+                            continue;
+                        }
+                        if (type == typeof(object))
+                        {
+                            // no type to map to: the row's columns by name
+                            IDictionary<string, object> row = new ExpandoObject();
+                            for (var i = 0; i < reader.FieldCount; i++)
+                            {
+                                row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                            }
+                            list.Add((T)row);
                             continue;
                         }
                         var item = Activator.CreateInstance<T>();
@@ -141,7 +153,7 @@ namespace Zentenor.Models.Helpers
                 if (merge.Success)
                 {
                     return $"INSERT INTO {merge.Groups[1].Value} {merge.Groups[4].Value} SELECT {merge.Groups[5].Value} FROM (SELECT {merge.Groups[2].Value}) AS t2 WHERE true "
-                        + $"ON CONFLICT DO UPDATE SET {merge.Groups[3].Value.Replace("t1.", "")};";
+                        + $"ON CONFLICT DO UPDATE SET {merge.Groups[3].Value.Replace("t1.", "").Replace("t2.", "excluded.")};";
                 }
                 var file = Path.Combine(AppContext.BaseDirectory, "Sql", Regex.Match(sqlCommand, @"^\s*(\w+)").Groups[1].Value + ".sql");
                 if (File.Exists(file))

@@ -15,7 +15,7 @@ namespace Zentenor.Models.Helpers
         public static IQueryable<T> SqlQuery<T>(this DbSet<T> set, string sql, params object[] parameters) where T : class
         {
             var dbContext = set.GetService<ICurrentDbContext>().Context;
-            var command = dbContext.Database.GetDbConnection().CreateCommand();
+            using var command = dbContext.Database.GetDbConnection().CreateCommand();
             var providerParameters = parameters.Cast<DbParameter>().Select(x =>
             {
                 var parameter = command.CreateParameter();

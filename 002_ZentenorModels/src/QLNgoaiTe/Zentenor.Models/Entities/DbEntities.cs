@@ -6,6 +6,8 @@ namespace Zentenor.Models.Entities
     using System.Data.Entity;
     using System.ComponentModel.DataAnnotations.Schema;
     using Microsoft.EntityFrameworkCore;
+    using Microsoft.EntityFrameworkCore.Infrastructure;
+    using Microsoft.EntityFrameworkCore.Storage;
     using Microsoft.EntityFrameworkCore.Query.SqlExpressions;
     
     public class DbEntities : DbContext
@@ -266,22 +268,22 @@ namespace Zentenor.Models.Entities
             modelBuilder.Entity<event_cotuc>()
                 .HasOne(e => e._event)
                 .WithOne(e => e.event_cotuc)
-                .HasForeignKey<_event>(e => e.id);
+                .HasForeignKey<event_cotuc>(e => e.event_id);
 
             modelBuilder.Entity<event_hop_dhcd>()
                 .HasOne(e => e._event)
                 .WithOne(e => e.event_hop_dhcd)
-                .HasForeignKey<_event>(e => e.id);
+                .HasForeignKey<event_hop_dhcd>(e => e.event_id);
 
             modelBuilder.Entity<event_ny_canhbao>()
                 .HasOne(e => e._event)
                 .WithOne(e => e.event_ny_canhbao)
-                .HasForeignKey<_event>(e => e.id);
+                .HasForeignKey<event_ny_canhbao>(e => e.event_id);
 
             modelBuilder.Entity<event_ny_gdld>()
                 .HasOne(e => e._event)
                 .WithOne(e => e.event_ny_gdld)
-                .HasForeignKey<_event>(e => e.id);
+                .HasForeignKey<event_ny_gdld>(e => e.event_id);
 
             modelBuilder.Entity<_event>()
                 .Property(e => e.code)
@@ -655,6 +657,14 @@ namespace Zentenor.Models.Entities
                     new[] { args[0], new SqlFragmentExpression("'start of day'") }, true, new[] { true, false }, typeof(DateTime), null));
                 createDateTime.HasTranslation(args => new SqlFunctionExpression("printf",
                     new[] { new SqlFragmentExpression("'%04d-%02d-%02d %02d:%02d:%02d'") }.Concat(args), true, new[] { false }.Concat(args.Select(a => true)), typeof(DateTime), null));
+            }
+            else if (Database.ProviderName == "MySql.EntityFrameworkCore")
+            {
+                var text = this.GetService<IRelationalTypeMappingSource>().FindMapping(typeof(string));
+                truncateTime.HasTranslation(args => new SqlFunctionExpression("DATE", args, true, new[] { true }, typeof(DateTime), null));
+                createDateTime.HasTranslation(args => new SqlFunctionExpression("STR_TO_DATE", new SqlExpression[] {
+                    new SqlFunctionExpression("CONCAT_WS", new[] { new SqlFragmentExpression("' '") }.Concat(args), true, new[] { false }.Concat(args.Select(a => true)), typeof(string), text),
+                    new SqlFragmentExpression("'%Y %c %e %k %i %s'") }, true, new[] { true, false }, typeof(DateTime), null));
             }
             else
             {

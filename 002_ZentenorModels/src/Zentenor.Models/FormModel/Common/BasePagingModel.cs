@@ -39,7 +39,7 @@ namespace Zentenor.Models.FormModel.Common
 
                 int step = LinkPerPage / 2;
 
-                if (CurrentPage - step < 1) return 1;
+                if ((CurrentPage ?? 1) - step < 1) return 1;
 
                 return (CurrentPage ?? 1) - step;
             }
@@ -56,9 +56,9 @@ namespace Zentenor.Models.FormModel.Common
 
                 int step = LinkPerPage / 2;
 
-                if (CurrentPage + step > TotalPage) return TotalPage;
+                if ((CurrentPage ?? 1) + step > TotalPage) return TotalPage;
 
-                if (CurrentPage + step < LinkPerPage) return LinkPerPage;
+                if ((CurrentPage ?? 1) + step < LinkPerPage) return LinkPerPage;
 
                 return (CurrentPage ?? 1) + step;
             }
