@@ -51,8 +51,10 @@ namespace Zentenor.MySqlTests
             var quarter = vnm.First(x => x.TypeName == "Quý");
             var year = vnm.First(x => x.Type == "YEAR");
             Assert.Equal((2025, 500.0, 100.0, 10.0, 10.0), (quarter.Year, quarter.TotalAssets, quarter.NetTurnover, quarter.GrossMargin, quarter.NetYield));
-            Assert.Equal((2025, 480.0, 400.0, 37.5, 12.5, 100.0), (year.Year, year.TotalAssets, year.NetTurnover, year.GrossMargin, year.NetYield, year.InterestBearingDebit));
+            Assert.Equal((2025, 480.0, 400.0, 37.5, 12.5, 50.0), (year.Year, year.TotalAssets, year.NetTurnover, year.GrossMargin, year.NetYield, year.InterestBearingDebit));
             Assert.Equal(20 * 100.0 / 380, year.PhanTramKHTang, 6);
+            // the year before a report's year, from that report
+            Assert.Equal(2023, vnm.Single(x => x.TotalAssets == 430).Year);
 
             // ACB (HNX) from balancesheet_jsc
             var acb = (await service.LoadFinanceTargetByCode("ACB", 2025)).DataList;

@@ -85,6 +85,10 @@ namespace Zentenor.Tests
             Assert.Equal("Hà Nội", meeting.Note);
             Assert.Equal("08:30", meeting.GioHop);
             Assert.Equal(1, meeting.RowIndex);
+
+            // any category: every event, those with no meeting row too
+            var all = await new EventService().GetEventDhcd(Filter(1, 9));
+            Assert.Null(all.DataList.Single(x => x.Title == "Niêm yết bổ sung").Note);
         }
     }
 }

@@ -221,6 +221,8 @@ namespace Zentenor.Tests
                 new event_cotuc { event_id = 3, cp_per_receive = 10, cp_receive = 1, kl_dukien_ph = 5000, gia_ph = 10000, dang_ky_date_from = new DateTime(2026, 1, 5) }, new event_hop_dhcd { event_id = 3 });
             AddEvent(db, new _event { id = 4, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 0, title = "Cổ tức năm trước", date_th = Day.AddDays(-60), date_gd_khq = Day.AddDays(-60) },
                 new event_cotuc { event_id = 4, rate = 20, price_vnd = 2000 }, new event_hop_dhcd { event_id = 4 });
+            // an event of no dividend or meeting: no detail row
+            db.events.Add(new _event { id = 5, code = "FPT", exchange_code = "HOSE", type = 1, cate_id = 4, title = "Niêm yết bổ sung", date_gd_khq = Day.AddDays(-5) });
             db.bcpt_data.AddRange(
                 new bcpt_data { id = 1, operator_id = "OP1", code = "vnm", title = "VNM: Khuyến nghị mua", source_id = 1, source_name = "SSI", url = "bcpt\\vnm.pdf", content = "Tăng trưởng ổn định", release_date = Day.AddDays(-2), created_date = Day.AddDays(-2) },
                 new bcpt_data { id = 2, operator_id = "OP2", code = "VNM-FPT", title = "Ngành tiêu dùng", source_id = 2, source_name = "BSC", url = "bcpt\\nganh.pdf", release_date = Day.AddDays(-1), created_date = Day.AddDays(-1) },

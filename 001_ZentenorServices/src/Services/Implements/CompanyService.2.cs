@@ -23,7 +23,7 @@ namespace Zentenor.Services.Implements
             using (var db = new DbEntities())
             {
                 business_company data = (from x in db.business_company
-                                              where (x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1)
+                                              where (x.code.ToLower() == code.ToLower() && x.is_active == 1)
                                               select x).FirstOrDefault();
 
                 if (data != null && data.id > 0)
@@ -49,12 +49,12 @@ namespace Zentenor.Services.Implements
             {
                 var positionList = new List<int> { 2,5 };
 
-                var dataPersonal = await db.personal_group.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) &&
+                var dataPersonal = await db.personal_group.Where(x => x.code.ToLower() == code.ToLower() &&
                                                 x.is_active == 1 &&
                                                     positionList.Any(y => y == x.position_id)
                                                     ).Select(x => x.personal_id).ToListAsync();
 
-                var data = await db.personal_group.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) &&
+                var data = await db.personal_group.Where(x => x.code.ToLower() == code.ToLower() &&
                                         x.is_active == 1 &&
                                             dataPersonal.Any(y => y == x.personal_id)).Join(db.personals.Where(x => x.is_active == 1),
                             pg => pg.personal_id,
@@ -112,10 +112,10 @@ namespace Zentenor.Services.Implements
         {
             using (var db = new DbEntities())
             {
-                business_company data = await db.business_company.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) &&
+                business_company data = await db.business_company.Where(x => x.code.ToLower() == code.ToLower() &&
                                                 x.is_active == 1).FirstOrDefaultAsync();
 
-                var personalActiveCount = await db.business_units.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase)).
+                var personalActiveCount = await db.business_units.Where(x => x.code.ToLower() == code.ToLower()).
                     Join(db.account_activity, bu => bu.account_id, a => a.id, (bu, a) => new { business_unit_id = bu.business_unit_id, account_id = a.id } ).
                     Join(db.employees, b => b.account_id, e => e.account_id, (b, e) => new { business_unit_id = b.business_unit_id, account_id = b.account_id, personal_code = e.personal_code }).
                     Join(db.personals.Where(x => x.is_active == 1), j => j.personal_code, p => p.personal_code, (j, p) => new { personal_id = p.id, personal_code = p.personal_code }).
@@ -124,10 +124,10 @@ namespace Zentenor.Services.Implements
 
                 await db.SaveChangesAsync();
 
-                var companyExpiredDateData = await db.business_company.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1)
+                var companyExpiredDateData = await db.business_company.Where(x => x.code.ToLower() == code.ToLower() && x.is_active == 1)
                         .Select(x => x.end_date).FirstOrDefaultAsync();
 
-                var companyExpiredUsageData = await db.business_company.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1)
+                var companyExpiredUsageData = await db.business_company.Where(x => x.code.ToLower() == code.ToLower() && x.is_active == 1)
                             .Select(x => (double?)x.usage).FirstOrDefaultAsync() ?? 0;
 
                 var serviceExpired = new ServiceLevel().GetUsagePart(sl =>
@@ -139,7 +139,7 @@ namespace Zentenor.Services.Implements
                                                 y.subscription_level_id == 1 && y.on_account_id == serviceExpired.subscription_level_id ))
                             .Select(x => x.personal_quantity).FirstOrDefaultAsync();
 
-                var maxPersonalData = await db.business_company.Where(x => x.code.Equals(code, StringComparison.InvariantCultureIgnoreCase) && x.is_active == 1)
+                var maxPersonalData = await db.business_company.Where(x => x.code.ToLower() == code.ToLower() && x.is_active == 1)
                             .Select(x => (double?)x.max_personal).FirstOrDefaultAsync() ?? 0;
                 var personalExpiredData = maxPersonalData + personalLevelDataId;
 

@@ -185,24 +185,24 @@ namespace Zentenor.Services.Implements
 
                             if (item.cate_id == 0)
                             {
-                                eventModel.Rate = item.event_cotuc.rate.ToString() + "%";
+                                eventModel.Rate = item.event_cotuc?.rate.ToString() + "%";
                             }
                             if (item.cate_id == 1 || item.cate_id == 2)
                             {
-                                eventModel.Rate = item.event_cotuc.cp_per_receive.ToString() + ":" + item.event_cotuc.cp_receive.ToString();
-                                eventModel.KlDkPh = item.event_cotuc.kl_dukien_ph.ToString() ?? "";
+                                eventModel.Rate = item.event_cotuc?.cp_per_receive.ToString() + ":" + item.event_cotuc?.cp_receive.ToString();
+                                eventModel.KlDkPh = item.event_cotuc?.kl_dukien_ph.ToString() ?? "";
 
                             }
                             if (item.cate_id == 3)
                             {
-                                eventModel.Rate = item.event_cotuc.cp_per_receive.ToString() + ":" + item.event_cotuc.cp_receive.ToString();
-                                eventModel.KlDkPh = item.event_cotuc.kl_dukien_ph.ToString() ?? "";
-                                eventModel.GiaPhatHanh = item.event_cotuc.gia_ph.ToString() ?? "";
-                                eventModel.TimeChuyenNhuongFrom = item.event_cotuc.chuyen_nhuong_date_from?.ToString("dd-MM-yyyy") ?? "";
-                                eventModel.TimeChuyenNhuongTo = item.event_cotuc.chuyen_nhuong_date_to?.ToString("dd-MM-yyyy") ?? "";
+                                eventModel.Rate = item.event_cotuc?.cp_per_receive.ToString() + ":" + item.event_cotuc?.cp_receive.ToString();
+                                eventModel.KlDkPh = item.event_cotuc?.kl_dukien_ph.ToString() ?? "";
+                                eventModel.GiaPhatHanh = item.event_cotuc?.gia_ph.ToString() ?? "";
+                                eventModel.TimeChuyenNhuongFrom = item.event_cotuc?.chuyen_nhuong_date_from?.ToString("dd-MM-yyyy") ?? "";
+                                eventModel.TimeChuyenNhuongTo = item.event_cotuc?.chuyen_nhuong_date_to?.ToString("dd-MM-yyyy") ?? "";
 
-                                eventModel.TimeDangKyFrom = item.event_cotuc.dang_ky_date_from?.ToString("dd-MM-yyyy") ?? "";
-                                eventModel.TimeDangKyTo = item.event_cotuc.dang_ky_date_to?.ToString("dd-MM-yyyy") ?? "";
+                                eventModel.TimeDangKyFrom = item.event_cotuc?.dang_ky_date_from?.ToString("dd-MM-yyyy") ?? "";
+                                eventModel.TimeDangKyTo = item.event_cotuc?.dang_ky_date_to?.ToString("dd-MM-yyyy") ?? "";
                             }
 
                             listModel.DataList.Add(eventModel);
@@ -286,7 +286,7 @@ namespace Zentenor.Services.Implements
                                 Date = item.date_th?.ToString("dd-MM-yyyy") ?? "",
                                 DateGdkhq = item.date_gd_khq?.ToString("dd-MM-yyyy") ?? "",
                                 DateDkcc = item.date_dkcc?.ToString("dd-MM-yyyy") ?? "",
-                                Note = item.event_hop_dhcd.place,
+                                Note = item.event_hop_dhcd?.place,
                                 Title = item.title,
                                 Content = item.content,
                                 FileUrl = item.file != null ? (staticDomain + "\\" + item.file).Replace("\\", "/") : null
@@ -296,7 +296,7 @@ namespace Zentenor.Services.Implements
 
                             if (item.cate_id == 0 || item.cate_id == 1)
                             {
-                                eventModel.GioHop = item.event_hop_dhcd.time_hop;
+                                eventModel.GioHop = item.event_hop_dhcd?.time_hop;
                             }
 
                             listModel.DataList.Add(eventModel);

@@ -585,7 +585,7 @@ namespace Zentenor.Services.Implements
                                 {
                                     listFinaceTarget.Add(new FinanceTargetMdl
                                     {
-                                        Year = item.first_scan.Value.Year,
+                                        Year = x ?? 0,
                                         Type = "YEAR",
                                         TypeName = "Năm",
                                         TotalAssets = item.total_asset ?? 0,
@@ -634,7 +634,7 @@ namespace Zentenor.Services.Implements
                         if (finacecHistories != null)
                         {
                             finacecHistories.NetTurnover = finacecHistories.NetTurnover != 0 ? finacecHistories.NetTurnover : ((financeQuater.NetTurnover - financeQuater.LastNetTurnover) + (financeQuater.NetTurnover - financeQuater.LastNetTurnover));
-                            finacecHistories.InterestBearingDebit = data.Where(x => x.type == 0 && x.year == year).Sum(x => x.interest_debt).GetValueOrDefault(0) + (financeQuater.InterestBearingDebit);
+                            finacecHistories.InterestBearingDebit = data.Where(x => x.type == 0 && x.year == year).Sum(x => x.interest_debt).GetValueOrDefault(0);
                             if (finacecHistories.NetTurnover != 0) financeQuater.GrossMargin = financeQuater.GrossProfit *100.0 / finacecHistories.NetTurnover;
                             if (finacecHistories.NetTurnover != 0) financeQuater.NetYield = financeQuater.NetInterestsParent * 100.0 / finacecHistories.NetTurnover;
                             if (finacecHistories.LastNetTurnover != 0) financeYear.GrowthNetRevenueRate = (finacecHistories.NetTurnover - finacecHistories.LastNetTurnover) * 100.0 / finacecHistories.LastNetTurnover;

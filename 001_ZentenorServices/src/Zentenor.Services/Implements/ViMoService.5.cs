@@ -54,7 +54,10 @@ namespace Zentenor.Services.Implements
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                rsData.ErrCode = "01";
+                rsData.Message = ex.Message;
+            }
             return rsData;
         }
     }

@@ -80,7 +80,7 @@ namespace Zentenor.Services.Implements
             {
                 using (var db = new DbEntities())
                 {
-                    var data = await db.vimo_data.Where(x => x.type == 5 && (DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) >= DbFunctions.CreateDateTime(fromYear, 1 , 1, 1, 0, 0) && DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) <= DbFunctions.CreateDateTime(toYear, 1 , 1, 1, 0, 0)) && listCateId.Contains(x.cate_id)).Join(db.vimo_cate.Where(x => x.type == 5), p => p.cate_id, q => q.id, (p,q) => new { p.cate_id, p.year, p.time_part, p.value, p.unit, q.name, p.cate_parent_id }).ToListAsync();
+                    var data = await db.vimo_data.Where(x => x.type == 5 && (DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) >= DbFunctions.CreateDateTime(fromYear, 1 , 1, 1, 0, 0) && DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) <= DbFunctions.CreateDateTime(toYear, 12 , 1, 1, 0, 0)) && listCateId.Contains(x.cate_id)).Join(db.vimo_cate.Where(x => x.type == 5), p => p.cate_id, q => q.id, (p,q) => new { p.cate_id, p.year, p.time_part, p.value, p.unit, q.name, p.cate_parent_id }).ToListAsync();
                     data = data.OrderBy(x => x.year).ThenBy(x => x.time_part).ToList();
                     re.Header = data.Select(x => "T" + x.time_part + "/" + x.year).Distinct().ToList();
                     re.Time = data.Select(x => "T" + x.time_part + "/" + (x.year.ToString() ?? "").Substring(2, 2)).Distinct().ToList();
@@ -136,7 +136,7 @@ namespace Zentenor.Services.Implements
             {
                 using (var db = new DbEntities())
                 {
-                    var data = await db.vimo_data.Where(x => x.type == 5 && (DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) >= DbFunctions.CreateDateTime(fromYear, 1 , 1, 1, 0, 0) && DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) <= DbFunctions.CreateDateTime(toYear, 1 , 1, 1, 0, 0))).Join(db.vimo_cate.Where(x => x.type == 5), p => p.cate_id, q => q.id, (p, q) => new { p.cate_id, p.year, p.value, p.time_part, q.name }).ToListAsync();
+                    var data = await db.vimo_data.Where(x => x.type == 5 && (DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) >= DbFunctions.CreateDateTime(fromYear, 1 , 1, 1, 0, 0) && DbFunctions.CreateDateTime(x.year, x.time_part, 1, 1, 0, 0) <= DbFunctions.CreateDateTime(toYear, 12 , 1, 1, 0, 0))).Join(db.vimo_cate.Where(x => x.type == 5), p => p.cate_id, q => q.id, (p, q) => new { p.cate_id, p.year, p.value, p.time_part, q.name }).ToListAsync();
                     data = data.OrderBy(x => x.year).ThenBy(x => x.time_part).ToList();
                     re.Header = data.Select(x => "T" + x.time_part + "/" + x.year).Distinct().ToList();
                     re.Time = data.Select(x => "T" + x.time_part + "/" + (x.year.ToString() ?? "").Substring(2, 2)).Distinct().ToList();

@@ -28,6 +28,7 @@ namespace Zentenor.Services.Implements
                     date = x.create_date,
                     code = x.ticker
                 }).FirstOrDefaultAsync();
+                if (update == null) return new BaseListModel<CompanyTopEPSMdl> { IsSuccess = true };
                 var query = await _context.fee_explains.Where(x => x.type == 1 && x.update_date == update.date && x.ticker == update.code && x.quarter != 5 && x.quarter != -1).Select(x => new CompanyTopEPSMdl()
                 {
                     Code = x.ticker,
