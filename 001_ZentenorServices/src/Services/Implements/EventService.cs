@@ -102,8 +102,10 @@ namespace Zentenor.Services.Implements
                     return listModel;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                listModel.ErrCode = "01";
+                listModel.Message = ex.Message;
             }
 
             return listModel;

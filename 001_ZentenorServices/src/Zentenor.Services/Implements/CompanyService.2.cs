@@ -430,7 +430,7 @@ namespace Zentenor.Services.Implements
                         Content = data.content,
                         Date = data.date.Value,
                         Title = data.title,
-                        File = string.IsNullOrEmpty(data.files)?"": staticDomain + @"\" + data.files
+                        File = string.IsNullOrEmpty(data.files)?"": (staticDomain + @"\" + data.files).Replace("\\", "/")
                     };
                 }
             }

@@ -75,13 +75,13 @@ namespace Zentenor.Services.Implements
             }
             string url = $"{ConfigurationManager.AppSettings["NewsApiHost"]}/api/getnews/{type}{strCode}/{pageSize}/" + DateTime.Now.ToString("yyyymmddhhmms");
 
-            HttpClient client = new HttpClient
+            using HttpClient client = new HttpClient
             {
                 BaseAddress = new Uri(url),
                 DefaultRequestHeaders = { Accept = { new MediaTypeWithQualityHeaderValue("application/json") } }
             };
 
-            HttpResponseMessage response = await client.GetAsync(url);
+            using HttpResponseMessage response = await client.GetAsync(url);
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 var content = response.Content.ReadAsStringAsync().Result;
@@ -138,7 +138,7 @@ namespace Zentenor.Services.Implements
                 string code = listModel.SearchParams["code"]?.ToString() ?? "";
                 string fromDate = listModel.SearchParams["fromDate"]?.ToString() ?? "";
                 string toDate = listModel.SearchParams["toDate"]?.ToString() ?? "";
-                int source = int.Parse(listModel.SearchParams["source"]?.ToString() ?? "");
+                int.TryParse(listModel.SearchParams["source"]?.ToString(), out int source);
                 using (var db = new DbEntities())
                 {
                     var dataQuery = db.bcpt_data.AsQueryable();
@@ -180,7 +180,7 @@ namespace Zentenor.Services.Implements
                             RowIndex = count,
                             Id = item.operator_id,
                             Title = item.title,
-                            FileUrl = staticDomain + "\\" + item.url.Replace("\\", "/"),
+                            FileUrl = staticDomain + "/" + item.url.Replace("\\", "/"),
                             Date = item.release_date.Value.ToString("dd/MM/yyyy"),
                             Source = item.source_name
                         };
@@ -194,8 +194,10 @@ namespace Zentenor.Services.Implements
 
                 return listModel;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                listModel.ErrCode = "01";
+                listModel.Message = ex.Message;
                 return listModel;
             }
         }
@@ -216,7 +218,7 @@ namespace Zentenor.Services.Implements
                         throw new BaseException("Báo cáo không tồn tại");
                     }
                     dataReturn.Title = data.title;
-                    dataReturn.FileUrl = staticDomain + "\\" + data.url.Replace("\\", "/");
+                    dataReturn.FileUrl = staticDomain + "/" + data.url.Replace("\\", "/");
                     dataReturn.Date = data.release_date.Value.ToString("dd/MM/yyyy");
                     dataReturn.Source = data.source_name;
                     dataReturn.Content = data.content;

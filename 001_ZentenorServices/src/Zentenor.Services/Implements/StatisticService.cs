@@ -34,6 +34,7 @@ namespace Zentenor.Services.Implements
                         if (data != null)
                         {
                             var totalSl = data.slTang + data.slGiam + data.khongDoi + data.tangTran + data.giamSan;
+                            totalSl = totalSl == 0 ? 1 : totalSl;
                             /* 5 loai */
                             dataReturn.Data1.Add(data.giamSan);
                             dataReturn.Data1.Add(data.slGiam);

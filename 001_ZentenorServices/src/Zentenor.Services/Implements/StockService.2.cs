@@ -44,7 +44,7 @@ namespace Zentenor.Services.Implements
                                 dataReturn.Time.Add(itemData.date.ToString("dd.MM"));
                                 dataReturn.Volume.BuyData.Add(itemData.buy_foreign_quantity ?? 0);
                                 dataReturn.Volume.SellData.Add((-1) * (itemData.sell_foreign_quantity ?? 0));
-                                dataReturn.Volume.RongData.Add((itemData.buy_foreign_quantity - itemData.sell_foreign_quantity) ?? 0);
+                                dataReturn.Volume.RongData.Add((itemData.buy_foreign_quantity ?? 0) - (itemData.sell_foreign_quantity ?? 0));
                                 dataReturn.Value.BuyData.Add(Math.Round((itemData.buy_foreign_value ?? 0) / 1000000000,2));
                                 dataReturn.Value.SellData.Add(Math.Round((-1) * ((itemData.sell_foreign_value ?? 0) / 1000000000), 2));
                                 dataReturn.Value.RongData.Add(Math.Round(((itemData.buy_foreign_value ?? 0) - (itemData.sell_foreign_value ?? 0)) / 1000000000, 2));
@@ -411,6 +411,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception ex)
             {
+                listModel.ErrCode = "01";
+                listModel.Message = ex.Message;
                 return listModel;
             }
         }

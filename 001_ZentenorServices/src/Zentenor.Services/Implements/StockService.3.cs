@@ -54,7 +54,7 @@ namespace Zentenor.Services.Implements
                     {
                         var nn = dbContext.stock_data_match_ndtnn_date.Where(x => x.code == code)
                                     .OrderByDescending(x => x.date)
-                                    .FirstOrDefault();
+                                    .FirstOrDefault() ?? new stock_data_match_ndtnn_date();
                         dataReturn.BuyVol = nn.buy_vol ?? 0;
                         dataReturn.BuyVal = nn.buy_val ?? 0;
                         dataReturn.SellVol = nn.sell_vol ?? 0;
@@ -223,6 +223,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception e)
             {
+                dataReturn.ErrCode = "01";
+                dataReturn.Message = e.Message;
                 return dataReturn;
             }
         }

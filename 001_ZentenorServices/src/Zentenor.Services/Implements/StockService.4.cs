@@ -429,8 +429,8 @@ namespace Zentenor.Services.Implements
                             (p, q) => new
                             {
                                 p,
-                                nnMua = (q.FirstOrDefault()?.nn_mua_vol == 0) ? p.buy_foreign_quantity : q.FirstOrDefault()?.nn_mua_vol,
-                                nnBan = (q.FirstOrDefault()?.nn_ban_vol == 0) ? p.sell_foreign_quantity : q.FirstOrDefault()?.nn_ban_vol,
+                                nnMua = ((q.FirstOrDefault()?.nn_mua_vol ?? 0) == 0) ? p.buy_foreign_quantity : q.FirstOrDefault()?.nn_mua_vol,
+                                nnBan = ((q.FirstOrDefault()?.nn_ban_vol ?? 0) == 0) ? p.sell_foreign_quantity : q.FirstOrDefault()?.nn_ban_vol,
                                 marketcap = q.FirstOrDefault()?.market_cap ?? 0
                             });
                         foreach (var item in dataList)

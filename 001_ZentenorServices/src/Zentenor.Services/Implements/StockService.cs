@@ -229,7 +229,7 @@ namespace Zentenor.Services.Implements
                             }
                             else if (type == "6")
                             {
-                                newRm.Value = item.nnMuaVol - item.nnBanVol;
+                                newRm.Value = item.nnBanVol - item.nnMuaVol;
                             }
                             else
                             {
@@ -361,8 +361,10 @@ namespace Zentenor.Services.Implements
                 }
                 return dataReturn;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                dataReturn.ErrCode = "01";
+                dataReturn.Message = ex.Message;
                 return dataReturn;
             }
         }

@@ -216,7 +216,7 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception e)
             {
-                return new List<TechnicalTermsMdl>();
+                throw;
             }
         }
 

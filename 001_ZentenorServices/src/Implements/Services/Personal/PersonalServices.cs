@@ -33,6 +33,7 @@ namespace Zentenor.Services.Implements
                 using (var _db = new DbEntities())
                 {
                     var persion = await _db.personals.FirstOrDefaultAsync(x => x.personal_code == ZentenorCode && x.is_active == 1);
+                    if (persion == null) return new BaseModels<PersonalInforMdl> { Message = "Không có dữ liệu" };
                     var positionPersonals = from cpp in (from cp in _db.company_person_position_map.Where(x => x.id_person == persion.id && x.is_active == 1)
                                                          join p in _db.positions on cp.id_position equals p.id
                                                          select new { CP = cp, P = p })
@@ -198,7 +199,7 @@ namespace Zentenor.Services.Implements
             try
             {
                 var listRes = new List<CompanyGetNewsMdl>();
-                var apiBaseAddress = $"{System.Configuration.ConfigurationManager.AppSettings["NewsHost"]}/api/getNewsPerson/{limit}/{page}?q={keyword}";
+                var apiBaseAddress = $"{System.Configuration.ConfigurationManager.AppSettings["NewsHost"]}/api/getNewsPerson/{limit}/{page}?q={Uri.EscapeDataString(keyword)}";
                 var client = new HttpClient { BaseAddress = new Uri(apiBaseAddress) };
                 using (var httpClient = client)
                 {
@@ -271,7 +272,7 @@ namespace Zentenor.Services.Implements
                     {
                         string APIkey = System.Configuration.ConfigurationManager.AppSettings["GoogleApiSearchKey"];
                         string Tool = System.Configuration.ConfigurationManager.AppSettings["GoogleApiSearchTool"];
-                        string url = System.Configuration.ConfigurationManager.AppSettings["GoogleApiHost"] + "/customsearch/v1?key=" + APIkey + "&cx=" + Tool + "&q=\"" + keyword + "\"";
+                        string url = System.Configuration.ConfigurationManager.AppSettings["GoogleApiHost"] + "/customsearch/v1?key=" + APIkey + "&cx=" + Tool + "&q=\"" + Uri.EscapeDataString(keyword) + "\"";
 
                         using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(3)))
                         {

@@ -44,9 +44,9 @@ namespace Zentenor.Services.Implements
                         var data = qData.FirstOrDefault();
                         rs.Value = new GdpModel()
                         {
-                            CateId = data.cate_id,
-                            Name = data.name,
-                            Unit = data.unit
+                            CateId = data?.cate_id ?? 0,
+                            Name = data?.name,
+                            Unit = data?.unit
                         };
                         foreach (var item in qR)
                         {
@@ -88,9 +88,9 @@ namespace Zentenor.Services.Implements
                         var data = qData.FirstOrDefault();
                         rs.Value = new GdpModel()
                         {
-                            CateId = data.cate_id,
-                            Name = data.name,
-                            Unit = data.unit
+                            CateId = data?.cate_id ?? 0,
+                            Name = data?.name,
+                            Unit = data?.unit
                         };
                         foreach (var item in qData.OrderBy(x => x.year))
                         {
@@ -99,9 +99,10 @@ namespace Zentenor.Services.Implements
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                rs.ErrCode = "01";
+                rs.Message = ex.Message;
             }
             return rs;
         }

@@ -141,13 +141,13 @@ namespace Zentenor.Services.Implements
                     {
                         listModel.Data.ShowCstc = true;
                         var peTu = Convert.ToDouble(listModel.SearchParams["peTu"]?.ToString() ?? "");
-                        data = data.Where(x => (((x.giaHienTai) / ((x.klLuuHanh.GetValueOrDefault()) == 0 ? 0 : ((x.value_for_eps) / (x.klLuuHanh.GetValueOrDefault()))))) >= peTu).ToList();
+                        data = data.Where(x => (x.value_for_eps ?? 0) != 0 && x.klLuuHanh.GetValueOrDefault() != 0 && (((x.giaHienTai) / ((x.klLuuHanh.GetValueOrDefault()) == 0 ? 0 : ((x.value_for_eps) / (x.klLuuHanh.GetValueOrDefault()))))) >= peTu).ToList();
                     }
                     if (!string.IsNullOrEmpty(listModel.SearchParams["peDen"]?.ToString() ?? ""))
                     {
                         listModel.Data.ShowCstc = true;
                         var peDen = Convert.ToDouble(listModel.SearchParams["peDen"]?.ToString() ?? "");
-                        data = data.Where(x => (((x.giaHienTai) / ((x.klLuuHanh.GetValueOrDefault()) == 0 ? 0 : ((x.value_for_eps) / (x.klLuuHanh.GetValueOrDefault()))))) <= peDen).ToList();
+                        data = data.Where(x => (x.value_for_eps ?? 0) != 0 && x.klLuuHanh.GetValueOrDefault() != 0 && (((x.giaHienTai) / ((x.klLuuHanh.GetValueOrDefault()) == 0 ? 0 : ((x.value_for_eps) / (x.klLuuHanh.GetValueOrDefault()))))) <= peDen).ToList();
                     }
                     if (!string.IsNullOrEmpty(listModel.SearchParams["vonHoaTu"]?.ToString() ?? ""))
                     {

@@ -65,7 +65,8 @@ namespace Zentenor.Services.Implements
                 }
                 catch (Exception ex)
                 {
-
+                    re.ErrCode = "01";
+                    re.Message = ex.Message;
                 }
                 return re;
             }
@@ -123,7 +124,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception ex)
             {
-
+                re.ErrCode = "01";
+                re.Message = ex.Message;
             }
             return re;
         }
@@ -177,7 +179,8 @@ namespace Zentenor.Services.Implements
             }
             catch (Exception ex)
             {
-
+                re.ErrCode = "01";
+                re.Message = ex.Message;
             }
             return re;
         }

@@ -159,7 +159,7 @@ namespace Zentenor.Services.Implements
                                     itemResultLv1.CountUp = subC.Count(x => x.Change >= 0);
                                     itemResultLv1.CountDown = subC.Count(x => x.Change < 0);
                                     itemResultLv1.AverageProfession = subC.Sum(x => x.MarketCap) / subC.Count();
-                                    itemResultLv1.PercentMaketCapProfession =
+                                    itemResultLv1.PercentMaketCapProfession = subC.Sum(x => x.MarketCap_old) == 0 ? 0 :
                                         (subC.Sum(x => x.MarketCap) - subC.Sum(x => x.MarketCap_old)) * 100 /
                                         subC.Sum(x => x.MarketCap_old);
                                     itemResultLv1.MaketCap = subC.Sum(x => x.MarketCap);

@@ -238,9 +238,9 @@ namespace Zentenor.Services.Implements
 
                 return await RedisHelper.Instance.GetAsync(key, update, TimeSpan.FromMinutes(1));
             }
-            catch
+            catch (Exception ex)
             {
-                return new CompanyStockMdl();
+                return new CompanyStockMdl { ErrCode = "01", Message = ex.Message };
             }
         }
 
