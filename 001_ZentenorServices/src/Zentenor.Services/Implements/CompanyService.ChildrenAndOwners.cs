@@ -19,7 +19,7 @@ namespace Zentenor.Services.Implements
         {
             this.stockService = stockService;
         }
-#if GET_ALL_COMPANY_OTHER_VERSION // another version's GetAllCompany (users table, dynamic ordering): the build takes CompanyService.3.cs's
+#if GET_ALL_COMPANY_OTHER_VERSION // another version's GetAllCompany (users table, dynamic ordering): the build takes CompanyService.AllCompany.cs's
         public async Task<BasePagingModel<CompanyModelGrid>> GetAllCompany(BasePagingModel<CompanyModelGrid> listModel)
         {
             var order = listModel.ObjectModel.OrderByAsing ?? false;
