@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Markup;
 using M.Common.Helpers;
 using Zentenor.Models.FormModel.Personal;
 

@@ -112,12 +112,12 @@ namespace Zentenor.Services.Implements
             {
                 using (var context = new DbEntities())
                 {
-                    var company1 = context.shareholders;
-                    var companyOwne = context.business_company.Where(c => c.is_active == 1);
+                    var shareholderSet = context.shareholders;
+                    var activeCompanies = context.business_company.Where(c => c.is_active == 1);
 
-                    var data = from shareholders in company1
+                    var data = from shareholders in shareholderSet
                                join
-                               business_company in companyOwne
+                               business_company in activeCompanies
                                on shareholders.user_or_company_id equals business_company.id into shareCompany
                                from s in shareCompany.DefaultIfEmpty()
                                where shareholders.company_code == code && shareholders.type_data == 2 && shareholders.is_active == 1

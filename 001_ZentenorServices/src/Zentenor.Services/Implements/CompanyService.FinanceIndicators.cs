@@ -221,8 +221,7 @@ namespace Zentenor.Services.Implements
                     };
 
                     var command = new DbCommandHelper(sql, param);
-                    var origin = await command.QueryAllAsync<CompanyCompareProfessionMdl>(dbContext);
-                    return origin;
+                    return await command.QueryAllAsync<CompanyCompareProfessionMdl>(dbContext);
                 }
             }
             catch (Exception)

@@ -91,11 +91,11 @@ namespace Zentenor.Services.Implements
                     var record = res.FirstOrDefault(x => string.IsNullOrEmpty(x.ColumName));
 
                     var maxYear = record.ColumIndex;
-                    var minYear = record.ColumnType;
-                    var y41 = record.ValueYear1;
-                    var y31 = record.ValueYear2;
+                    var maxQuarter = record.ColumnType;
+                    var firstYear = record.ValueYear1;
+                    var firstQuarter = record.ValueYear2;
 
-                    if (minYear == 4)
+                    if (maxQuarter == 4)
                     {
                         y4 = y3 = y2 = y1 = maxYear;
                         q1 = 4;
@@ -104,7 +104,7 @@ namespace Zentenor.Services.Implements
                         q4 = 1;
                     }
 
-                    if (minYear == 3)
+                    if (maxQuarter == 3)
                     {
                         y3 = y2 = y1 = maxYear;
                         y4 = maxYear - 1;
@@ -114,7 +114,7 @@ namespace Zentenor.Services.Implements
                         q4 = 4;
                     }
 
-                    if (minYear == 2)
+                    if (maxQuarter == 2)
                     {
                         y2 = y1 = maxYear;
                         y4 = y3 = maxYear - 1;
@@ -124,7 +124,7 @@ namespace Zentenor.Services.Implements
                         q4 = 3;
                     }
 
-                    if (minYear == 1)
+                    if (maxQuarter == 1)
                     {
                         y1 = maxYear;
                         y4 = y3 = y2 = maxYear - 1;
@@ -134,12 +134,12 @@ namespace Zentenor.Services.Implements
                         q4 = 2;
                     }
 
-                    dataReturn.SearchParams["y4"] = string.Format($"Q{q1}-{y1}");
-                    dataReturn.SearchParams["y3"] = string.Format($"Q{q2}-{y2}");
-                    dataReturn.SearchParams["y2"] = string.Format($"Q{q3}-{y3}");
-                    dataReturn.SearchParams["y1"] = string.Format($"Q{q4}-{y4}");
+                    dataReturn.SearchParams["y4"] = $"Q{q1}-{y1}";
+                    dataReturn.SearchParams["y3"] = $"Q{q2}-{y2}";
+                    dataReturn.SearchParams["y2"] = $"Q{q3}-{y3}";
+                    dataReturn.SearchParams["y1"] = $"Q{q4}-{y4}";
                     dataReturn.SearchParams["Finish"] =
-                        y41 == y4 && y31 == q4 || res.Any(x => x.ValueYear1 == 0 || x.ValueYear2 == 0 ||
+                        firstYear == y4 && firstQuarter == q4 || res.Any(x => x.ValueYear1 == 0 || x.ValueYear2 == 0 ||
                                                                x.ValueYear3 == 0 || x.ValueYear4 == 0);
                     dataReturn.DataList = res.Where(x => !string.IsNullOrEmpty(x.ColumName)).OrderBy(x => x.ColumIndex)
                         .ToList();
@@ -179,9 +179,8 @@ namespace Zentenor.Services.Implements
                         };
                     }
                 };
-                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.LoadFinanceEPS}", code);
-                var tuple = await RedisHelper.Instance.GetAsync(key, func, TimeSpan.FromSeconds(10));
-                return tuple;
+                var key = string.Format(GenerateKeyRedis.KeyCompanyControl.LoadFinanceEPS, code);
+                return await RedisHelper.Instance.GetAsync(key, func, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -191,14 +190,13 @@ namespace Zentenor.Services.Implements
 
         public async Task<List<CompanyTopEPSMdl>> LoadFinanceTopEPS(string code)
         {
-            var ccode = code;
-            async Task<List<CompanyTopEPSMdl>> FuncAddCacheAdv()
+            async Task<List<CompanyTopEPSMdl>> LoadTopEps()
             {
                 var result = new List<CompanyTopEPSMdl>();
                 using (var db = new DbEntities())
                 {
                     var data = await db.zentenor_Company_LoadFinanceTopEPS.SqlQuery("zentenor_Company_LoadFinanceTopEPS @code",
-                        new SqlParameter("code", ccode)).ToListAsync();
+                        new SqlParameter("code", code)).ToListAsync();
                     if (data == null || data.Count == 0)
                     {
                         return result;
@@ -217,9 +215,8 @@ namespace Zentenor.Services.Implements
             }
             try
             {
-                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.LoadFinanceTopEPS}", code);
-                var tuple = await RedisHelper.Instance.GetAsync(key, FuncAddCacheAdv, TimeSpan.FromSeconds(60));
-                return tuple;
+                var key = string.Format(GenerateKeyRedis.KeyCompanyControl.LoadFinanceTopEPS, code);
+                return await RedisHelper.Instance.GetAsync(key, LoadTopEps, TimeSpan.FromSeconds(60));
             }
             catch (Exception ex)
             {
@@ -269,18 +266,11 @@ namespace Zentenor.Services.Implements
                                 var shortContent = item.Value<string>("shortContent");
                                 var category = item.Value<string>("category");
                                 var stringTime = "";
-                                try
+                                DateTime resultDate;
+                                if (DateTime.TryParseExact(time, "dd/MM/yyyy HH:mm:ss",
+                                    new CultureInfo("vi-VN"), DateTimeStyles.None, out resultDate))
                                 {
-                                    DateTime resultDate;
-                                    if (DateTime.TryParseExact(time, "dd/MM/yyyy HH:mm:ss",
-                                        new CultureInfo("vi-VN"), DateTimeStyles.None, out resultDate))
-                                    {
-                                        stringTime = resultDate.ToString("HH:mm");
-                                    }
-                                }
-                                catch
-                                {
-                                    throw;
+                                    stringTime = resultDate.ToString("HH:mm");
                                 }
 
                                 result.Add(new CompanyGetNewsMdl
@@ -306,14 +296,13 @@ namespace Zentenor.Services.Implements
 
         public async Task<List<CompanyPersonalGroupSpecialMdl>> GetCompanyPersonalGroupSpecial(string code)
         {
-            var ccode = code;
-            async Task<List<CompanyPersonalGroupSpecialMdl>> FuncAdd()
+            async Task<List<CompanyPersonalGroupSpecialMdl>> LoadPersonalGroupSpecial()
             {
                 var result = new List<CompanyPersonalGroupSpecialMdl>();
                 using (var db = new DbEntities())
                 {
                     var data = await db.zentenor_LoadStockHolderPersonalSpecial.SqlQuery("zentenor_LoadStockHolderPersonalSpecial @code",
-                        new SqlParameter("code", ccode)).ToListAsync();
+                        new SqlParameter("code", code)).ToListAsync();
                     if (data == null || data.Count == 0)
                     {
                         return result;
@@ -351,9 +340,8 @@ namespace Zentenor.Services.Implements
             }
             try
             {
-                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.GetCompanyPersonalGroupSpecial}", code);
-                var tuple = await RedisHelper.Instance.GetAsync(key, FuncAdd, TimeSpan.FromSeconds(10));
-                return tuple;
+                var key = string.Format(GenerateKeyRedis.KeyCompanyControl.GetCompanyPersonalGroupSpecial, code);
+                return await RedisHelper.Instance.GetAsync(key, LoadPersonalGroupSpecial, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -363,7 +351,7 @@ namespace Zentenor.Services.Implements
 
         public async Task<double> GetCompanyCountPercentStockCeo(string code)
         {
-            async Task<double> FuncAdd()
+            async Task<double> LoadPercentStockCeo()
             {
                 using (var db = new DbEntities())
                 {
@@ -373,15 +361,14 @@ namespace Zentenor.Services.Implements
                     var tyletrennamgiu = new List<ZENTENOR_CompanyControl_GetCountPercentStockCeo>();
                     await Task.Run(() => tyletrennamgiu = db_command.QueryAll<ZENTENOR_CompanyControl_GetCountPercentStockCeo>(db));
                     if (tyletrennamgiu == null || tyletrennamgiu.Count == 0) { return 0; }
-                    var list = tyletrennamgiu.First();
-                    return list.Tyle;
+                    var row = tyletrennamgiu.First();
+                    return row.Tyle;
                 }
             }
             try
             {
-                var key = string.Format($"{GenerateKeyRedis.KeyCompanyControl.GetCompanyCountPercentStockCeo}", code);
-                var tuple = await RedisHelper.Instance.GetAsync(key, FuncAdd, TimeSpan.FromSeconds(10));
-                return tuple;
+                var key = string.Format(GenerateKeyRedis.KeyCompanyControl.GetCompanyCountPercentStockCeo, code);
+                return await RedisHelper.Instance.GetAsync(key, LoadPercentStockCeo, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {

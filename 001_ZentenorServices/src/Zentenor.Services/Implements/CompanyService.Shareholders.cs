@@ -33,7 +33,7 @@ namespace Zentenor.Services.Implements
                                        {
                                            Code = shareholders.company_code,
                                            CountStock = (shareholders.count_stock),
-                                           Percent = ((company.loading_cp_ny ?? 0) == 0) ? (int)0 : (double?)((double)(shareholders.count_stock ?? 0) * 100) / company.loading_cp_ny,
+                                           Percent = ((company.loading_cp_ny ?? 0) == 0) ? 0 : (double?)((double)(shareholders.count_stock ?? 0) * 100) / company.loading_cp_ny,
                                            LastReview = shareholders.last_review,
                                            Type = shareholders.type,
                                            TypeData = shareholders.type_data,
@@ -64,7 +64,7 @@ namespace Zentenor.Services.Implements
                                         {
                                             Code = shareholders.company_code,
                                             CountStock = (shareholders.count_stock),
-                                            Percent = ((company.loading_cp_ny ?? 0) == 0) ? (int)0 : (double?)((double)(shareholders.count_stock ?? 0) * 100) / company.loading_cp_ny,
+                                            Percent = ((company.loading_cp_ny ?? 0) == 0) ? 0 : (double?)((double)(shareholders.count_stock ?? 0) * 100) / company.loading_cp_ny,
                                             LastReview = shareholders.last_review,
                                             Type = shareholders.type,
                                             TypeData = shareholders.type_data,

@@ -13,6 +13,7 @@ using System.Configuration;
 using System.Data.Entity;
 using System.Linq;
 using System.Drawing;
+using System.Threading.Tasks;
 using KeyCompanyControl = Zentenor.Models.Helpers.GenerateKeyRedis.KeyCompanyControl;
 
 namespace Zentenor.Services.Implements
@@ -21,7 +22,7 @@ namespace Zentenor.Services.Implements
     {
         Color RandomColor(Random random)
         {
-            return Color.FromArgb((byte)1, (byte)random.Next(256), (byte)random.Next(256), (byte)random.Next(256));
+            return Color.FromArgb(1, random.Next(256), random.Next(256), random.Next(256));
         }
 
         static string HexConverter(Color c)
@@ -31,11 +32,11 @@ namespace Zentenor.Services.Implements
 
         #region Thong tin cong ty
 
-        public async System.Threading.Tasks.Task<CompanyInforMdl> LoadInforCompany(string code)
+        public async Task<CompanyInforMdl> LoadInforCompany(string code)
         {
             try
             {
-                Func<System.Threading.Tasks.Task<CompanyInforMdl>> dlgData = async () =>
+                Func<Task<CompanyInforMdl>> dlgData = async () =>
                 {
                     using (var db = new DbEntities())
                     {
@@ -116,7 +117,7 @@ namespace Zentenor.Services.Implements
             }
         }
 
-        public async System.Threading.Tasks.Task<List<(string, string, CompanyStockMdl)>> LoadCompanyStockLikeProfession(int professionId, string code)
+        public async Task<List<(string, string, CompanyStockMdl)>> LoadCompanyStockLikeProfession(int professionId, string code)
         {
             try
             {
@@ -438,12 +439,12 @@ namespace Zentenor.Services.Implements
 		/// <param name="code">Mã cổ phiếu</param>
 		/// <param name="year">Năm lấy số liệu</param>
 		/// <returns></returns>
-		public async System.Threading.Tasks.Task<BaseListModel<FinanceTargetMdl>> LoadFinanceTargetByCode(string code, int year)
+		public async Task<BaseListModel<FinanceTargetMdl>> LoadFinanceTargetByCode(string code, int year)
         {
             var baseModels = new BaseListModel<FinanceTargetMdl>();
             try
             {               
-                Func<System.Threading.Tasks.Task<BaseListModel<FinanceTargetMdl>>> dlgData = async() =>
+                Func<Task<BaseListModel<FinanceTargetMdl>>> dlgData = async() =>
                 {
                     using (var db = new DbEntities())
                     {
@@ -559,29 +560,28 @@ namespace Zentenor.Services.Implements
                         if (financeYear != null) listFinaceTarget.Add(financeYear);
                         var hasData = false;
                         var lastYear = 0;
-                        // years to add from an item, and whether the data holds a row of a year and type
-                        var via = new List<int?>();
-                        bool length(int? itemYear, int itemType) => data.Any(x => x.year == itemYear && x.type == itemType);
+                        var yearsToAdd = new List<int?>();
+                        bool HasReport(int? itemYear, int itemType) => data.Any(x => x.year == itemYear && x.type == itemType);
                         foreach (var item in data)
                         {
                             int itemYear = 1900;
                             if (item.first_scan != null)
                             {
                                 if (item.first_scan.HasValue)
-                                    itemYear = int.Parse(item.first_scan.Value.Year.ToString());
+                                    itemYear = item.first_scan.Value.Year;
                             }
 
-                            via.Clear();
-                            if ((lastYear == 0 && item.year == year && !length(year, item.type ?? 2)) || (lastYear > 0 && lastYear != item.year)) via.Add(item.year - 1);
+                            yearsToAdd.Clear();
+                            if ((lastYear == 0 && item.year == year && !HasReport(year, item.type ?? 2)) || (lastYear > 0 && lastYear != item.year)) yearsToAdd.Add(item.year - 1);
 
                             if (item.type == 2 && item.year <= 2016 && item.year - 1 >= int.Parse(firstYear))
                             {
-                                if (length(item.year - 1, 2)) via.Add(item.year - 1);
-                                if (length(item.year - 1, 0) && item.year - 2 >= int.Parse(firstYear)) via.Add(item.year - 1);
+                                if (HasReport(item.year - 1, 2)) yearsToAdd.Add(item.year - 1);
+                                if (HasReport(item.year - 1, 0) && item.year - 2 >= int.Parse(firstYear)) yearsToAdd.Add(item.year - 1);
                             }
                             if (!string.IsNullOrEmpty(item.code))
                             {
-                                foreach(var x in via)
+                                foreach(var x in yearsToAdd)
                                 {
                                     listFinaceTarget.Add(new FinanceTargetMdl
                                     {

@@ -29,18 +29,18 @@ namespace Zentenor.Services.Implements
                 {
                     using (var dbContext = new DbEntities())
                     {
-                        var query = dbContext.events.Where(x => x.code == code).AsQueryable();
+                        var query = dbContext.events.Where(x => x.code == code);
                         if (type != 0)
                         {
-                            query = query.Where(x => x.type == type && x.cate_id == category).AsQueryable();
+                            query = query.Where(x => x.type == type && x.cate_id == category);
                         }
-                        var dataq = query.OrderByDescending(x => x.date_th).ThenBy(x => x.code)
+                        var listData = query.OrderByDescending(x => x.date_th).ThenBy(x => x.code)
                             .Skip(listModel.Offset).Take(listModel.ItemPerPage).ToList();
 
 
                         listModel.TotalItems = query.Count();
 
-                        foreach (var item in dataq)
+                        foreach (var item in listData)
                         {
                             listModel.DataList.Add(new EventMdl()
                             {
@@ -81,7 +81,7 @@ namespace Zentenor.Services.Implements
 
                 using (var dbContext = new DbEntities())
                 {
-                    var listData = await dbContext.events.Where(x => x.code == code).AsQueryable()
+                    var listData = await dbContext.events.Where(x => x.code == code)
                         .OrderByDescending(x => x.date_th).Take(10).ToListAsync();
 
                     foreach (var item in listData)
@@ -125,16 +125,16 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    var check = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
-                    var check1 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
+                    var isFromDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
+                    var isToDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
 
-                    if (!check || !check1)
+                    if (!isFromDateValid || !isToDateValid)
                     {
                         throw new BaseException("Date invalid");
                     }
                 }
 
-                List<int> lstCateIdFromDate = new List<int>() { 0, 1, 2, 3 };
+                List<int> lstCateIdFromDate = new List<int>() { (int)CoTucEnum.TRA_CO_TUC_BANG_TIEN_MAT, (int)CoTucEnum.THUONG_CO_PHIEU, (int)CoTucEnum.TRA_CO_TUC_BANG_CO_PHIEU, (int)CoTucEnum.PHAT_HANH_THEM };
 
                 var type = int.Parse(listModel.SearchParams["type"]?.ToString() ?? "");
                 var cateId = int.Parse(listModel.SearchParams["cateId"]?.ToString() ?? "");
@@ -185,17 +185,17 @@ namespace Zentenor.Services.Implements
 
                             };
 
-                            if (item.cate_id == 0)
+                            if (item.cate_id == (int)CoTucEnum.TRA_CO_TUC_BANG_TIEN_MAT)
                             {
                                 eventModel.Rate = item.event_cotuc?.rate.ToString() + "%";
                             }
-                            if (item.cate_id == 1 || item.cate_id == 2)
+                            if (item.cate_id == (int)CoTucEnum.THUONG_CO_PHIEU || item.cate_id == (int)CoTucEnum.TRA_CO_TUC_BANG_CO_PHIEU)
                             {
                                 eventModel.Rate = item.event_cotuc?.cp_per_receive.ToString() + ":" + item.event_cotuc?.cp_receive.ToString();
                                 eventModel.KlDkPh = item.event_cotuc?.kl_dukien_ph.ToString() ?? "";
 
                             }
-                            if (item.cate_id == 3)
+                            if (item.cate_id == (int)CoTucEnum.PHAT_HANH_THEM)
                             {
                                 eventModel.Rate = item.event_cotuc?.cp_per_receive.ToString() + ":" + item.event_cotuc?.cp_receive.ToString();
                                 eventModel.KlDkPh = item.event_cotuc?.kl_dukien_ph.ToString() ?? "";
@@ -235,16 +235,16 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    var check = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
-                    var check1 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
+                    var isFromDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
+                    var isToDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
 
-                    if (!check || !check1)
+                    if (!isFromDateValid || !isToDateValid)
                     {
                         throw new BaseException("Date invalid");
                     }
                 }
 
-                List<int> lstCateIdFromDate = new List<int>() { 0, 1, 2 };
+                List<int> lstCateIdFromDate = new List<int>() { (int)DhcdEnum.THUONG_NIEN, (int)DhcdEnum.BAT_THUONG, (int)DhcdEnum.LAY_YK_CD };
 
                 var type = int.Parse(listModel.SearchParams["type"]?.ToString() ?? "");
                 var cateId = int.Parse(listModel.SearchParams["cateId"]?.ToString() ?? "");
@@ -296,7 +296,7 @@ namespace Zentenor.Services.Implements
                             };
 
 
-                            if (item.cate_id == 0 || item.cate_id == 1)
+                            if (item.cate_id == (int)DhcdEnum.THUONG_NIEN || item.cate_id == (int)DhcdEnum.BAT_THUONG)
                             {
                                 eventModel.GioHop = item.event_hop_dhcd?.time_hop;
                             }

@@ -31,17 +31,17 @@ namespace Zentenor.Services.Implements
                     return dataReturn;
                 }
 
-                string key = $"NEWS_{type}";
+                string key = string.Format(RedisKeys.NEWS, type);
 
-                var _cacheObj = await RedisHelper.Instance.Get<BaseListModel<NewsModel>>(key);
-                if (_cacheObj == null)
+                var cached = await RedisHelper.Instance.Get<BaseListModel<NewsModel>>(key);
+                if (cached == null)
                 {
                     dataReturn = await GetNewsFromApi(type, "");
                     await RedisHelper.Instance.Set(key, JsonConvert.SerializeObject(dataReturn), 120);
                 }
                 else
                 {
-                    dataReturn = _cacheObj;
+                    dataReturn = cached;
                 }
             }
             catch (Exception ex)
@@ -98,29 +98,22 @@ namespace Zentenor.Services.Implements
                 }
                 var listData = (JArray)jsonObject.GetValue("description");
 
-                foreach (var k in listData)
+                foreach (var item in listData)
                 {
-                    var title = k.Value<string>("title");
-                    var thumbnail = k.Value<string>("thumbnail");
-                    var url2 = k.Value<string>("url");
-                    string time = k.Value<string>("time");
+                    var title = item.Value<string>("title");
+                    var thumbnail = item.Value<string>("thumbnail");
+                    var newsUrl = item.Value<string>("url");
+                    string time = item.Value<string>("time");
                     string timePost = "";
-                    try
+                    if (DateTime.TryParseExact(time, "dd/MM/yyyy HH:mm:ss", new CultureInfo("vi-VN"), DateTimeStyles.None, out var date))
                     {
-                        if (DateTime.TryParseExact(time, "dd/MM/yyyy HH:mm:ss", new CultureInfo("vi-VN"), DateTimeStyles.None, out var date))
-                        {
-                            timePost = date.ToString("HH:mm");
-                        }
-                    }
-                    catch
-                    {
-                        throw;
+                        timePost = date.ToString("HH:mm");
                     }
                     var dataModel = new NewsModel()
                     {
                         Title = title,
                         Thumbnai = thumbnail,
-                        Url = url2,
+                        Url = newsUrl,
                         Time = timePost
                     };
                     dataReturn.DataList.Add(dataModel);
@@ -144,12 +137,12 @@ namespace Zentenor.Services.Implements
                     var dataQuery = db.bcpt_data.AsQueryable();
                     if (source != 0)
                     {
-                        dataQuery = dataQuery.Where(x => x.source_id == source).AsQueryable();
+                        dataQuery = dataQuery.Where(x => x.source_id == source);
                     }
 
                     if (!string.IsNullOrEmpty(code))
                     {
-                        dataQuery = dataQuery.Where(x => x.code.ToLower().Contains(code.ToLower())).AsQueryable();
+                        dataQuery = dataQuery.Where(x => x.code.ToLower().Contains(code.ToLower()));
                     }
 
                     if (!string.IsNullOrEmpty(fromDate))
@@ -158,7 +151,7 @@ namespace Zentenor.Services.Implements
                         var check = DateTimeHelper.GetDateTimeCommonByMask(fromDate, out fDate);
                         if (!check)
                             return listModel;
-                        dataQuery = dataQuery.Where(x => x.created_date.Value >= fDate).AsQueryable();
+                        dataQuery = dataQuery.Where(x => x.created_date.Value >= fDate);
                     }
 
                     if (!string.IsNullOrEmpty(toDate))
@@ -167,7 +160,7 @@ namespace Zentenor.Services.Implements
                         var check = DateTimeHelper.GetDateTimeCommonByMask(toDate, out tDate);
                         if (!check)
                             return listModel;
-                        dataQuery = dataQuery.Where(x => x.created_date.Value <= tDate).AsQueryable();
+                        dataQuery = dataQuery.Where(x => x.created_date.Value <= tDate);
                     }
                     var listData = dataQuery.OrderByDescending(x => x.created_date).ThenByDescending(x => x.release_date).Skip(listModel.Offset).Take(listModel.ItemPerPage).ToList();
                     listModel.TotalItems = dataQuery.Count();

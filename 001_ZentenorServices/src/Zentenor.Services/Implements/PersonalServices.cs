@@ -163,7 +163,7 @@ namespace Zentenor.Services.Implements
                             Change = comGroup.First().Change,
                             PercentChange = comGroup.First().PercentChange,
                             Price = comGroup.First().Price,
-                            PersonalGroup = comGroup.ToList().Select(x => new PersonCompanyMdl
+                            PersonalGroup = comGroup.Select(x => new PersonCompanyMdl
                             {
                                 GroupId = x.GroupId,
                                 GroupName = x.GroupName,
@@ -200,8 +200,7 @@ namespace Zentenor.Services.Implements
             {
                 var listRes = new List<CompanyGetNewsMdl>();
                 var apiBaseAddress = $"{System.Configuration.ConfigurationManager.AppSettings["NewsHost"]}/api/getNewsPerson/{limit}/{page}?q={Uri.EscapeDataString(keyword)}";
-                var client = new HttpClient { BaseAddress = new Uri(apiBaseAddress) };
-                using (var httpClient = client)
+                using (var httpClient = new HttpClient { BaseAddress = new Uri(apiBaseAddress) })
                 {
                     httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     var http_res = await httpClient.GetAsync(apiBaseAddress);
@@ -229,16 +228,9 @@ namespace Zentenor.Services.Implements
                                 var category = x.Value<string>("category");
 
                                 string time = "";
-                                try
+                                if (DateTime.TryParseExact(date, "dd/MM/yyyy HH:mm:ss", new CultureInfo("vi-VN"), DateTimeStyles.None, out DateTime dt))
                                 {
-                                    if (DateTime.TryParseExact(date, "dd/MM/yyyy HH:mm:ss", new CultureInfo("vi-VN"), DateTimeStyles.None, out DateTime dt))
-                                    {
-                                        time = dt.ToString("HH:mm");
-                                    }
-                                }
-                                catch
-                                {
-                                    throw;
+                                    time = dt.ToString("HH:mm");
                                 }
 
                                 listRes.Add(new CompanyGetNewsMdl
@@ -298,7 +290,7 @@ namespace Zentenor.Services.Implements
                         return null;
                     }
                 };
-                return await RedisHelper.Instance.GetAsync<GoogleCustomSearchMdl>(string.Format(Zentenor.Models.Helpers.GenerateKeyRedis.PersonalControl.GetNewsPersonalGoogle, keyword), getNewsPersonalGoogle, new TimeSpan(1, 0, 0));
+                return await RedisHelper.Instance.GetAsync<GoogleCustomSearchMdl>(string.Format(GenerateKeyRedis.PersonalControl.GetNewsPersonalGoogle, keyword), getNewsPersonalGoogle, new TimeSpan(1, 0, 0));
             }
             catch (Exception)
             {

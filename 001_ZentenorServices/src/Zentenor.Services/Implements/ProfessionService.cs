@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using M.Common.Helpers;
+using Zentenor.Models.Constants;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Company;
@@ -30,7 +31,7 @@ namespace Zentenor.Services.Implements
                                    RedisHelper.Instance.Get(GenerateKeyRedis.ProfessionControl.GetProfeesionListsService,
                                        () =>
                                        {
-                                           var listResult = db.professions.Where(x => x.type == 2).OrderBy(x => x.id).ToList();
+                                           var listResult = db.professions.Where(x => x.type == (byte)ProfessionType.NganhHang).OrderBy(x => x.id).ToList();
                                            return ParseProfessionListToExten(listResult);
                                        }, TimeSpan.FromMinutes(30));
                             var listdate = await db.stock_data.Where(x => x.date <= date).GroupBy(x => x.date)
@@ -206,13 +207,13 @@ namespace Zentenor.Services.Implements
             }
         }
 
-        private List<profession> GetChildren(List<profession> foos, int id)
+        private List<profession> GetChildren(List<profession> professions, int id)
         {
-            return foos
+            return professions
                 .Where(x => x.id == id)
-                .Union(foos.Where(x => x.parent_id == id))
-                .Union(foos.Where(x => x.parent_id == id)
-                    .SelectMany(y => this.GetChildren(foos, y.id)))
+                .Union(professions.Where(x => x.parent_id == id))
+                .Union(professions.Where(x => x.parent_id == id)
+                    .SelectMany(y => this.GetChildren(professions, y.id)))
                 .Distinct()
                 .ToList();
         }

@@ -48,7 +48,7 @@ namespace Zentenor.Services.Implements
                 using (var dbContext = new DbEntities())
                 {
                     #region Load CDKT
-                    var dsAnlKhoiParam = new Dictionary<string, object>
+                    var dsCdktParam = new Dictionary<string, object>
                     {
                         {"code", code},
                         {"y1", year1},
@@ -57,17 +57,17 @@ namespace Zentenor.Services.Implements
                         {"y4", year4},
                         {"y5", year5},
                     };
-                    var dsAnlKhoi = await new DbCommandHelper("BctcCdktNam @code, @y1, @y2, @y3, @y4, @y5",
-                            dsAnlKhoiParam)
+                    var dsCdkt = await new DbCommandHelper("BctcCdktNam @code, @y1, @y2, @y3, @y4, @y5",
+                            dsCdktParam)
                         .QueryAllAsync<BctcStore>(dbContext);
-                    if (dsAnlKhoi.Count > 0)
+                    if (dsCdkt.Count > 0)
                     {
 
-                        var lstCap = dsAnlKhoi.Where(x => x.cate_level == 1).ToList();
-                        var lstCap1 = dsAnlKhoi.Where(x => x.cate_level == 2).ToList();
-                        var lstCap2 = dsAnlKhoi.Where(x => x.cate_level == 3).ToList();
-                        var lstCap3 = dsAnlKhoi.Where(x => x.cate_level == 4).ToList();
-                        var lstCap4 = dsAnlKhoi.Where(x => x.cate_level == 5).ToList();
+                        var lstCap = dsCdkt.Where(x => x.cate_level == 1).ToList();
+                        var lstCap1 = dsCdkt.Where(x => x.cate_level == 2).ToList();
+                        var lstCap2 = dsCdkt.Where(x => x.cate_level == 3).ToList();
+                        var lstCap3 = dsCdkt.Where(x => x.cate_level == 4).ToList();
+                        var lstCap4 = dsCdkt.Where(x => x.cate_level == 5).ToList();
 
                         foreach (var item in lstCap)
                         {

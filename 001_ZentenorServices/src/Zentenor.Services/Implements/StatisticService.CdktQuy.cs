@@ -68,14 +68,14 @@ namespace Zentenor.Services.Implements
                     var getBctcStore = await query.QueryAllAsync<BctcStore>(dbContext);
                     if (getBctcStore.Count > 0)
                     {
-                        var r1 = getBctcStore.Where(i => i.cate_level == 1).ToList();
-                        var r2 = getBctcStore.Where(i => i.cate_level == 2).ToList();
-                        var r3 = getBctcStore.Where(i => i.cate_level == 3).ToList();
-                        var r4 = getBctcStore.Where(i => i.cate_level == 4).ToList();
-                        var r5 = getBctcStore.Where(i => i.cate_level == 5).ToList();
+                        var level1 = getBctcStore.Where(i => i.cate_level == 1).ToList();
+                        var level2 = getBctcStore.Where(i => i.cate_level == 2).ToList();
+                        var level3 = getBctcStore.Where(i => i.cate_level == 3).ToList();
+                        var level4 = getBctcStore.Where(i => i.cate_level == 4).ToList();
+                        var level5 = getBctcStore.Where(i => i.cate_level == 5).ToList();
                         // Dịnh dạng lại về đơn vị tính TRIỆU
                         const int quyDoi = 1000000;
-                        foreach (var item in r1)
+                        foreach (var item in level1)
                         {
                             dataReturn.DataList.Add(new Bctc
                             {
@@ -89,7 +89,7 @@ namespace Zentenor.Services.Implements
                                 V4 = item.v4 / quyDoi,
                                 V5 = item.v5 / quyDoi
                             });
-                            foreach (var itemChild1 in r2.Where(x => x.parent_id == item.id))
+                            foreach (var itemChild1 in level2.Where(x => x.parent_id == item.id))
                             {
                                 dataReturn.DataList.Add(new Bctc
                                 {
@@ -103,7 +103,7 @@ namespace Zentenor.Services.Implements
                                     V4 = itemChild1.v4 / quyDoi,
                                     V5 = itemChild1.v5 / quyDoi
                                 });
-                                foreach (var itemChild2 in r3.Where(x => x.parent_id == itemChild1.id))
+                                foreach (var itemChild2 in level3.Where(x => x.parent_id == itemChild1.id))
                                 {
                                     dataReturn.DataList.Add(new Bctc
                                     {
@@ -117,7 +117,7 @@ namespace Zentenor.Services.Implements
                                         V4 = itemChild2.v4 / quyDoi,
                                         V5 = itemChild2.v5 / quyDoi
                                     });
-                                    foreach (var itemChild3 in r4.Where(x => x.parent_id == itemChild2.id))
+                                    foreach (var itemChild3 in level4.Where(x => x.parent_id == itemChild2.id))
                                     {
                                         dataReturn.DataList.Add(new Bctc
                                         {
@@ -131,7 +131,7 @@ namespace Zentenor.Services.Implements
                                             V4 = itemChild3.v4 / quyDoi,
                                             V5 = itemChild3.v5 / quyDoi
                                         });
-                                        foreach (var itemChild4 in r5.Where(x => x.parent_id == itemChild3.id))
+                                        foreach (var itemChild4 in level5.Where(x => x.parent_id == itemChild3.id))
                                         {
                                             dataReturn.DataList.Add(new Bctc
                                             {

@@ -71,14 +71,14 @@ namespace Zentenor.Services.Implements
             try
             {
                 var key = RedisKeys.HOME_TOP5;
-                var data = await RedisHelper.Instance.Get<Top5>(key);
-                if (data == null)
+                var cached = await RedisHelper.Instance.Get<Top5>(key);
+                if (cached == null)
                 {
                     return await Top5Get();
                 }
                 else
                 {
-                    dataReturn = data;
+                    dataReturn = cached;
                 }
                 return dataReturn;
             }
@@ -92,7 +92,7 @@ namespace Zentenor.Services.Implements
             var dataReturn = new DongTienChartModel();
             try
             {
-                var key = string.Format("HOME_DONGTIEN_CHART_DATA_{0}", code);
+                var key = string.Format(RedisKeys.HOME_DONGTIEN_CHART_DATA, code);
                 var data = await RedisHelper.Instance.Get<DongTienChartModel>(key);
                 if (data == null)
                 {
@@ -108,11 +108,11 @@ namespace Zentenor.Services.Implements
                         var byLive = await dbContext.stock_index_minute.Where(x => DbFunctions.TruncateTime(x.date) == DbFunctions.TruncateTime(date) && x.code == code).Select(x => new DongTienModel() { Code = x.code, Date = x.date.Value, Time = x.time, TotalVal = x.total_val.Value }).ToListAsync();
 
                         var dataDongTien = byLive.Union(byXDay).ToList();
-                        var dayUp = dates.ElementAt(0).Value;
+                        var day0 = dates.ElementAt(0).Value;
                         var day1 = dates.ElementAt(1).Value;
                         var day2 = dates.ElementAt(2).Value;
                         var day3 = dates.ElementAt(3).Value;
-                        dataReturn.Date.Add(dayUp.ToString("dd/MM"));
+                        dataReturn.Date.Add(day0.ToString("dd/MM"));
                         dataReturn.Date.Add(day1.ToString("dd/MM"));
                         dataReturn.Date.Add(day2.ToString("dd/MM"));
                         dataReturn.Date.Add(day3.ToString("dd/MM"));
@@ -124,7 +124,7 @@ namespace Zentenor.Services.Implements
                             {
                                 var hhmm = item.Time.ToString(@"hh\:mm");
                                 var val = item.TotalVal / 1000000000;
-                                if (dayUp == item.Date.Date)
+                                if (day0 == item.Date.Date)
                                 {
                                     dataReturn.Day1.Add(val);
                                 }
@@ -174,7 +174,6 @@ namespace Zentenor.Services.Implements
                             foreach(var item in dataNganh)
                             {
                                 var items = item.name.Split('/');
-                                var firstName = items[0];
                                 var lastName = items.Length > 1 ? items[1] : "";
                                 dataReturn.Nganh.Add(lastName);
                                 dataReturn.NganhValue.Add(item.totalVal / 1000000000);
@@ -206,7 +205,7 @@ namespace Zentenor.Services.Implements
             {
                 using (var dbContext = new DbEntities())
                 {
-                    string on = string.Format("@code as code,  @date as date from stock_code where code=@code");
+                    string on = "@code as code,  @date as date from stock_code where code=@code";
                     string updateOn = "(t1.code = t2.code and t1.date=t2.date)";
                     string insert = "INSERT (code, date, total_count) VALUES (@code, @date, 1)";
                     string update = "UPDATE SET t1.total_count = t1.total_count + 1";

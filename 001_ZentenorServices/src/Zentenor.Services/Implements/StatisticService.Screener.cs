@@ -24,8 +24,8 @@ namespace Zentenor.Services.Implements
                 int soPhien = Convert.ToInt32(listModel.SearchParams["soPhien"]?.ToString() ?? "");
                 var validDay = CommonService.GetValidDayStock();
                 var data = new List<BoLocCoPhieuStore>();
-                var key = String.Format("DATA_FOR_FILTER_{0}", (soPhien.ToString() ?? ""));
-                var resData = await M.Common.Helpers.RedisHelper.Instance.Get<List<BoLocCoPhieuStore>>(key);
+                var key = string.Format(RedisKeys.DATA_FOR_FILTER, soPhien);
+                var resData = await RedisHelper.Instance.Get<List<BoLocCoPhieuStore>>(key);
                 if (resData == null)
                 {
                     return listModel;
@@ -190,28 +190,28 @@ namespace Zentenor.Services.Implements
                     if (!string.IsNullOrEmpty(listModel.SearchParams["loiNhuan4QuyTu"]?.ToString() ?? ""))
                     {
                         listModel.Data.ShowCstc = true;
-                        var doanhThu4QuyTu = Convert.ToDouble(listModel.SearchParams["loiNhuan4QuyTu"]?.ToString() ?? "");
+                        var loiNhuan4QuyTu = Convert.ToDouble(listModel.SearchParams["loiNhuan4QuyTu"]?.ToString() ?? "");
                         if ((listModel.SearchParams["loiNhuanType"]?.ToString() ?? "") == "0")
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.loinhuanquygannhat).GetValueOrDefault() >= doanhThu4QuyTu).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.loinhuanquygannhat).GetValueOrDefault() >= loiNhuan4QuyTu).ToList();
                         }
                         else
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.value_for_eps).GetValueOrDefault() >= doanhThu4QuyTu).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.value_for_eps).GetValueOrDefault() >= loiNhuan4QuyTu).ToList();
 
                         }
                     }
                     if (!string.IsNullOrEmpty(listModel.SearchParams["loiNhuan4QuyDen"]?.ToString() ?? ""))
                     {
                         listModel.Data.ShowCstc = true;
-                        var doanhThu4QuyDen = Convert.ToDouble(listModel.SearchParams["loiNhuan4QuyDen"]?.ToString() ?? "");
+                        var loiNhuan4QuyDen = Convert.ToDouble(listModel.SearchParams["loiNhuan4QuyDen"]?.ToString() ?? "");
                         if ((listModel.SearchParams["loiNhuanType"]?.ToString() ?? "") == "0")
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.loinhuanquygannhat).GetValueOrDefault() <= doanhThu4QuyDen).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.loinhuanquygannhat).GetValueOrDefault() <= loiNhuan4QuyDen).ToList();
                         }
                         else
                         {
-                            data = data.Where(x => NumberHelper.GetStockValue(x.value_for_eps).GetValueOrDefault() <= doanhThu4QuyDen).ToList();
+                            data = data.Where(x => NumberHelper.GetStockValue(x.value_for_eps).GetValueOrDefault() <= loiNhuan4QuyDen).ToList();
 
                         }
                     }
@@ -225,9 +225,9 @@ namespace Zentenor.Services.Implements
                             var query = @"Events_GetHasChiaCoTuc @priceVnd";
                             Dictionary<string, object> dict = new Dictionary<string, object>();
                             dict["priceVnd"] = hasChiaCoTuc;
-                            var res1 = await new DbCommandHelper(query, dict).QueryAllAsync<EventHasChiaCoTucStore>(dbContext);
+                            var listEvent = await new DbCommandHelper(query, dict).QueryAllAsync<EventHasChiaCoTucStore>(dbContext);
 
-                            data = data.Join(res1, p => p.code, q => q.code,
+                            data = data.Join(listEvent, p => p.code, q => q.code,
                                       (p, q) => new BoLocCoPhieuStore
                                       {
                                           code = p.code,
@@ -262,61 +262,61 @@ namespace Zentenor.Services.Implements
 
                 foreach (var row in data)
                 {
-                    var batch = new BoLocCoPhieu();
-                    batch.RowIndex = index++;
-                    batch.Code = row.code;
-                    batch.ExCode = row.exCode;
-                    batch.CompanyName = row.companyName;
-                    batch.VonHoa = NumberHelper.GetStockValue((row.vonHoa.GetValueOrDefault() * 1000)).GetValueOrDefault().ToString("N2");
-                    batch.Price = row.giaHienTai.GetValueOrDefault().ToString("N0");
+                    var model = new BoLocCoPhieu();
+                    model.RowIndex = index++;
+                    model.Code = row.code;
+                    model.ExCode = row.exCode;
+                    model.CompanyName = row.companyName;
+                    model.VonHoa = NumberHelper.GetStockValue((row.vonHoa.GetValueOrDefault() * 1000)).GetValueOrDefault().ToString("N2");
+                    model.Price = row.giaHienTai.GetValueOrDefault().ToString("N0");
                     if (row.giaHienTai.GetValueOrDefault() != 0)
                     {
                         var valConvert = (((row.giaHienTai.GetValueOrDefault() - row.giaXDay.GetValueOrDefault()) / row.giaHienTai.Value) * 100);
-                        batch.PerChangexDay = valConvert.ToString("N2");
+                        model.PerChangexDay = valConvert.ToString("N2");
                     }
-                    batch.KLGD = row.tongKl.GetValueOrDefault().ToString("N0");
-                    batch.KLTB5 = row.kltbxPhien.GetValueOrDefault().ToString("N0");
+                    model.KLGD = row.tongKl.GetValueOrDefault().ToString("N0");
+                    model.KLTB5 = row.kltbxPhien.GetValueOrDefault().ToString("N0");
                     if (row.tongKl.GetValueOrDefault() != 0)
                     {
-                        batch.PercentKlgdVuotKlTb = (((row.tongKl.Value - row.kltbxPhien.GetValueOrDefault()) / row.tongKl.Value) * 100).ToString("N2");
+                        model.PercentKlgdVuotKlTb = (((row.tongKl.Value - row.kltbxPhien.GetValueOrDefault()) / row.tongKl.Value) * 100).ToString("N2");
                     }
-                    batch.SlCpTang = row.slPhienTang.GetValueOrDefault().ToString("N0");
-                    batch.SlCpGiam = row.slPhienGiam.GetValueOrDefault().ToString("N0");
-                    batch.Rong = NumberHelper.GetStockValue(row.rong).GetValueOrDefault().ToString("N2");
+                    model.SlCpTang = row.slPhienTang.GetValueOrDefault().ToString("N0");
+                    model.SlCpGiam = row.slPhienGiam.GetValueOrDefault().ToString("N0");
+                    model.Rong = NumberHelper.GetStockValue(row.rong).GetValueOrDefault().ToString("N2");
                     double eps = 0;
                     if (row.klLuuHanh.GetValueOrDefault() != 0)
                     {
                         eps = row.value_for_eps.GetValueOrDefault() / row.klLuuHanh.GetValueOrDefault();
                     }
-                    batch.EPS = eps.ToString("N2");
+                    model.EPS = eps.ToString("N2");
                     if (eps != 0)
                     {
-                        batch.PE = (row.giaHienTai.GetValueOrDefault() / eps).ToString("N2");
+                        model.PE = (row.giaHienTai.GetValueOrDefault() / eps).ToString("N2");
                     }
                     if ((listModel.SearchParams["doanhThuType"]?.ToString() ?? "") == "0")
                     {
-                        batch.DoanhThu4Quy = NumberHelper.GetStockValue(row.doanhthuquygannhat).GetValueOrDefault().ToString("N2");
+                        model.DoanhThu4Quy = NumberHelper.GetStockValue(row.doanhthuquygannhat).GetValueOrDefault().ToString("N2");
                     }
                     else
                     {
-                        batch.DoanhThu4Quy = NumberHelper.GetStockValue(row.value_for_ps).GetValueOrDefault().ToString("N2");
+                        model.DoanhThu4Quy = NumberHelper.GetStockValue(row.value_for_ps).GetValueOrDefault().ToString("N2");
 
                     }
                     if ((listModel.SearchParams["loiNhuanType"]?.ToString() ?? "") == "0")
                     {
-                        batch.LoiNhuan4Quy = NumberHelper.GetStockValue(row.loinhuanquygannhat).GetValueOrDefault().ToString("N2");
+                        model.LoiNhuan4Quy = NumberHelper.GetStockValue(row.loinhuanquygannhat).GetValueOrDefault().ToString("N2");
                     }
                     else
                     {
-                        batch.LoiNhuan4Quy = NumberHelper.GetStockValue(row.value_for_eps).GetValueOrDefault().ToString("N2");
+                        model.LoiNhuan4Quy = NumberHelper.GetStockValue(row.value_for_eps).GetValueOrDefault().ToString("N2");
                     }
 
                     if (listModel.Data.ShowEvent)
                     {
-                        batch.PriceVnd = row.price_vnd.ToString("N0");//mệnh giá
-                        batch.DateHdKhq = row.date_gd_khq;//ngày giao dịch không hưởng quyền
+                        model.PriceVnd = row.price_vnd.ToString("N0");//mệnh giá
+                        model.DateHdKhq = row.date_gd_khq;//ngày giao dịch không hưởng quyền
                     }
-                    listModel.DataList.Add(batch);
+                    listModel.DataList.Add(model);
                 }
             }
             catch (Exception ex)

@@ -25,13 +25,13 @@ namespace Zentenor.Services.Implements
         public async Task<Top5> Top5Get()
         {
             var result = new Top5();
-            var key = string.Format("HOME_TOP5");
+            var key = RedisKeys.HOME_TOP5;
             try
             {
-                var m = await RedisHelper.Instance.Get<Top5>(key);
-                if (m != null)
+                var cached = await RedisHelper.Instance.Get<Top5>(key);
+                if (cached != null)
                 {
-                    return m;
+                    return cached;
                 }
                 using (var dbZentenor = new DbEntities())
                 {
@@ -60,16 +60,16 @@ namespace Zentenor.Services.Implements
                             s3.deal_volume,
                             s3.basic_price,
                             rong = s3.buy_foreign_quantity - s3.sell_foreign_quantity
-                        }).AsQueryable();
-                    var a = await query.OrderByDescending(x => x.total_vol).Take(5).ToListAsync();
-                    var b = await query.OrderByDescending(x => x.total_val).Take(5).ToListAsync();
-                    var r = await query.OrderByDescending(x => x.rong).Take(5).ToListAsync();
-                    var countRong = 0;
-                    foreach (var item in a)
+                        });
+                    var topVolume = await query.OrderByDescending(x => x.total_vol).Take(5).ToListAsync();
+                    var topValue = await query.OrderByDescending(x => x.total_val).Take(5).ToListAsync();
+                    var topNet = await query.OrderByDescending(x => x.rong).Take(5).ToListAsync();
+                    var rowCount = 0;
+                    foreach (var item in topVolume)
                     {
                         var m1 = new TopIndex()
                         {
-                            RowIndex = countRong + 1,
+                            RowIndex = rowCount + 1,
                             Code = item.code,
                             Price = item.index_price ?? 0,
                             Change = item.change ?? 0,
@@ -78,14 +78,14 @@ namespace Zentenor.Services.Implements
                         };
                         result.Klgd.Add(m1);
 
-                        countRong++;
+                        rowCount++;
                     }
-                    countRong = 0;
-                    foreach (var item in b)
+                    rowCount = 0;
+                    foreach (var item in topValue)
                     {
                         var m1 = new TopIndex()
                         {
-                            RowIndex = countRong + 1,
+                            RowIndex = rowCount + 1,
                             Code = item.code,
                             Price = item.index_price ?? 0,
                             Change = item.change ?? 0,
@@ -94,14 +94,14 @@ namespace Zentenor.Services.Implements
                         };
                         result.Gtgd.Add(m1);
 
-                        countRong++;
+                        rowCount++;
                     }
-                    countRong = 0;
-                    foreach (var item in r)
+                    rowCount = 0;
+                    foreach (var item in topNet)
                     {
                         var m1 = new TopIndex()
                         {
-                            RowIndex = countRong + 1,
+                            RowIndex = rowCount + 1,
                             Code = item.code,
                             Price = item.index_price ?? 0,
                             Change = item.change ?? 0,
@@ -110,7 +110,7 @@ namespace Zentenor.Services.Implements
                         };
                         result.Rong.Add(m1);
 
-                        countRong++;
+                        rowCount++;
                     }
                 }
                 await RedisHelper.Instance.Set(key, JsonConvert.SerializeObject(result), 30);

@@ -1,3 +1,4 @@
+using M.Common.Helpers;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.History;
@@ -19,9 +20,9 @@ namespace Zentenor.Services.Implements
             var dataReturn = new ThongKeTong();
             try
             {
-                var key = string.Format("HOME_THONG_KE_SLCP_{0}", Code);
-                var getRedis = await M.Common.Helpers.RedisHelper.Instance.Get<ThongKeTong>(key);
-                if (getRedis == null)
+                var key = string.Format(RedisKeys.HOME_THONG_KE_SLCP, Code);
+                var cached = await RedisHelper.Instance.Get<ThongKeTong>(key);
+                if (cached == null)
                 {
                     using (var dbContext = new DbEntities())
                     {
@@ -57,11 +58,11 @@ namespace Zentenor.Services.Implements
                             dataReturn.DataPercent1.Add(Math.Round(data.moneyTang / totalMoney * 100, 2));
                         }
                     }
-                    await M.Common.Helpers.RedisHelper.Instance.Set(key, Newtonsoft.Json.JsonConvert.SerializeObject(dataReturn), 180);
+                    await RedisHelper.Instance.Set(key, Newtonsoft.Json.JsonConvert.SerializeObject(dataReturn), 180);
                 }
                 else
                 {
-                    dataReturn = getRedis;
+                    dataReturn = cached;
                 }
                 
             }
@@ -143,8 +144,8 @@ namespace Zentenor.Services.Implements
                                 Title3 = item.tangGiam,
                                 Title4 = item.nn_tile,
                                 Title5 = item.quyet_dinh,
-                                Red = (dsCtyMuonBan.FindIndex(x => x.Equals(item.id)) >= 0) ? true : false,
-                                Red1 = (dsCty2Phien.FindIndex(x => x.id.Equals(item.id)) < 0) ? true : false
+                                Red = dsCtyMuonBan.FindIndex(x => x.Equals(item.id)) >= 0,
+                                Red1 = dsCty2Phien.FindIndex(x => x.id.Equals(item.id)) < 0
                             };
                             if (data.Red == false)
                                 data.Red1 = true;

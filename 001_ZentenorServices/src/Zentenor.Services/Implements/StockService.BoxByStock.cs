@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
+using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Iframe;
 using Zentenor.Services.Interfaces;
 using M.Common.Helpers;
@@ -17,7 +18,7 @@ namespace Zentenor.Services.Implements
             var box = new BoxByStock();
             try
             {
-                var key = string.Format("BOX_BY_CODE_{0}", code);
+                var key = string.Format(RedisKeys.BOX_BY_CODE, code);
                 var cached = await RedisHelper.Instance.Get<BoxByStock>(key);
                 if (cached != null) return cached;
                 using (var db = new DbEntities())
@@ -27,8 +28,8 @@ namespace Zentenor.Services.Implements
                                 where s1.date == DbFunctions.TruncateTime(date) && s1.index_price > 0 && s1.code == code
                                 group s1 by s1.code into s
                                 select new { code = s.Key, time = s.Max(y => y.time) }).Join(db.stock_index_minute, s1 => new { s1.code, s1.time }, s2 => new { s2.code, s2.time }, (s1, s2) => s2);
-                    var ref_t = db.stock_data.Where(x => x.date == DbFunctions.TruncateTime(date));
-                    var query = await last.Join(ref_t, s2 => s2.code, s3 => s3.code, (s2, s3) => new
+                    var stockDataOfDay = db.stock_data.Where(x => x.date == DbFunctions.TruncateTime(date));
+                    var query = await last.Join(stockDataOfDay, s2 => s2.code, s3 => s3.code, (s2, s3) => new
                     {
                         s2.time,
                         s2.code,

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using M.Common.Helpers;
 using Zentenor.Models.Entities;
+using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.Enums;
 using Zentenor.Models.FormModel.Iframe;
 using Zentenor.Models.FormModel.News;
@@ -29,7 +30,7 @@ namespace Zentenor.Services.Implements
                 {
                     var fromDate = DateTime.Now.AddDays(-1);
 
-                    if ((int)DateTime.Now.DayOfWeek == 0)
+                    if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
                     {
                         fromDate = DateTime.Now.AddDays(-2);
                     }
@@ -99,9 +100,9 @@ namespace Zentenor.Services.Implements
             var dataReturn = new ChartModel();
             try
             {
-                var key = $"CHART_DATA_BY_DATE{code}_{type}";
-                var respone = await RedisHelper.Instance.Get<ChartModel>(key);
-                if (respone == null)
+                var key = string.Format(RedisKeys.CHART_DATA_BY_DATE, code, type);
+                var cached = await RedisHelper.Instance.Get<ChartModel>(key);
+                if (cached == null)
                 {
                     using (var dbContext = new DbEntities())
                     {
@@ -161,8 +162,6 @@ namespace Zentenor.Services.Implements
                             {
                                 if ((row.close_price ?? 0) != 0)
                                 {
-                                    #region test
-
                                     var element = new List<Object>();
                                     var date = new DateTime(row.date.Year, row.date.Month, row.date.Day);
                                     element.Add((DateTimeHelper.ToUnixTime(date) + 25200) * 1000);
@@ -199,8 +198,6 @@ namespace Zentenor.Services.Implements
                                     lastPrice = row.close_price ?? 0;
 
                                     i++;
-
-                                    #endregion
                                 }
                             }
 
@@ -215,7 +212,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    dataReturn = respone;
+                    dataReturn = cached;
                 }
 
 

@@ -55,10 +55,10 @@ namespace Zentenor.Services.Implements
                          codeByNganh = db.business_company.Where(x => x.profession_gics_id == idNganh).Select(x => x.code).ToList();
                     }
 
-                    var QUERY_PER = db.stock_data.Where(x => DbFunctions.TruncateTime(x.date) >= DbFunctions.TruncateTime(fDate) 
+                    var stockDataInRange = db.stock_data.Where(x => DbFunctions.TruncateTime(x.date) >= DbFunctions.TruncateTime(fDate) 
                     && DbFunctions.TruncateTime(x.date) <= DbFunctions.TruncateTime(tDate));
 
-                    var queryJoin = QUERY_PER.Join(
+                    var queryJoin = stockDataInRange.Join(
                         db.stock_code, //we will join stock_data to stock_code
                         p => p.code, //primary key from stock_data
                         q => q.code, //foreign key from stock_code
@@ -95,14 +95,14 @@ namespace Zentenor.Services.Implements
                                 {
                                     data2 = new
                                     {
-                                        blueChip = 1
+                                        blueChip = (int)BlueChipEnum.VN30
                                     };
                                 }
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "HNX30")
                                 {
                                     data2 = new
                                     {
-                                        blueChip = 2
+                                        blueChip = (int)BlueChipEnum.HNX30
                                     };
                                 }
                                 
@@ -143,7 +143,7 @@ namespace Zentenor.Services.Implements
                     var listData = queryJoin.OrderByDescending(x => x.data.date)
                         .ThenBy(x => x.data.code).Skip(listModel.Offset).Take(listModel.ItemPerPage).ToList();
                     listModel.TotalItems = queryJoin.Count();
-                    int rowIndex = (int)listModel.Offset;
+                    int rowIndex = listModel.Offset;
                     foreach (var x in listData)
                     {
                         var company = x.company.FirstOrDefault();

@@ -1,6 +1,7 @@
 using M.Common.Helpers;
 using Newtonsoft.Json;
 using Zentenor.Models.Entities;
+using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.Stock;
 using Zentenor.Services.Interfaces;
 using System;
@@ -18,17 +19,17 @@ namespace Zentenor.Services.Implements
             ChartModel itemData = new ChartModel();
             try
             {
-                string cachekey = $"CHART_DATA_BY_DAY_{code}";
-                var jsonString = await RedisHelper.Instance.Get<ChartModel>(cachekey);
-                if (jsonString == null)
+                string cachekey = string.Format(RedisKeys.CHART_DATA_BY_DAY, code);
+                var cached = await RedisHelper.Instance.Get<ChartModel>(cachekey);
+                if (cached == null)
                 {
                     using (DbEntities db = new DbEntities())
                     {
                         var currentDate = CommonService.GetValidDayStock();
                         var query = await (from p in db.stock_index_minute
-                                                   .Where(x => x.date == System.Data.Entity.DbFunctions.TruncateTime(currentDate) && x.code == code && x.index_price > 0)
+                                                   .Where(x => x.date == DbFunctions.TruncateTime(currentDate) && x.code == code && x.index_price > 0)
                                            join q in db.stock_data
-                                                   .Where(x => x.date == System.Data.Entity.DbFunctions.TruncateTime(currentDate) && x.code == code)
+                                                   .Where(x => x.date == DbFunctions.TruncateTime(currentDate) && x.code == code)
                                            on p.code equals q.code
                                            select new
                                            {
@@ -39,7 +40,7 @@ namespace Zentenor.Services.Implements
                         if (query.Count > 0)
                         {
                             double? maxp = null, minp = null;
-                            int indx = 0;
+                            int index = 0;
                             foreach (var item in query)
                             {
                                 List<object> pArr = new List<object>();
@@ -59,22 +60,22 @@ namespace Zentenor.Services.Implements
                                 maxp = maxp == null || item.p.highest > maxp ? item.p.highest : maxp;
                                 minp = minp == null || item.p.lowest < minp ? item.p.lowest : minp;
 
-                                if (indx == query.Count - 1)
+                                if (index == query.Count - 1)
                                 {
                                     itemData.BasePrice = item.p.change ?? 0;
                                 }
-                                indx++;
+                                index++;
                             }
                             itemData.MaxPrice = maxp ?? 0;
                             itemData.MinPrice = minp ?? 0;
                         }
                     }
                     await RedisHelper.Instance.Set(cachekey, JsonConvert.SerializeObject(itemData), 30);
-                    jsonString = itemData;
+                    cached = itemData;
                 }
                 else
                 {
-                    itemData = jsonString;
+                    itemData = cached;
                 }
                 return itemData;
             }

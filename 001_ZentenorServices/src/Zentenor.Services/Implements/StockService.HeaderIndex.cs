@@ -24,7 +24,7 @@ namespace Zentenor.Services.Implements
             List<WatchModel> listData = new List<WatchModel>();
             try
             {
-                string key = string.Format("HOME_HEADER_INDEX");
+                string key = RedisKeys.HOME_HEADER_INDEX;
                 listData = await RedisHelper.Instance.Get<List<WatchModel>>(key);
                 if (listData == null)
                 {

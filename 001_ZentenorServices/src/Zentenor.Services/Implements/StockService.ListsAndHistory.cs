@@ -9,6 +9,7 @@ using M.Common.Helpers;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.History;
+using Zentenor.Models.FormModel.Home;
 using Zentenor.Models.FormModel.Stock;
 using Zentenor.Models.Helpers;
 using Zentenor.Services.Interfaces;
@@ -17,13 +18,13 @@ namespace Zentenor.Services.Implements
 {
     public partial class StockService : IStockService
     {
-        public async Task<Zentenor.Models.FormModel.Home.GdnnAllChartModel> GetNNChartData(string code)
+        public async Task<GdnnAllChartModel> GetNNChartData(string code)
         {
-            Zentenor.Models.FormModel.Home.GdnnAllChartModel dataReturn = new Zentenor.Models.FormModel.Home.GdnnAllChartModel();
+            GdnnAllChartModel dataReturn = new GdnnAllChartModel();
             try
             {
-                string redisKey = $"HOME_NN_CHART_DATA{code}";
-                var dataCache = await RedisHelper.Instance.Get<Zentenor.Models.FormModel.Home.GdnnAllChartModel>(redisKey);
+                string redisKey = string.Format(RedisKeys.HOME_NN_CHART_DATA, code);
+                var dataCache = await RedisHelper.Instance.Get<GdnnAllChartModel>(redisKey);
 
                 if(dataCache == null)
                 {
@@ -157,7 +158,7 @@ namespace Zentenor.Services.Implements
             CpAnhHuongListModel dataReturn = new CpAnhHuongListModel();
             try
             {
-                string redisKey = $"HOME_TOP10CP_ANHHUONG_CHART{exCode}";
+                string redisKey = string.Format(RedisKeys.HOME_TOP10CP_ANHHUONG_CHART, exCode);
                 var dataCache = await RedisHelper.Instance.Get<CpAnhHuongListModel>(redisKey);
 
                 if (dataCache == null)
@@ -218,9 +219,9 @@ namespace Zentenor.Services.Implements
                     }
                     else
                     {
-                        var b1 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
-                        var b2 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
-                        if (!b1 || !b2)
+                        var isFromDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
+                        var isToDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
+                        if (!isFromDateValid || !isToDateValid)
                         {
                             throw new BaseException("Date invalid");
                         }
@@ -319,9 +320,9 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    var b1 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
-                    var b2 = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
-                    if (!b1 || !b2)
+                    var isFromDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["fromDate"]?.ToString() ?? "", out fDate);
+                    var isToDateValid = DateTimeHelper.GetDateTimeCommonByMask(listModel.SearchParams["toDate"]?.ToString() ?? "", out tDate);
+                    if (!isFromDateValid || !isToDateValid)
                     {
                         throw new BaseException("Date invalid");
                     }

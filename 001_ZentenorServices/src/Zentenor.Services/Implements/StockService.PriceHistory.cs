@@ -3,6 +3,7 @@ using M.Common.Helpers;
 using Zentenor.Models.Entities;
 using Zentenor.Models.FormModel.Common;
 using Zentenor.Models.FormModel.History;
+using Zentenor.Models.FormModel.Stock;
 using Zentenor.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -64,11 +65,11 @@ namespace Zentenor.Services.Implements
                                 byte blueChip = 0;
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "VN30")
                                 {
-                                    blueChip = 1;
+                                    blueChip = (byte)BlueChipEnum.VN30;
                                 }
                                 if ((listModel.SearchParams["exchangeId"]?.ToString() ?? "") == "HNX30")
                                 {
-                                    blueChip = 2;
+                                    blueChip = (byte)BlueChipEnum.HNX30;
                                 }
                                 query = query.Where(x => x.q.blue_chip == blueChip);
                             }
@@ -105,8 +106,8 @@ namespace Zentenor.Services.Implements
                             exchangeStep = 0.15;
                         }
 
-                        var floor = NumberHelper.GetFlooringCelling((item.p.basic_price ?? 0) * (double)1000, exchangeStep, 0);
-                        var ceiling = NumberHelper.GetFlooringCelling((item.p.basic_price ?? 0) * (double)1000, exchangeStep, 1);
+                        var floor = NumberHelper.GetFlooringCelling((item.p.basic_price ?? 0) * 1000, exchangeStep, 0);
+                        var ceiling = NumberHelper.GetFlooringCelling((item.p.basic_price ?? 0) * 1000, exchangeStep, 1);
 
                         PriceHistory priceHistory = new PriceHistory
                         {
@@ -120,7 +121,7 @@ namespace Zentenor.Services.Implements
                             HighestPrice = NumberHelper.GetStockPrice(item.p.highest) ?? 0,
                             LowestPrice = NumberHelper.GetStockPrice(item.p.lowest) ?? 0,
                             Change = NumberHelper.GetStockPrice(item.p.change) ?? 0,
-                            PerChange = NumberHelper.GetStockPercent((item.p.per_change ?? 0) * (double)100) ?? 0,
+                            PerChange = NumberHelper.GetStockPercent((item.p.per_change ?? 0) * 100) ?? 0,
                             MatchVol = item.p.deal_volume ?? 0,
                             MatchVal = NumberHelper.GetStockValue((item.p.total_value??0) - (item.p.put_through_value??0)) ?? 0,
                             MatchVolBase = item.p.deal_volume ?? 0,
@@ -129,17 +130,17 @@ namespace Zentenor.Services.Implements
                             PtVal = NumberHelper.GetStockValue(item.p.put_through_value) ?? 0,
                             TotalVol = item.p.total_volume ?? 0,
                             TotalVal = NumberHelper.GetStockValue(item.p.total_value) ?? 0,
-                            MarketCap = NumberHelper.GetStockValue((item.p.market_cap ?? 0) * (double)1000) ?? 0,
-                            Color = NumberHelper.GetStockColor(item.p.close_price * (double)1000 ?? 0,
-                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * (double)1000),
-                            ColorOpen = NumberHelper.GetStockColor(item.p.open_price * (double)1000 ?? 0,
-                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * (double)1000),
+                            MarketCap = NumberHelper.GetStockValue((item.p.market_cap ?? 0) * 1000) ?? 0,
+                            Color = NumberHelper.GetStockColor(item.p.close_price * 1000 ?? 0,
+                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * 1000),
+                            ColorOpen = NumberHelper.GetStockColor(item.p.open_price * 1000 ?? 0,
+                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * 1000),
 
-                            ColorHighest = NumberHelper.GetStockColor(item.p.highest * (double)1000 ?? 0,
-                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * (double)1000),
+                            ColorHighest = NumberHelper.GetStockColor(item.p.highest * 1000 ?? 0,
+                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * 1000),
 
-                            ColorLowest = NumberHelper.GetStockColor(item.p.lowest * (double)1000 ?? 0,
-                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * (double)1000),
+                            ColorLowest = NumberHelper.GetStockColor(item.p.lowest * 1000 ?? 0,
+                            item.p.per_change ?? 0, item.q.vs_exchange_code, (item.p.basic_price ?? 0) * 1000),
                         };
                         listModel.DataList.Add(priceHistory);
                     }

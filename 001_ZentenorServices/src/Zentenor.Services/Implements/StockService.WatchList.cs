@@ -14,7 +14,7 @@ namespace Zentenor.Services.Implements
     {
         public async Task<List<WatchModel>> GetListCode(string codeList)
         {
-            List<WatchModel> lst = new List<WatchModel>();
+            List<WatchModel> listWatch = new List<WatchModel>();
             try
             {
                 string[] arCode = codeList?.Split(',') ?? new string[0];
@@ -25,17 +25,17 @@ namespace Zentenor.Services.Implements
 
                 using (var db = new DbEntities())
                 {
-                    var dtm = CommonService.GetValidDayStock();
+                    var validDay = CommonService.GetValidDayStock();
                     sys_config_common confList = await db.sys_config_common.SingleOrDefaultAsync(x => x.code == "DEFAULT_WATCH_LIST");
                     var defaultCodes = confList.data.Split(',').ToList();
                     var codeStock = defaultCodes;
                     if (!String.IsNullOrEmpty(codeList))
                     {
-                        codeStock = codeStock.Union(arCode).ToList().Distinct().ToList();
+                        codeStock = codeStock.Union(arCode).Distinct().ToList();
                     }
-                    var maxTime = db.stock_index_minute.Where(x => x.date == DbFunctions.TruncateTime(dtm) && codeStock.Contains(x.code)).GroupBy(x => x.code).Select(x => new { code = x.Key, time = x.Max(y => y.time) });
+                    var maxTime = db.stock_index_minute.Where(x => x.date == DbFunctions.TruncateTime(validDay) && codeStock.Contains(x.code)).GroupBy(x => x.code).Select(x => new { code = x.Key, time = x.Max(y => y.time) });
                     var lstData = await maxTime.Join(db.stock_index_minute, s1 => new { s1.code, s1.time }, s2 => new { s2.code, s2.time }, (s1, s2) => s2)
-                        .Join(db.stock_data.Where(x => x.date == DbFunctions.TruncateTime(dtm)).Select(x => new { x.code, x.basic_price }), s2 => s2.code, s3 => s3.code, (s2, s3) => new
+                        .Join(db.stock_data.Where(x => x.date == DbFunctions.TruncateTime(validDay)).Select(x => new { x.code, x.basic_price }), s2 => s2.code, s3 => s3.code, (s2, s3) => new
                         {
                             s2.code,
                             s2.index_price,
@@ -47,7 +47,7 @@ namespace Zentenor.Services.Implements
 
                     foreach (var item in lstData)
                     {
-                        WatchModel wat = new WatchModel
+                        WatchModel model = new WatchModel
                         {
                             Code = item.code,
                             Price = Math.Round(item.index_price.Value / 1000, 2),
@@ -57,21 +57,21 @@ namespace Zentenor.Services.Implements
 
                         if (defaultCodes.Contains(item.code))
                         {
-                            wat.Type = 1;
+                            model.Type = 1;
                         }
                         else if (codeStock.Contains(item.code))
                         {
-                            wat.Type = 2;
+                            model.Type = 2;
                         }
-                        wat.Color = NumberHelper.GetStockColor(item.index_price.Value, item.change_percent.Value, item.exchange_code, item.basic_price.Value * 1000);
-                        lst.Add(wat);
+                        model.Color = NumberHelper.GetStockColor(item.index_price.Value, item.change_percent.Value, item.exchange_code, item.basic_price.Value * 1000);
+                        listWatch.Add(model);
                     }
 
                     var exData = lstData.Select(x => x.code);
                     var exceptCode = codeStock.Except(exData).ToList();
 
 
-                    var noData = db.stock_data.Where(x => exceptCode.Contains(x.code) && x.date == DbFunctions.TruncateTime(dtm)).Join(db.stock_code, p => p.code, q => q.code, (p, q) => new
+                    var noData = db.stock_data.Where(x => exceptCode.Contains(x.code) && x.date == DbFunctions.TruncateTime(validDay)).Join(db.stock_code, p => p.code, q => q.code, (p, q) => new
                     {
                         p.code,
                         p.close_price,
@@ -82,7 +82,7 @@ namespace Zentenor.Services.Implements
                     }).ToList();
                     foreach (var item in noData)
                     {
-                        WatchModel wat = new WatchModel
+                        WatchModel model = new WatchModel
                         {
                             Code = item.code,
                             Price = Math.Round(item.close_price.GetValueOrDefault(), 2),
@@ -92,14 +92,14 @@ namespace Zentenor.Services.Implements
                         };
                         if (defaultCodes.Contains(item.code))
                         {
-                            wat.Type = 1;
+                            model.Type = 1;
                         }
                         else if (codeStock.Contains(item.code))
                         {
-                            wat.Type = 2;
+                            model.Type = 2;
                         }
-                        wat.Color = NumberHelper.GetStockColor(item.close_price.GetValueOrDefault() * 1000, item.per_change.GetValueOrDefault(), item.exCode, item.basic_price.GetValueOrDefault() * 1000);
-                        lst.Add(wat);
+                        model.Color = NumberHelper.GetStockColor(item.close_price.GetValueOrDefault() * 1000, item.per_change.GetValueOrDefault(), item.exCode, item.basic_price.GetValueOrDefault() * 1000);
+                        listWatch.Add(model);
                     }
                 }
             }
@@ -107,7 +107,7 @@ namespace Zentenor.Services.Implements
             {
                 throw;
             }
-            return lst;
+            return listWatch;
         }
     }
 }

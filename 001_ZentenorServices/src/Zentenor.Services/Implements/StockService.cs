@@ -82,7 +82,7 @@ namespace Zentenor.Services.Implements
             TreeMapModel dataReturn = new TreeMapModel { name = "root" };
             try
             {
-                var key = string.Format("CHART_DATA_MAP{0}_{1}_{2}", exCode, type, idNganh);
+                var key = string.Format(RedisKeys.CHART_DATA_MAP, exCode, type, idNganh);
                 //Thử lấy lên từ Redis
                 var cacheData = await RedisHelper.Instance.Get<TreeMapModel>(key);
                 if (cacheData == null)
@@ -107,7 +107,7 @@ namespace Zentenor.Services.Implements
                             if (type == 0) newValue = item.total_vol;
                             if (type == 1) newValue = item.total_val;
                             if (type == 2) newValue = item.marketCap;
-                            TreeMapModel newRm = new TreeMapModel
+                            TreeMapModel node = new TreeMapModel
                             {
                                 value = newValue,
                                 CompanyName = item.name,
@@ -131,8 +131,8 @@ namespace Zentenor.Services.Implements
                                 Change7Day = NumberHelper.GetStockPrice(item.change7Day).GetValueOrDefault(),
                                 Perchange7Day = NumberHelper.GetStockPrice(item.perChange7Day * 100).GetValueOrDefault(),
                             };
-                            newRm.Color = NumberHelper.GetStockColor(item.index_price * 1000, item.change_percent, item.exchange_code, item.basicPrice * 1000);
-                            dataReturn.children.Add(newRm);
+                            node.Color = NumberHelper.GetStockColor(item.index_price * 1000, item.change_percent, item.exchange_code, item.basicPrice * 1000);
+                            dataReturn.children.Add(node);
                         }
                     }
                     //lưu cache lại
@@ -158,7 +158,7 @@ namespace Zentenor.Services.Implements
             BaseListModel<TopIndex> dataReturn = new BaseListModel<TopIndex>();
             try
             {
-                var key = string.Format("HOME_DATA_TOP_{0}_{1}", code, type+xPhien);
+                var key = string.Format(RedisKeys.HOME_DATA_TOP, code, type+xPhien);
                 //Thử lấy lên từ Redis
                 var cacheData = await RedisHelper.Instance.Get<BaseListModel<TopIndex>>(key);
                 if (cacheData == null)
@@ -195,7 +195,7 @@ namespace Zentenor.Services.Implements
                         int i = 0;
                         foreach (var item in listData)
                         {
-                            TopIndex newRm = new TopIndex()
+                            TopIndex topIndex = new TopIndex()
                             {
                                 RowIndex = i + 1,
                                 Code = item.code,
@@ -221,23 +221,23 @@ namespace Zentenor.Services.Implements
                             };
                             if (type == "4")
                             {
-                                newRm.Value = newRm.TotalValue;
+                                topIndex.Value = topIndex.TotalValue;
                             }
                             else if (type == "5")
                             {
-                                newRm.Value = item.nnMuaVol - item.nnBanVol;
+                                topIndex.Value = item.nnMuaVol - item.nnBanVol;
                             }
                             else if (type == "6")
                             {
-                                newRm.Value = item.nnBanVol - item.nnMuaVol;
+                                topIndex.Value = item.nnBanVol - item.nnMuaVol;
                             }
                             else
                             {
-                                newRm.Value = item.total_vol;
+                                topIndex.Value = item.total_vol;
                             }
-                            newRm.Color = NumberHelper.GetStockColor(item.index_price * 1000, item.change_percent, item.exchange_code, item.basic_price.GetValueOrDefault() * 1000);
+                            topIndex.Color = NumberHelper.GetStockColor(item.index_price * 1000, item.change_percent, item.exchange_code, item.basic_price.GetValueOrDefault() * 1000);
 
-                            dataReturn.DataList.Add(newRm);
+                            dataReturn.DataList.Add(topIndex);
                             i++;
                         }
                     }
@@ -266,7 +266,7 @@ namespace Zentenor.Services.Implements
             var dataReturn = new ChartModel();
             try
             {
-                var key = string.Format("HOME_WORLD_CHART_DATA{0}", code + type);
+                var key = string.Format(RedisKeys.HOME_WORLD_CHART_DATA, code + type);
                 //Thử lấy lên từ Redis
                 var cacheData = await RedisHelper.Instance.Get<ChartModel>(key);
                 if (cacheData == null)
@@ -317,27 +317,27 @@ namespace Zentenor.Services.Implements
 
                             int index = 0;
                             //loop qua các ngày có price khác 0
-                            foreach (stock_world_data_date temp in stockIndex)
+                            foreach (stock_world_data_date row in stockIndex)
                             {
-                                if (temp.price.GetValueOrDefault() != 0)
+                                if (row.price.GetValueOrDefault() != 0)
                                 {
-                                    List<object> sxt = new List<object>();
-                                    sxt.Add((DateTimeHelper.ToUnixTime(new DateTime(temp.date.Year, temp.date.Month, temp.date.Day)) + 25200L) * 1000);
-                                    sxt.Add(temp.price);
+                                    List<object> pricePoint = new List<object>();
+                                    pricePoint.Add((DateTimeHelper.ToUnixTime(new DateTime(row.date.Year, row.date.Month, row.date.Day)) + 25200L) * 1000);
+                                    pricePoint.Add(row.price);
 
-                                    List<object> sxtknl = new List<object>();
-                                    sxtknl.Add((DateTimeHelper.ToUnixTime(new DateTime(temp.date.Year, temp.date.Month, temp.date.Day)) + 25200L) * 1000);
-                                    sxtknl.Add(temp.volume);
+                                    List<object> volumePoint = new List<object>();
+                                    volumePoint.Add((DateTimeHelper.ToUnixTime(new DateTime(row.date.Year, row.date.Month, row.date.Day)) + 25200L) * 1000);
+                                    volumePoint.Add(row.volume);
 
-                                    dataReturn.DataIndex.Add(sxt);
-                                    dataReturn.DataVolume.Add(sxtknl);
-                                    maxPrice = maxPrice.HasValue && !(temp.highest > maxPrice) ? maxPrice : temp.highest;
-                                    minPrice = minPrice.HasValue && !(temp.lowest < minPrice) ? minPrice : temp.lowest;
+                                    dataReturn.DataIndex.Add(pricePoint);
+                                    dataReturn.DataVolume.Add(volumePoint);
+                                    maxPrice = maxPrice.HasValue && !(row.highest > maxPrice) ? maxPrice : row.highest;
+                                    minPrice = minPrice.HasValue && !(row.lowest < minPrice) ? minPrice : row.lowest;
 
                                     //Đây là price cơ sở => để tạo fluctuationsScale
                                     if (index == 0)
                                     {
-                                        dataReturn.BasePrice = temp.change.GetValueOrDefault();
+                                        dataReturn.BasePrice = row.change.GetValueOrDefault();
                                     }
                                     index++;
                                 }
@@ -386,10 +386,10 @@ namespace Zentenor.Services.Implements
                     allCode.AddRange(listCodeChauMy);
                     allCode.AddRange(listCodeChauAu);
                     allCode.AddRange(listCodeChauA);
-                    var dtb = (from p in await dbContext.stock_world_current_index.Where(x => allCode.Contains(x.code)).ToListAsync()
+                    var worldIndexes = (from p in await dbContext.stock_world_current_index.Where(x => allCode.Contains(x.code)).ToListAsync()
                                join q in dbContext.stock_world on p.code equals q.code
                                select new { p, q.name }).ToList();
-                    foreach (var item in dtb)
+                    foreach (var item in worldIndexes)
                     {
                         var newItem = new CurrentIndex
                         {

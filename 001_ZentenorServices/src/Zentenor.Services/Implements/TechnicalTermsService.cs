@@ -278,7 +278,7 @@ namespace Zentenor.Services.Implements
             {
                 return await RedisHelper.Instance.GetAsync<List<CompanyGetNewsMdl>>(string.Format(GenerateKeyRedis.TechnicalTerms.GetNewsByKeyword, keyword, limit, page), async () =>
                 {
-                    var listCategory = new List<CompanyGetNewsMdl>();
+                    var listNews = new List<CompanyGetNewsMdl>();
                     var link = $"{System.Configuration.ConfigurationManager.AppSettings["NewsPortalHost"]}/api/getNewsThuatNgu/{limit}/{page}?q={Uri.EscapeDataString(keyword)}";
                     using (HttpClient client = new HttpClient())
                     {
@@ -313,25 +313,18 @@ namespace Zentenor.Services.Implements
                                 var shortContent = item.Value<string>("shortContent");
                                 var cate = item.Value<string>("category");
                                 var newTimeStr = "";
-                                try
-                                {
-                                    var mydate = DateTime.TryParseExact(time,
-                                        "dd/MM/yyyy HH:mm:ss",
-                                        new CultureInfo("vi-VN"),
-                                        DateTimeStyles.None,
-                                        out DateTime convertDate);
+                                var isParsed = DateTime.TryParseExact(time,
+                                    "dd/MM/yyyy HH:mm:ss",
+                                    new CultureInfo("vi-VN"),
+                                    DateTimeStyles.None,
+                                    out DateTime convertDate);
 
-                                    if (mydate)
-                                    {
-                                        newTimeStr = convertDate.ToString("HH:mm");
-                                    }
-                                }
-                                catch
+                                if (isParsed)
                                 {
-                                    throw;
+                                    newTimeStr = convertDate.ToString("HH:mm");
                                 }
 
-                                listCategory.Add(new CompanyGetNewsMdl
+                                listNews.Add(new CompanyGetNewsMdl
                                 {
                                     Title = title,
                                     Thumbnai = thumbnai,
@@ -343,7 +336,7 @@ namespace Zentenor.Services.Implements
                             }
                         }
 
-                        return listCategory;
+                        return listNews;
                     }
                 }, TimeSpan.FromHours(1));
             }

@@ -18,7 +18,7 @@ namespace Zentenor.Services.Implements
             {
                 using (var dbContext = new DbEntities())
                 {
-                    switch (@type)
+                    switch (type)
                     {
                         case 0:
                         {

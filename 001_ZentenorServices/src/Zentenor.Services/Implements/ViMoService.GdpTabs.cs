@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Zentenor.Models.FormModel.Common;
 using System.Data.Entity;
 
@@ -12,7 +13,7 @@ namespace Zentenor.Services.Implements
 {
     public partial class ViMoService : IViMoService
     {
-        public async System.Threading.Tasks.Task<GdpAllChartModel> GdpAllChart(byte? type, int? fromYear, int? fromThang, int? toYear, int? toThang)
+        public async Task<GdpAllChartModel> GdpAllChart(byte? type, int? fromYear, int? fromThang, int? toYear, int? toThang)
         {
             var re = new GdpAllChartModel();
             if ((type ?? 0) == 0)
@@ -38,19 +39,19 @@ namespace Zentenor.Services.Implements
                             };
                             foreach (var z in data.Where(x => x.cate_id == item.CateId).OrderBy(x => x.year).ThenBy(x => x.time_part).ToList())
                             {
-                                if (item.CateId == 391)
+                                if (item.CateId == Constants.Cate.GdpTab_GdpTang)
                                 {
                                     re.Value.Value1.Add(z.value.Value);
                                 }
-                                if (item.CateId == 392)
+                                if (item.CateId == Constants.Cate.GdpTab_DichVu)
                                 {
                                     re.Value.Value2.Add(z.value.Value);
                                 }
-                                if (item.CateId == 393)
+                                if (item.CateId == Constants.Cate.GdpTab_TongVon)
                                 {
                                     re.Value.Value3.Add(z.value.Value);
                                 }
-                                if (item.CateId == 394)
+                                if (item.CateId == Constants.Cate.GdpTab_XuatKhau)
                                 {
                                     re.Value.Value4.Add(z.value.Value);
                                 }
@@ -73,7 +74,7 @@ namespace Zentenor.Services.Implements
             return re;
         }
 
-        public async System.Threading.Tasks.Task<GdpAllChartModel> GdpTab(int? fromYear, int? toYear, List<int> listCateId)
+        public async Task<GdpAllChartModel> GdpTab(int? fromYear, int? toYear, List<int> listCateId)
         {
             var re = new GdpAllChartModel();
 
@@ -130,7 +131,7 @@ namespace Zentenor.Services.Implements
             return re;
         }
 
-        public async System.Threading.Tasks.Task<GdpAllChartModel> GdpPieChart(int? fromYear, int? toYear)
+        public async Task<GdpAllChartModel> GdpPieChart(int? fromYear, int? toYear)
         {
             var re = new GdpAllChartModel();
             

@@ -42,7 +42,7 @@ namespace Zentenor.Services.Implements
 
                         result.Header = dataList.OrderBy(x => x.year).ThenBy(x => x.time_part).Select(x => "T" + x.time_part.ToString() + "/" + x.year.ToString()).Distinct().ToList();
                         result.Time = dataList.OrderBy(x => x.year).ThenBy(x => x.time_part).Select(x => "T" + x.time_part.ToString() + "/" + (x.year.ToString() ?? "").Substring(2, 2)).Distinct().ToList();
-                        var s = dataList.GroupBy(x => new { x.cate_id, x.name, x.unit, x.cate_parent_id }).Select(x => new GdpModel
+                        var categories = dataList.GroupBy(x => new { x.cate_id, x.name, x.unit, x.cate_parent_id }).Select(x => new GdpModel
                         {
                             CateId = x.Key.cate_id,
                             Name = x.Key.name,
@@ -50,32 +50,32 @@ namespace Zentenor.Services.Implements
                             CateParentId = x.Key.cate_parent_id ?? 0
                         });
 
-                        foreach (var item in s.ToList())
+                        foreach (var item in categories.ToList())
                         {
-                            GdpModel db = new GdpModel
+                            GdpModel gdpModel = new GdpModel
                             {
                                 CateId = item.CateId,
                                 Name = item.Name,
                                 Unit = item.Unit,
                             };
 
-                            foreach (var id in dataList.Where(x => x.cate_id == item.CateId).OrderBy(x => x.year).ThenBy(x => x.time_part).ToList())
+                            foreach (var row in dataList.Where(x => x.cate_id == item.CateId).OrderBy(x => x.year).ThenBy(x => x.time_part).ToList())
                             {
                                 if (item.CateId == 378)
                                 {
-                                    result.Value.Value1.Add(id.value);
+                                    result.Value.Value1.Add(row.value);
                                 }
                                 if (item.CateId == 379)
                                 {
-                                    result.Value.Value2.Add(id.value);
+                                    result.Value.Value2.Add(row.value);
                                 }
-                                db.ListByCate.Add(new ItemValue()
+                                gdpModel.ListByCate.Add(new ItemValue()
                                 {
-                                    Value = id.value?.ToString("N2")
+                                    Value = row.value?.ToString("N2")
                                 });
                             }
 
-                            result.DataList.Add(db);
+                            result.DataList.Add(gdpModel);
                         }
                     }
                     return result;

@@ -32,7 +32,7 @@ namespace Zentenor.Services.Implements
         {
             var dataReturn = new BaseListModel<NewsModel>();
 
-            var apiUrl = string.Format(System.Configuration.ConfigurationManager.AppSettings["NewsHost"] + "/rss/vi-mo?" + DateTime.Now.ToString("yyyymmddhhmms"));
+            var apiUrl = System.Configuration.ConfigurationManager.AppSettings["NewsHost"] + "/rss/vi-mo?" + DateTime.Now.ToString("yyyymmddhhmms");
 
             var client = new HttpClient();
             client.BaseAddress = new Uri(apiUrl);
@@ -47,11 +47,11 @@ namespace Zentenor.Services.Implements
 
                 var apiResponse = await response.Content.ReadAsStreamAsync();
 
-                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Zentenor.Models.FormModel.News.rss));
-                rss _Rss = (rss)serializer.Deserialize(apiResponse);
-                List<NewsModel> _listNews = new List<NewsModel>();
+                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(rss));
+                rss rssFeed = (rss)serializer.Deserialize(apiResponse);
+                List<NewsModel> listNews = new List<NewsModel>();
                 int numNews = 1;
-                foreach (rssChannelItem item in _Rss.channel.item)
+                foreach (rssChannelItem item in rssFeed.channel.item)
                 {
                     if (numNews > 8)
                         break;
@@ -79,11 +79,11 @@ namespace Zentenor.Services.Implements
                         Url = url,
                         Time = publicTime
                     };
-                    _listNews.Add(itemNews);
+                    listNews.Add(itemNews);
                     numNews++;
                 }
 
-                dataReturn.DataList = _listNews;
+                dataReturn.DataList = listNews;
             }
 
 

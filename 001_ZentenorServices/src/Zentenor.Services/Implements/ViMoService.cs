@@ -46,7 +46,7 @@ namespace Zentenor.Services.Implements
                     type = type ?? 0;
                     part = part ?? 0;
                     DateTime? fromDate = new DateTime(fromYear.Value, fromThang.Value, 1);
-                    DateTime? toDate = new DateTime(toYear.Value, toThang.Value, 1); ;
+                    DateTime? toDate = new DateTime(toYear.Value, toThang.Value, 1);
                     if (type == 0)
                     {
                         //Thang
@@ -127,7 +127,7 @@ namespace Zentenor.Services.Implements
                                             where p.year >= fromDate.Value.Year && p.year <= toDate.Value.Year && p.time_type == i
                                             select p;
                             var dataList = await dataQuery.OrderBy(x => x.year).ThenBy(x => x.time_part).ThenBy(x => x.UuTien).ToListAsync();
-                            List<GdpModel> List = new List<GdpModel>();
+                            List<GdpModel> listModel = new List<GdpModel>();
                             foreach (var item in dataList)
                             {
                                 GdpModel toAdd = new GdpModel
@@ -140,27 +140,27 @@ namespace Zentenor.Services.Implements
                                     Value = item.value,
                                     Note = item.description
                                 };
-                                List.Add(toAdd);
+                                listModel.Add(toAdd);
                             }
                             if (i == 1)
                             {
                                 model.TongXuat = (model.TongXuat == null ? new GdpAllChartModel() : model.TongXuat);
-                                model.TongXuat.DataList = List;
+                                model.TongXuat.DataList = listModel;
                             }
                             if (i == 2)
                             {
                                 model.TongNhap = (model.TongNhap == null ? new GdpAllChartModel() : model.TongNhap);
-                                model.TongNhap.DataList = List;
+                                model.TongNhap.DataList = listModel;
                             }
                             if (i == 3)
                             {
                                 model.TongXuatCap = (model.TongXuatCap == null ? new GdpAllChartModel() : model.TongXuatCap);
-                                model.TongXuatCap.DataList = List;
+                                model.TongXuatCap.DataList = listModel;
                             }
                             if (i == 4)
                             {
                                 model.Yoy = (model.Yoy == null ? new GdpAllChartModel() : model.Yoy);
-                                model.Yoy.DataList = List;
+                                model.Yoy.DataList = listModel;
                             }
                         };
                     }
@@ -353,7 +353,7 @@ namespace Zentenor.Services.Implements
                                         break;
                                     }
                             }
-                            List<GdpModel> List = new List<GdpModel>();
+                            List<GdpModel> listModel = new List<GdpModel>();
                             foreach (var item in dataList)
                             {
                                 GdpModel toAdd = new GdpModel
@@ -366,27 +366,27 @@ namespace Zentenor.Services.Implements
                                     Value = item.value,
                                     Note = item.description
                                 };
-                                List.Add(toAdd);
+                                listModel.Add(toAdd);
                             }
                             if (i == 1)
                             {
                                 model.TongXuat = (model.TongXuat == null ? new GdpAllChartModel() : model.TongXuat);
-                                model.TongXuat.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
+                                model.TongXuat.DataList = listModel.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 2)
                             {
                                 model.TongNhap = (model.TongNhap == null ? new GdpAllChartModel() : model.TongNhap);
-                                model.TongNhap.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
+                                model.TongNhap.DataList = listModel.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 3)
                             {
                                 model.TongXuatCap = (model.TongXuatCap == null ? new GdpAllChartModel() : model.TongXuatCap);
-                                model.TongXuatCap.DataList = List.Where(x => listName.Contains(x.Name)).ToList();
+                                model.TongXuatCap.DataList = listModel.Where(x => listName.Contains(x.Name)).ToList();
                             }
                             if (i == 4)
                             {
                                 model.Yoy = (model.Yoy == null ? new GdpAllChartModel() : model.Yoy);
-                                model.Yoy.DataList = List.Where(x => listName.Contains(x.TimePart)).ToList();
+                                model.Yoy.DataList = listModel.Where(x => listName.Contains(x.TimePart)).ToList();
                             }
                         };
                     }

@@ -34,20 +34,20 @@ namespace Zentenor.Services.Implements
                 };
             try
             {
-                var key = string.Format("COMMON_EXCHANGE_RATE");
-                var temp = await RedisHelper.Instance.Get<Dictionary<string, List<ExchangeRateModel>>>(key);
+                var key = RedisKeys.COMMON_EXCHANGE_RATE;
+                var cached = await RedisHelper.Instance.Get<Dictionary<string, List<ExchangeRateModel>>>(key);
 
-                if (temp == null)
+                if (cached == null)
                 {
                     using (var dbContext = new DbEntities())
                     {
-                        var excludeMoney = new List<string>() { "USD", "JPY", "HKD", "GBP", "EUR", "SGD", "THB" };
-                        var excludeGold = new List<string>() { "DOJI_HANOI", "DOJI_SAIGON", "PHUQUYSJC", "PNJ_HANOI", "PNJTPHCM", "SJC_DANANG", "SJC_HANOI", "SJCTPHCM", "VIETINBANKGOLD", "VANG", "BAC", "XAU/USD", "DONG", "PALADI", "PLATIN", "DAU-THO-WTI", "CA-PHE-LONDON", "HEO-NAC", "YEN-MACH", "BTC", "BNB", "ETH", "USDT", "USDC", "BUSD", "XRP", "ADA", "DOGE", "SOL" };
+                        var moneyCodes = new List<string>() { "USD", "JPY", "HKD", "GBP", "EUR", "SGD", "THB" };
+                        var goldCodes = new List<string>() { "DOJI_HANOI", "DOJI_SAIGON", "PHUQUYSJC", "PNJ_HANOI", "PNJTPHCM", "SJC_DANANG", "SJC_HANOI", "SJCTPHCM", "VIETINBANKGOLD", "VANG", "BAC", "XAU/USD", "DONG", "PALADI", "PLATIN", "DAU-THO-WTI", "CA-PHE-LONDON", "HEO-NAC", "YEN-MACH", "BTC", "BNB", "ETH", "USDT", "USDC", "BUSD", "XRP", "ADA", "DOGE", "SOL" };
 
                         var date = GetValidDayStock();
 
                         //MONEY EXCHANGE
-                        foreach (var x in dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && excludeMoney.Contains(x.code) && x.type == 1))
+                        foreach (var x in dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && moneyCodes.Contains(x.code) && x.type == 1))
                         {
                             var item = new ExchangeRateModel
                             {
@@ -70,7 +70,7 @@ namespace Zentenor.Services.Implements
                         //GOLD EXCHANGE
                         var arrType = new List<int>() { 0, 2, 3 };
                         var excludeCodeLx = new List<string>() { "HONG-LEONG", "KIEN-LONG", "VRB" };
-                        foreach (var x in dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && ((excludeGold.Contains(x.code) && arrType.Contains(x.type)) || (x.type == 4 && !excludeCodeLx.Contains(x.code)))))
+                        foreach (var x in dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && ((goldCodes.Contains(x.code) && arrType.Contains(x.type)) || (x.type == 4 && !excludeCodeLx.Contains(x.code)))))
                         {
                             var item = new ExchangeRateModel
                             {
@@ -142,7 +142,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    dataReturn = temp;
+                    dataReturn = cached;
                 }
             }
             catch (Exception ex)
@@ -158,18 +158,18 @@ namespace Zentenor.Services.Implements
             var dataReturn = new List<ExchangeRateModel>();
             try
             {
-                var key = string.Format("COMMON_EXCHANGE_RATE_HEADER");
-                var temp = await RedisHelper.Instance.Get<List<ExchangeRateModel>>(key);
+                var key = RedisKeys.COMMON_EXCHANGE_RATE_HEADER;
+                var cached = await RedisHelper.Instance.Get<List<ExchangeRateModel>>(key);
 
-                if (temp == null)
+                if (cached == null)
                 {
-                    var excludeMoney = new List<string>() { "USD", "SJC_HANOI", "BTC", "DAU-THO-WTI" };
+                    var headerCodes = new List<string>() { "USD", "SJC_HANOI", "BTC", "DAU-THO-WTI" };
 
                     var date = GetValidDayStock();
 
                     using (var dbContext = new DbEntities())
                     {
-                        foreach (var x in await (dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && excludeMoney.Contains(x.code))).ToListAsync())
+                        foreach (var x in await (dbContext.exchange_rate.Where(x => x.date == DbFunctions.TruncateTime(date) && headerCodes.Contains(x.code))).ToListAsync())
                         {
                             var item = new ExchangeRateModel
                             {
@@ -210,7 +210,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    dataReturn = temp;
+                    dataReturn = cached;
                 }
             }
             catch (Exception ex)
@@ -234,11 +234,11 @@ namespace Zentenor.Services.Implements
                     "UPCOM-Index",
                 };
 
-                var key = string.Format("COMMON_COMPANY");
+                var key = RedisKeys.COMMON_COMPANY;
 
-                var temp = await RedisHelper.Instance.Get<BaseListModel<CompanyModel>>(key);
+                var cached = await RedisHelper.Instance.Get<BaseListModel<CompanyModel>>(key);
 
-                if (temp == null)
+                if (cached == null)
                 {
                     try
                     {
@@ -275,7 +275,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    modelReturn = temp;
+                    modelReturn = cached;
                 }
 
                 if (!string.IsNullOrEmpty(exCode))
@@ -285,11 +285,11 @@ namespace Zentenor.Services.Implements
                         byte blueChip = 0;
                         if (exCode == "VN30")
                         {
-                            blueChip = 1;
+                            blueChip = (byte)BlueChipEnum.VN30;
                         }
                         if (exCode == "HNX30")
                         {
-                            blueChip = 2;
+                            blueChip = (byte)BlueChipEnum.HNX30;
                         }
 
                         modelReturn.DataList = modelReturn.DataList.Where(x => x.blc == blueChip).ToList();
@@ -415,10 +415,10 @@ namespace Zentenor.Services.Implements
                     return modelReturn;
                 }
 
-                var key = string.Format("ALL_SEARCHBOX");
-                var temp = await RedisHelper.Instance.Get<List<Select2Model>>(key);
+                var key = RedisKeys.ALL_SEARCHBOX;
+                var cached = await RedisHelper.Instance.Get<List<Select2Model>>(key);
 
-                if (temp == null)
+                if (cached == null)
                 {
                     using (var dbContext = new DbEntities())
                     {
@@ -462,7 +462,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    modelReturn = temp;
+                    modelReturn = cached;
                 }
 
                 if (search.Length == 1)
@@ -494,10 +494,10 @@ namespace Zentenor.Services.Implements
                     return modelReturn;
                 }
 
-                var key = string.Format("ALL_SEARCHTERM");
-                var temp = await RedisHelper.Instance.Get<List<Select2Model>>(key);
+                var key = RedisKeys.ALL_SEARCHTERM;
+                var cached = await RedisHelper.Instance.Get<List<Select2Model>>(key);
 
-                if (temp == null)
+                if (cached == null)
                 {
                     using (var db = new DbEntities())
                     {
@@ -513,7 +513,7 @@ namespace Zentenor.Services.Implements
                 }
                 else
                 {
-                    modelReturn = temp;
+                    modelReturn = cached;
                 }
 
                 modelReturn = modelReturn.Where(x => x.text.ToLower().Contains(search.ToLower())).ToList();
