@@ -1,4 +1,5 @@
 using Zentenor.Models.FormModel.Common;
+using Zentenor.Models.FormModel.Home;
 using Zentenor.Models.FormModel.News;
 using System;
 using System.Collections.Generic;
@@ -153,7 +154,7 @@ namespace Zentenor.Models.FormModel.Stock
 
     public class HomePageModel
     {
-        public Dictionary<string, List<Zentenor.Models.FormModel.Home.ExchangeRateModel>> ExchangeData { get; set; }
+        public Dictionary<string, List<ExchangeRateModel>> ExchangeData { get; set; }
         public IndexWorldModel IndexWorldModel { get; set; }
         public List<SelectItemModel> ListNganh = new List<SelectItemModel>();
         public BaseListModel<NewsModel> NewsList = new BaseListModel<NewsModel>();
