@@ -427,7 +427,7 @@ namespace Zentenor.Services.Implements
             catch (Exception)
             {
                 dataReturn.ErrCode = "01";
-                dataReturn.Message = "Lỗi";
+                dataReturn.Message = Messages.EXCEPTION_MESSAGE;
                 return dataReturn;
             }
         }
