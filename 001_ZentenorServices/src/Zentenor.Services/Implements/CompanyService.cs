@@ -101,11 +101,7 @@ namespace Zentenor.Services.Implements
                 };
 
                 return await RedisHelper.Instance.GetAsync<CompanyInforMdl>(
-                    String.Format(KeyCompanyControl.LoadInforCompany, code),
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromSeconds(10));
+                    String.Format(KeyCompanyControl.LoadInforCompany, code), dlgData, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -187,11 +183,7 @@ namespace Zentenor.Services.Implements
                 };
 
                 return RedisHelper.Instance.Get<List<(string, string, string)>>(
-                    String.Format(KeyCompanyControl.GetCompanyLikeProfeesion, code, professionId),
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromSeconds(10));
+                    String.Format(KeyCompanyControl.GetCompanyLikeProfeesion, code, professionId), dlgData, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -239,11 +231,7 @@ namespace Zentenor.Services.Implements
                 };
 
                 return RedisHelper.Instance.Get<BaseModels<List<PersonCompanyMdl>>>(
-                    String.Format(KeyCompanyControl.CompanyProfileTab, code),
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromSeconds(10));
+                    String.Format(KeyCompanyControl.CompanyProfileTab, code), dlgData, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -292,11 +280,7 @@ namespace Zentenor.Services.Implements
                 };
 
                 return RedisHelper.Instance.Get<BasePagingModel<CompanyNewsMdl>>(
-                    String.Format(KeyCompanyControl.CompanyNewsInfo, listModel.CurrentPage, code),
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromSeconds(10));
+                    String.Format(KeyCompanyControl.CompanyNewsInfo, listModel.CurrentPage, code), dlgData, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {
@@ -335,11 +319,7 @@ namespace Zentenor.Services.Implements
                 };
                 baseModels.IsSuccess = true;
                 baseModels.DataObject = RedisHelper.Instance.Get<List<ProfessionTreeMdl>>(
-                    KeyCompanyControl.GetProfeesionLists,
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromMinutes(30));
+                    KeyCompanyControl.GetProfeesionLists, dlgData, TimeSpan.FromMinutes(30));
                 return baseModels;
             }
             catch (Exception ex)
@@ -658,11 +638,7 @@ namespace Zentenor.Services.Implements
                 };
 
                 return await RedisHelper.Instance.GetAsync<BaseListModel<FinanceTargetMdl>>(
-                    String.Format(KeyCompanyControl.CompanyFinancialTarget, code, year),
-                    () =>
-                    {
-                        return dlgData();
-                    }, TimeSpan.FromSeconds(10));
+                    String.Format(KeyCompanyControl.CompanyFinancialTarget, code, year), dlgData, TimeSpan.FromSeconds(10));
             }
             catch (Exception ex)
             {

@@ -15,7 +15,6 @@ namespace Zentenor.Services.Implements
 {
     public partial class StockService: IStockService
     {
-        #region Fix code
         /// <summary>
         /// Lấy danh sách index trong nước và thế giới
         /// </summary>
@@ -98,6 +97,5 @@ namespace Zentenor.Services.Implements
             }
             return listData;
         }
-        #endregion
     }
 }

@@ -194,30 +194,22 @@ namespace Zentenor.Services.Implements
 
         private List<TechnicalTermsMdl> GetAllTerms()
         {
-            try
+            return RedisHelper.Instance.Get<List<TechnicalTermsMdl>>(GenerateKeyRedis.TechnicalTerms.GetAllTerms,  () =>
             {
-                return RedisHelper.Instance.Get<List<TechnicalTermsMdl>>(GenerateKeyRedis.TechnicalTerms.GetAllTerms,  () =>
+                using (var db = new DbEntities())
                 {
-                    using (var db = new DbEntities())
+                    var terms = db.technical_terms.Where(x => x.stateId == 0 || x.stateId == 1).Select(x => new TechnicalTermsMdl
                     {
-                        var terms = db.technical_terms.Where(x => x.stateId == 0 || x.stateId == 1).Select(x => new TechnicalTermsMdl
-                        {
-                            TermId = x.id,
-                            Title = x.title,
-                            View = x.view ?? 0
-                        }).ToList();
-                        terms.ForEach(item => {
-                            item.Title = FirstLetterToUpperCase(item.Title);
-                        });
-                        return terms;
-                    }
-                },TimeSpan.FromMinutes(10));
-                
-            }
-            catch (Exception e)
-            {
-                throw;
-            }
+                        TermId = x.id,
+                        Title = x.title,
+                        View = x.view ?? 0
+                    }).ToList();
+                    terms.ForEach(item => {
+                        item.Title = FirstLetterToUpperCase(item.Title);
+                    });
+                    return terms;
+                }
+            },TimeSpan.FromMinutes(10));
         }
 
         private List<TechnicalTermsCategoryMdl> GetAllTermsCategory()
